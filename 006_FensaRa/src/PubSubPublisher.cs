@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Collections.Concurrent;
+using System.Threading;
+
+
+
+namespace FensaRa
+{
+    public class PubSubPublisher<T>
+    {
+        private readonly Object syncLock = new Object();
+        Dictionary<string, List<PubSubSubscriber<T>>> m_SubscribersList;
+
+        public PubSubPublisher()
+        {
+            m_SubscribersList = new Dictionary<string, List<PubSubSubscriber<T>>>();
+        }
+        /// <summary>
+        /// Threaded safe subscriotn
+        /// </summary>
+        /// <param name="topic"></param>
+        /// <param name="subscriber"></param>
+        /// <returns></returns>
+        public bool subscribeToTopic(string topic, PubSubSubscriber<T> subscriber)
+        {
+            bool ret = false;
+            lock (syncLock)
+            {
+
+                if (m_SubscribersList.ContainsKey(topic))
+                {
+                    if (m_SubscribersList[topic].Contains(subscriber) == false)
+                    {
+                        m_SubscribersList[topic].Add(subscriber);
+                        ret = true;
+                    }
+                }
+                else
+                {
+
+                    List<PubSubSubscriber<T>> l = new List<PubSubSubscriber<T>>();
+                    l.Add(subscriber);
+                    m_SubscribersList.Add(topic, l);
+                    ret = true;
+                }
+            }
+            return ret;
+        }
+        /// <summary>
+        /// VEry simple implementation.
+        /// </summary>
+        /// <param name="topic"></param>
+        /// <param name="subscriber"></param>
+        /// <returns></returns>
+        public bool unsubscribeFromTopic(string topic, PubSubSubscriber<T> subscriber)
+        {
+            bool ret = false;
+
+            lock (syncLock)
+            {
+                if (m_SubscribersList.ContainsKey(topic))
+                {
+                    if (m_SubscribersList[topic].Contains(subscriber))
+                    {
+                        m_SubscribersList[topic].Remove(subscriber);
+                        ret = true;
+                    }
+                }
+            }
+            return ret;
+        }
+        /// <summary>
+        /// Thread safe
+        /// </summary>
+        /// <param name="topic"></param>
+        /// <returns></returns>
+        private List<PubSubSubscriber<T>> getListOfTopicSubscribers(string topic)
+        {
+            lock (syncLock)
+            {
+
+                List<PubSubSubscriber<T>> temp = null;
+                if (m_SubscribersList.ContainsKey(topic))
+                {
+                    temp = m_SubscribersList[topic];
+                }
+                return temp;
+            }
+
+        }
+
+        public void publish(string topic, T datatopublish)
+        {
+            lock (syncLock)
+            {
+                List<PubSubSubscriber<T>> temp = getListOfTopicSubscribers(topic);
+                if (temp != null)
+                {
+                    //publish message to all susbscribers
+                    foreach (PubSubSubscriber<T> subscriber in temp)
+                    {
+                        subscriber.addMsgToqueue(topic, datatopublish);
+                    }
+                }
+
+            }
+        }
+
+    }
+}
