@@ -109,6 +109,15 @@ namespace ApartmentsExtractor.Extraction
         {
             bool retVal = true;
 
+            try
+            {
+                File.WriteAllText(outputFileName, JsonConvert.SerializeObject(mRecords, Formatting.Indented));
+            }
+            catch
+            {
+                retVal = false;
+            }
+
             return retVal;
         }
 

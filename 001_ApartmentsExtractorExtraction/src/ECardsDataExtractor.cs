@@ -296,7 +296,7 @@ namespace ApartmentsExtractor.Extraction
 
         //public methods
         //constructor
-       public ECardsDataExtractor(string defaultAptName) : base(defaultAptName) { }
+       public ECardsDataExtractor(string defaultAptName = "APT") : base(defaultAptName) { }
 
         /// <summary>
         /// Here minApt and maxApt bound the running count of records kept, not apartment numbers,

@@ -7,7 +7,7 @@ namespace ApartmentsExtractor.Extraction
     /// </summary>
     public class ExtendedApartmentRecord : ApartmentRecord
     {
-        public enum eDataType { LCD=0, ECards=1 };
+        public enum eDataType { LCD=0, ECards=1, MIXED=LCD, eFasttalkRecord=LCD, CARDS=ECards, e2VoiceRecord=ECards };
 
         public eDataType dataType { get; set; }
 

@@ -1,3 +1,5 @@
+using System;
+
 namespace ApartmentsExtractor.Extraction
 {
     /// <summary>
@@ -56,9 +58,17 @@ namespace ApartmentsExtractor.Extraction
             // from running on a null reader.
             if (result)
             {
-                dEx.loadConfigurationFile(mInput);
+                bool loaded = true;
+                try
+                {
+                    dEx.loadConfigurationFile(mInput);
+                }
+                catch (Exception)
+                {
+                    loaded = false;
+                }
 
-                if (dEx.isValidInput())
+                if (loaded && dEx.isValidInput())
                 {
                     //minusable apts, maxapts
                     ApartmentData apts = dEx.parseConfigurationData(0, 127);

@@ -19,6 +19,7 @@ namespace FensaRa
 
             m_ColMsgs = new ConcurrentQueue<T>();
             m_WorkerThread = new Thread(reader);
+            m_WorkerThread.IsBackground = true;
 
 
 
@@ -79,9 +80,10 @@ namespace FensaRa
         protected bool unsubscribeFromTopic(string topic)
         {
             bool ret = false;
-
-
-
+            if (m_Publisher != null)
+            {
+                ret = m_Publisher.unsubscribeFromTopic(topic, this);
+            }
             return ret;
 
         }
