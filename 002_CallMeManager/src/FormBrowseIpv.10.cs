@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using CallMeManager.Log;
-using FendaTia;
 using FendaTia.JSONElements;
 using FendaTia.Licenses;
-using FendaTia.UrmetHttp;
-using UrmetCustomControlsLib;
+using FendaTia.BelbedexHttp;
+using BelbedexCustomControlsLib;
 using USharpShared;
 using System.Xml;
 using FendaTia.XMLElements;
@@ -319,7 +317,7 @@ namespace CallMeManager
 			// system_id is cleared before the add request.
 			jsonNewSite.system_id = "";
 
-			resp = UrmetCloudApis.AddSite(jsonNewSite).GetAwaiter().GetResult();
+			resp = BelbedexCloudApis.AddSite(jsonNewSite).GetAwaiter().GetResult();
 			if (resp.isSuccess())
 			{
 				// The JSON object returned from AddSite is copied back into the XML site before it
@@ -332,7 +330,7 @@ namespace CallMeManager
 				// the site just created in the cloud is deleted so the two stay in step.
 				if (!resp.isSuccess())
 				{
-					UrmetCloudApis.DeleteSite(jsonNewSite).GetAwaiter().GetResult();
+					BelbedexCloudApis.DeleteSite(jsonNewSite).GetAwaiter().GetResult();
 				}
 			}
 
@@ -345,7 +343,7 @@ namespace CallMeManager
 			XmlSite site = (XmlSite)((List<object>)e.Arguments)[0];
 			JSONServerResponse resp;
 			JSONSite jsonSite = (JSONSite)site.toJSONElement();
-			resp = UrmetCloudApis.ModiFySite(jsonSite).GetAwaiter().GetResult();
+			resp = BelbedexCloudApis.ModiFySite(jsonSite).GetAwaiter().GetResult();
 			if (resp.isSuccess())
 			{
 				// The local document is updated and saved only after the cloud accepted the
@@ -368,19 +366,19 @@ namespace CallMeManager
 			XmlSite xmlSite = (XmlSite)((List<object>)e.Arguments)[0];
 			JSONSite site = (JSONSite)xmlSite.toJSONElement();
 			// Backend can only handle one nested object ("device" in this case)
-			JSONDevice jsonDevice = ((XmlDevice)(xmlSite.SelectSingleNode(XmlGlobals.NODE_DEVICE))?.toJSONElement());
+			JSONDevice jsonDevice = (JSONDevice)((XmlDevice)(xmlSite.SelectSingleNode(XmlGlobals.NODE_DEVICE))?.toJSONElement());
 
 			if (HttpStatusCode.OK == resp.getResponseCode())
 			{
 				// Delete device first in case device can not be deleted for some reason (site could depend from device)
 				if (jsonDevice != null)
 				{
-					resp = FendaTia.UrmetHttp.UrmetCloudDevice.DeleteDevice(jsonDevice).GetAwaiter().GetResult();
+					resp = FendaTia.BelbedexHttp.BelbedexCloudDevice.DeleteDevice(jsonDevice).GetAwaiter().GetResult();
 				}
 				if (resp.isSuccess())
 				{
 					// Delete site
-					resp = UrmetCloudApis.DeleteSite(site).GetAwaiter().GetResult();
+					resp = BelbedexCloudApis.DeleteSite(site).GetAwaiter().GetResult();
 				}
 			}
 			else
@@ -390,7 +388,7 @@ namespace CallMeManager
 			if (resp.isSuccess())
 			{
 				// delete blob data
-				resp.setHttpStatusCode(UrmetCloudBlob.deleteBlobAsync(UrmetCloudBlob.BLOB_IPV_KEY_PREFIX + site.site_id).GetAwaiter().GetResult());
+				resp.setHttpStatusCode(BelbedexCloudBlob.deleteBlobAsync(BelbedexCloudBlob.BLOB_IPV_KEY_PREFIX + site.site_id).GetAwaiter().GetResult());
 			}
 
 			e.Result = resp;
@@ -420,7 +418,7 @@ namespace CallMeManager
 
 					// The Ipercom and 2Voice systems use different delete workers, but both return
 					// a JSONServerResponse.
-					if (UrmetSystem == UrmetSystemType.IPERCOM)
+					if (BelbedexSystem == BelbedexSystemType.IPERCOM)
 					{
 						resp = (JSONServerResponse)WaitWindow.Show(new EventHandler<WaitWindowEventArgs>(DeleteIpvSiteWorker),
 																	T.getText("STR_CONNECTING"), true, argsSite);
@@ -480,12 +478,12 @@ namespace CallMeManager
 		}
 		private void tabIpvSite_transferButton_Click(object sender, EventArgs e)
 		{
-			if (null != UrmetCloudShare.getInstance())
+			if (null != BelbedexCloudShare.getInstance())
 			{
 				JSONSite site = getCurrentSite();
 				// Transfer is keyed by the Ipercom uid of the selected site.
-				UrmetCloudShare.getInstance().SetQuanoRenComUID(site.ipercom_uid, site.name, null);
-				UrmetCloudShare.getInstance().ShowTransferForm().ShowDialog();
+				BelbedexCloudShare.getInstance().SetQuanoRenComUID(site.ipercom_uid, site.name, null);
+				BelbedexCloudShare.getInstance().ShowTransferForm().ShowDialog();
 				// The transfer state is refreshed after the dialog closes, whatever the user did
 				// there.
 				checkSiteTransferStatus();
@@ -494,9 +492,9 @@ namespace CallMeManager
 
 		private void tabIpvSite_cancelSiteTransfer_Click(object sender, EventArgs e)
 		{
-			if (null != UrmetCloudShare.getInstance())
+			if (null != BelbedexCloudShare.getInstance())
 			{
-				UrmetCloudShare.getInstance().ShowCancelSharingForm().ShowDialog();
+				BelbedexCloudShare.getInstance().ShowCancelSharingForm().ShowDialog();
 				checkSiteTransferStatus();
 			}
 		}
@@ -620,7 +618,7 @@ namespace CallMeManager
 			string[] res = new string[] { "ERROR", T.getText("STR_ERROR"), T.getText("STR_ERROR_ASSIGN_LICENSES") };
 			if (licenses.Count > 0)
 			{
-				JSONHttpResponse resp = UrmetCloudLicense.DoAssignLicense(licenses).GetAwaiter().GetResult();
+				JSONHttpResponse resp = BelbedexCloudLicense.DoAssignLicense(licenses).GetAwaiter().GetResult();
 				if (resp.isSuccess())
 				{
 					JArray jsonLicenses = resp.getDataAsObject<JArray>();

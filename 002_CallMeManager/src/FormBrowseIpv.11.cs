@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Xml;
 using USharpShared;
 using USharpShared.SharedUtils;
-using FendaTia;
 using FendaTia.JSONElements;
 using FendaTia.Licenses;
 using FendaTia.BelbedexHttp;
@@ -275,8 +274,7 @@ namespace CallMeManager {
                 }
             }
             if (operationRefused) {
-                // This cast requires the selected node's tag to be a JSONAdministrator.
-                showLicenseTab((JSONAdministrator)treeViewSites.SelectedNode.Tag);
+                showLicenseTab(mUser);
                 return;
             }
             // Cancelling, or confirming with nothing selected, does nothing.
@@ -399,7 +397,7 @@ namespace CallMeManager {
                                 // The imported site keeps its own structure but takes the name,
                                 // description and site id of the selected site, so the tree entry
                                 // stays the same site from the user's point of view.
-                                XmlIpvElement newAssignedNodeImported = mMasterDocument.ImportNode((XmlIpvElement)xmlSite, true);
+                                XmlIpvElement newAssignedNodeImported = (XmlIpvElement)mMasterDocument.ImportNode((XmlIpvElement)xmlSite, true);
                                 newAssignedNodeImported.SetAttribute(XmlGlobals.ATTR_NAME, selectedSite.GetAttribute(XmlGlobals.ATTR_NAME));
                                 newAssignedNodeImported.SetAttribute(XmlGlobals.ATTR_DESCRIPTION, selectedSite.GetAttribute(XmlGlobals.ATTR_DESCRIPTION));
                                 newAssignedNodeImported.SetAttribute(XmlGlobals.ATTR_SITE_ID, selectedSite.GetAttribute(XmlGlobals.ATTR_SITE_ID));

@@ -7,13 +7,11 @@ using System.Windows.Forms;
 using System.Xml;
 using CallMeManager.Properties;
 using BelbedexCustomControlsLib;
-using FendaTia;
 using FendaTia.BelbedexHttp;
 using FendaTia.XMLElements;
 using FendaTia.JSONElements;
 using USharpShared;
 using USharpShared.SharedUtils;
-using CallMeManager.GuiElements;
 using CallMeManager.Utils;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -25,26 +23,6 @@ namespace CallMeManager
 {
     public partial class FormBrowseIpv : LocalizableForm
     {
-        private bool mIsAddingNewNode;
-        private StyledTextBox1 textBoxPath;
-        private TreeView treeViewSites;
-        private TabPage tabPageIpvSite;
-        private TextBox tabIpvSite_textBoxSiteName;
-        private StyledButton1 tabIpvSite_transferButton;
-        private Panel panel6;
-        private Label labelSiteTransferStatus;
-        private StyledButton1 tabIpvSite_cancelSiteTransfer;
-        private StyledButton1 tabIpvSite_importButton;
-        private GroupBox tabIpvSite_groupBoxInstallerAuthorization;
-        private Label lblInstallerTransferStatus;
-        private Label lblInstallerEnabled;
-        private StyledButton1 buttonDisableInstallerAccess;
-        private StyledButton1 buttonReplaceInstaller;
-        private Label lblCurrentInstaller;
-        private StyledButton1 buttonCancelReplaceInstaller;
-        private StyledButton1 buttonEnableInstallerAccess;
-        private string mNewSitesFound;
-
         /// <summary>
         /// Posts the panel refresh to the UI message loop, so callers return before any label
         /// changes. If no node is selected or its Tag is not an XmlIpvElement, the panel keeps its
@@ -297,7 +275,7 @@ namespace CallMeManager
                 string xmlString = BelbedexCloudShare.getInstance().GetSiteKXMLData(quanorenComUID, true).GetAwaiter().GetResult();
                 if (xmlString != string.Empty)
                 {
-                    xmlString = StringCipher.ForkDecrypt(xmlString, "SITE_DATA_CIPHER_KEY_PLACEHOLDER");
+                    xmlString = StringCipher.ForkDecrypt(xmlString, KEF_SEED);
                     XmlDocument doc = new XmlDocument();
                     doc.LoadXml(xmlString);
                     // Takes the first site element anywhere in the decrypted document.

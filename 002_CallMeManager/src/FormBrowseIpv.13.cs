@@ -206,7 +206,7 @@ namespace CallMeManager
         {
             mustReloadLicenses = false;
             xmlDoc = new XmlIpvDocument();
-            string tmpKxml = StringCipher.ForkDecrypt(kXML, "KXML_CIPHER_KEY_PLACEHOLDER");
+            string tmpKxml = StringCipher.ForkDecrypt(kXML, KEF_SEED);
             xmlDoc.LoadXml(tmpKxml);
             var node = (XmlSite)xmlDoc.SelectSingleNode("//" + XmlGlobals.NODE_SITE);
             if (node == null)

@@ -8,25 +8,17 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
-using FendaTia;
 using FendaTia.JSONElements;
 using FendaTia.BelbedexHttp;
 using FendaTia.BelbedexIpvHttp;
 using FendaTia.XMLElements;
 using BelbedexCustomControlsLib;
 using USharpShared;
-using USharpShared.SharedGlobal;
 
 namespace CallMeManager
 {
     public partial class FormBrowseIpv : LocalizableForm
     {
-        #region Enums, Constants
-
-        public enum BelbedexSystemType { IPERCOM, TWOVOICE_CSV, TWOVOICE_XML }
-
-        #endregion
-
         #region World
 
         /// <summary>
@@ -244,7 +236,7 @@ namespace CallMeManager
                     // thread.
                     await Task.Run(() =>
                     {
-                        return BelbedexHttp.BelbedexCloudShare.getInstance().SetQuanoRenComUID(jsonSite.ipercom_uid, jsonSite.name, null).GetAwaiter().GetResult();
+                        return BelbedexCloudShare.getInstance().SetQuanoRenComUID(jsonSite.ipercom_uid, jsonSite.name, null).GetAwaiter().GetResult();
                     })
                     .ContinueWith((result) =>
                     {
@@ -455,7 +447,7 @@ namespace CallMeManager
                             }
                             // .kxml content is stored encrypted, so it must be decrypted into an
                             // XML string before parsing.
-                            tempDocument.LoadXml(SharedUtils.StringCipher.ForkDecrypt(encryptedContent, "<KXML_CIPHER_KEY>"));
+                            tempDocument.LoadXml(USharpShared.SharedUtils.StringCipher.ForkDecrypt(encryptedContent, "<KXML_CIPHER_KEY>"));
                         }
                         else
                         {

@@ -5,19 +5,13 @@ using System.Linq;
 using System.Net;
 using System.Windows.Forms;
 using System.Xml;
-using BrightIdeasSoftware;
 
 using Newtonsoft.Json.Linq;
 using PdfQrGenerator;
 using FendaTia.XMLElements;
-using USharpDevice;
-using BelbedexUpdate;
 using BelbedexCustomControlsLib;
 using USharpShared;
 using ApartmentsExtractor;
-using FendaTia.BelbedexHttp.Files;
-using FendaTia;
-using FendaTia.SASTimeStamp;
 using FendaTia.JSONElements;
 using FendaTia.BelbedexHttp;
 

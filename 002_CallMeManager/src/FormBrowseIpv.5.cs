@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Management;
@@ -8,13 +7,10 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Windows.Forms;
 
-using FendaTia;
 using FendaTia.BelbedexHttp;
 using FendaTia.JSONElements;
 using FendaTia.Licenses;
 using USharpShared;
-using USharpShared.SharedGlobal;
-using USharpShared.SystemLogUtils;
 using BelbedexCustomControlsLib;
 
 namespace CallMeManager
@@ -117,7 +113,7 @@ namespace CallMeManager
 
                         try
                         {
-                            JSONHttpResponse response = WaitWindow.Show(updateGpdrStatusWorker, T.getText("STR_CONNECTING"), true, args);
+                            JSONHttpResponse response = (JSONHttpResponse)WaitWindow.Show(updateGpdrStatusWorker, T.getText("STR_CONNECTING"), true, args);
                             // Any non-OK status returns false, so the caller's loop asks again
                             // rather than treating the consent as recorded.
                             if (response.StatusCode != HttpStatusCode.OK)
@@ -320,7 +316,7 @@ namespace CallMeManager
             tabControl.TabPages.Add(tabPageDevices);
             tabPageDevices.Text = T.getText("STR_DEVICES");
 
-            if (this.BelbedexSystem != BelbedexSystemType.IPV)
+            if (this.BelbedexSystem != BelbedexSystemType.TWOVOICE)
             {
                 tabPageDevices_tableLayoutDevices.ColumnCount = 3;
                 // Column 4 holds the delete header, which only IPV systems show. Other systems use
@@ -408,7 +404,7 @@ namespace CallMeManager
                 tabPageDevices_tableLayoutDevices.Controls.Add(btn, 3, row);
                 // Editing is allowed on IPV, or on TWOVOICE_XML only for model "1083/83". The
                 // checks below can still switch it off.
-                btn.Enabled = (this.BelbedexSystem == BelbedexSystemType.IPV || (this.BelbedexSystem == BelbedexSystemType.TWOVOICE_XML && dev.device_model == "1083/83"));
+                btn.Enabled = (this.BelbedexSystem == BelbedexSystemType.TWOVOICE || (this.BelbedexSystem == BelbedexSystemType.TWOVOICE_XML && dev.device_model == "1083/83"));
                 if (dev.getStatus() == JSONDevice.EDeviceStatus.RECEIVING_CONFIGURATIONS) btn.Enabled = false;
                 // Even if the device config is supported, ther may be no config for this device from the cloud.
                 if (!dev.hasChannels())
@@ -426,7 +422,7 @@ namespace CallMeManager
                 btn.Anchor = AnchorStyles.Left | AnchorStyles.Right;
                 btn.Dock = DockStyle.Fill;
                 btn.Size = new Size(32, 32);
-                btn.BackgroundImage = (BelbedexSystem == BelbedexSystemType.IPV) ? Properties.Resources.del : Properties.Resources.del_off;
+                btn.BackgroundImage = (BelbedexSystem == BelbedexSystemType.TWOVOICE) ? Properties.Resources.del : Properties.Resources.del_off;
                 btn.BackgroundImageLayout = ImageLayout.Zoom;
                 btn.FlatStyle = FlatStyle.Flat;
                 btn.FlatAppearance.BorderSize = 0;
@@ -438,7 +434,7 @@ namespace CallMeManager
                 btn.Enabled = (BelbedexSystem == BelbedexSystemType.TWOVOICE);
                 btn.MouseEnter += btnDeviceRemove_MouseEnter;
                 btn.MouseLeave += btnDeviceRemove_MouseLeave;
-                if (this.BelbedexSystem == BelbedexSystemType.IPV)
+                if (this.BelbedexSystem == BelbedexSystemType.TWOVOICE)
                     tabPageDevices_tableLayoutDevices.Controls.Add(btn, 4, row);
 
 

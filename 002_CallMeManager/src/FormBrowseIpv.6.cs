@@ -5,10 +5,10 @@ using System.Windows.Forms;
 using System.Xml;
 
 using USharpShared;
-using UrmetCustomControlsLib;
+using BelbedexCustomControlsLib;
 using FendaTia.JSONElements;
 using FendaTia.Licenses;
-using FendaTia.UrmetHttp;
+using FendaTia.BelbedexHttp;
 using FendaTia.XMLElements;
 
 
@@ -121,12 +121,12 @@ namespace CallMeManager
         {
             // QuanoRenVoice and 2-voice extended systems reuse this button for their residents view.
             // Only plain 2-voice reaches the tree-editing code below.
-            if (UrmetSystem == UrmetSystemType.IPERCOM)
+            if (BelbedexSystem == BelbedexSystemType.IPERCOM)
             {
                 this.residentsButtonQuanoRenCom_Click(sender, e);
                 return;
             }
-            if (UrmetSystem == UrmetSystemType.TWOVOICE_XML)
+            if (BelbedexSystem == BelbedexSystemType.TWOVOICE_XML)
             {
                 residentsButton2VoceExt_Click(sender, e);
                 return;
@@ -246,7 +246,7 @@ namespace CallMeManager
         /// Adds a site of the given type under the selected node, following the same per-type steps
         /// as the site chooser path in addNewButton_Click.
         /// </summary>
-        private void addNewSiteHelper(FendaTia.UrmetHttp.UrmetCloudShare.eSiteType siteType)
+        private void addNewSiteHelper(FendaTia.BelbedexHttp.BelbedexCloudShare.eSiteType siteType)
         {
             TreeNode selectedTreeNode = this.treeViewSites.SelectedNode;
             TreeNode newTreeNode = null;
@@ -254,7 +254,7 @@ namespace CallMeManager
             mIsAddingNewNode = true;
             newTreeNode = new TreeNode(T.getText("STR_NEW_SITE"));
 
-            if (UrmetCloudShare.eSiteType.IPERVOICE == siteType)
+            if (BelbedexCloudShare.eSiteType.IPERVOICE == siteType)
             {
                 XmlSite newSite = XmlSite.createNew(mMasterDocument);
 
@@ -270,7 +270,7 @@ namespace CallMeManager
             }
 
             //xml
-            if (UrmetCloudShare.eSiteType.TWOVOICE_XML == siteType)
+            if (BelbedexCloudShare.eSiteType.TWOVOICE_XML == siteType)
             {
                 XmlSite newSite = XmlSite.createNew(mMasterDocument);
 
@@ -284,7 +284,7 @@ namespace CallMeManager
                 showIpvSiteTab((XmlSite)newTreeNode.Tag);
             }
 
-            if (UrmetCloudShare.eSiteType.TWOVOICE == siteType)
+            if (BelbedexCloudShare.eSiteType.TWOVOICE == siteType)
             {
                 JSONSite newSite = new JSONSite();
 
@@ -340,7 +340,7 @@ namespace CallMeManager
 
                 isTwoVoice = true;
             }
-            else if (tn.Tag is XmlIpvElement && UrmetSystem == UrmetSystemType.TWOVOICE_XML)
+            else if (tn.Tag is XmlIpvElement && BelbedexSystem == BelbedexSystemType.TWOVOICE_XML)
             {
                 // 2-voice extended
                 XmlIpvElement currentIpvElement = (XmlIpvElement)tn.Tag;
@@ -440,7 +440,7 @@ namespace CallMeManager
             }
             else
             {
-                using (IpvPrint print = new IpvPrint(printableApartments, UrmetSystem))
+                using (IpvPrint print = new IpvPrint(printableApartments, BelbedexSystem))
                 {
                     switch (print.ShowDialog())
                     {
@@ -586,7 +586,7 @@ namespace CallMeManager
                         T.getText("STR_DEAR") + " ",
                         aptList.ToArray(),
                         SharedGlobal.getApplicationLanguage().cultureInfo.TwoLetterISOLanguageName.ToLower(),
-                        UrmetSystem
+                        BelbedexSystem
                         };
 
                     try

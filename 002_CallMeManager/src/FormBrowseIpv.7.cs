@@ -9,17 +9,14 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using USharpShared;
 
-using FendaTia;
 using BelbedexCustomControlsLib;
 using ApartmentsExtractor;
 
 using static FendaTia.JSONElements.JSONDevice;
-using static FendaTia.JSONElements.JSONChannel;
 
 using FendaTia.JSONElements;
 using FendaTia.XMLElements;
 using System.Windows.Forms.VisualStyles;
-using FendaTia.APIClients;
 using static CallMeManager.FormApartmentsList;
 using System.Resources;
 using System.Media;
@@ -179,7 +176,7 @@ namespace CallMeManager
         {
             mIsEditingDevice = false;
             mIsAddingNewNode = false;
-            if (BelbedexSystemType.Voice == BelbedexSystem)
+            if (BelbedexSystemType.TWOVOICE == BelbedexSystem)
             {
                 showStairTab((JSONStair)(treeViewSites.SelectedNode.Tag), 1);
             }
@@ -333,7 +330,7 @@ namespace CallMeManager
                 mIsEditingDevice = false;
                 mIsAddingNewNode = false;
 
-                if (BelbedexSystemType.Voice == BelbedexSystem)
+                if (BelbedexSystemType.TWOVOICE == BelbedexSystem)
                 {
                     showStairTab((JSONStair)(treeViewSites.SelectedNode.Tag), 1);
                 }

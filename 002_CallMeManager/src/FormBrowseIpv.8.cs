@@ -1,5 +1,4 @@
 using ApartmentsExtractor.Extraction;
-using BrightIdeasSoftware;
 using Newtonsoft.Json;
 using PdfQrGenerator;
 using System;
@@ -13,7 +12,6 @@ using System.Media;
 using System.Net;
 using System.Net.Http;
 using System.Windows.Forms;
-using FendaTia;
 using FendaTia.JSONElements;
 using FendaTia.BelbedexHttp;
 using FendaTia.XMLElements;
@@ -74,7 +72,7 @@ namespace CallMeManager
 			JSONStair jStair;
 			// On systems other than BELBEDEX the tree holds XmlStair nodes, which are turned into
 			// JSON so that the device tab can work on a single model.
-			if (BelbedexSystem == BelbedexSystemType.BELBEDEX) {
+			if (BelbedexSystem == BelbedexSystemType.TWOVOICE) {
 				jStair = (JSONStair)treeViewSites.SelectedNode.Tag;
 			}
 			else {
@@ -372,7 +370,7 @@ namespace CallMeManager
             // Custom names apply only to systems other than BELBEDEX and only where the site
             // supports customizations. The whole custom XML of the site is pushed each time a name
             // changes.
-            if (belbedexSystem != BelbedexSystemType.BELBEDEX && CMMCustomDataManager.getInstance().SiteSupportsCustomizations)
+            if (belbedexSystem != BelbedexSystemType.TWOVOICE && CMMCustomDataManager.getInstance().SiteSupportsCustomizations)
             {
                 CMMCustomDataManager.getInstance().setCustomNameForTopologic(jDevice.site_id, jChannel.topology, jChannel.channel_name);
 				BelbedexCloudShare.getInstance().SetSiteKXMLData(CMMCustomDataManager.getInstance().getXML(jSite.site_id), jSite.ipercom_uid, false).GetAwaiter().GetResult();
@@ -527,7 +525,7 @@ namespace CallMeManager
             // If set, all letters go into a single PDF instead of one letter per apartment. This
             // is a user setting and defaults to false.
             bool printAllLettersInASingleFile = SharedGlobal.SettingsManager.GetAppSetting<bool>("printAllLettersInASingleFile", false);
-            Stream res = pDFMaster.createPDFLetters(templatePathFile, fromGoogleUrl, fromAppleUrl, apartmentname,
+            bool res = pDFMaster.createPDFLetters(templatePathFile, fromGoogleUrl, fromAppleUrl, apartmentname,
                                               (string)customAddress, callSigns,
                                               tokens, (string)masterPassword,
                                               printAllLettersInASingleFile, 

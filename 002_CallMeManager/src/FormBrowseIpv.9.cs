@@ -1,9 +1,6 @@
 using System;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using USharpShared.Exceptions;
-using USharpShared.GoogleFirebase;
 using System.Collections.Generic;
 using System.Linq;
 using FendaTia.JSONElements;
@@ -11,12 +8,8 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Drawing.Printing;
 using FendaTia.XMLElements;
-using FendaTia.BelbedexSharedFiles.PDF;
-using FendaTia.XML;
 using FendaTia.BelbedexHttp;
-using FendaTia.Utility;
 using BelbedexCustomControlsLib;
-using FendaTia.UPIO.SmartHome;
 using USharpShared;
 using FendaTia.Licenses;
 
@@ -32,7 +25,7 @@ namespace CallMeManager
         {
             // A null channel, or one whose conversion yields null, leaves the current tab as it
             // is.
-            this.selectedChannel = ipvChannel?.toJSONElement();
+            this.selectedChannel = (JSONChannel)ipvChannel?.toJSONElement();
 
             if (this.selectedChannel != null)
                 this.showApartmentTab(this.selectedChannel, false);
@@ -70,7 +63,7 @@ namespace CallMeManager
             this.tabPageApt_labelDescr.Visible = showDescription;
             this.tabApartment_textBoxName.Text = apt.channel_name;
             this.tabApartment_textBoxDescription.Enabled = true;
-            if (BelbedexSystem == BelbedexSystemType.MAIN_SYSTEM)
+            if (BelbedexSystem == BelbedexSystemType.TWOVOICE)
                 this.tabApartment_textBoxName.Enabled = true;
             else
                 this.tabApartment_textBoxName.Enabled = CMMCustomDataManager.getInstance() != null && CMMCustomDataManager.getInstance().SiteSupportsCustomizations;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using FendaTia;
 using FendaTia.JSONElements;
 using FendaTia.XMLElements;
 using USharpShared;
@@ -145,7 +144,7 @@ namespace CallMeManager
             tableLayoutPanel_treeView.ResumeLayout();
         }
 
-        protected void Dispose(bool disposing)
+        protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
             {

@@ -2,12 +2,10 @@ using System;
 using System.Drawing;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using AutoUpdaterDotNET;
 
 // project
-using FendaTia;
 using FendaTia.XMLElements;
-using UrmetCustomControlsLib;
+using BelbedexCustomControlsLib;
 
 // USHARP
 using USharpShared;
@@ -85,8 +83,8 @@ namespace CallMeManager.TwoVoice
         private void InitializeComponent()
         {
             this.listBoxDevices = new System.Windows.Forms.ListBox();
-            this.btnOk = new UrmetCustomControlsLib.StyledButton1();
-            this.btnCancel = new UrmetCustomControlsLib.StyledButton1();
+            this.btnOk = new BelbedexCustomControlsLib.StyledButton1();
+            this.btnCancel = new BelbedexCustomControlsLib.StyledButton1();
             this.labelTitle = new System.Windows.Forms.Label();
             this.SuspendLayout();
             // listBoxDevices

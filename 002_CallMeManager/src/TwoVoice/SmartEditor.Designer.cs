@@ -30,11 +30,11 @@ namespace CallMeManager.TwoVoice
         {
             this.panelContent = new System.Windows.Forms.Panel();
             this.panelButtons = new System.Windows.Forms.Panel();
-            this.btnResidents = new UrmetCustomControlsLib.StyledButton1();
-            this.btnClose = new UrmetCustomControlsLib.StyledButton1();
-            this.btnCodes = new UrmetCustomControlsLib.StyledButton1();
-            this.btnSave = new UrmetCustomControlsLib.StyledButton1();
-            this.btnMessages = new UrmetCustomControlsLib.StyledButton1();
+            this.btnResidents = new BelbedexCustomControlsLib.StyledButton1();
+            this.btnClose = new BelbedexCustomControlsLib.StyledButton1();
+            this.btnCodes = new BelbedexCustomControlsLib.StyledButton1();
+            this.btnSave = new BelbedexCustomControlsLib.StyledButton1();
+            this.btnMessages = new BelbedexCustomControlsLib.StyledButton1();
             this.panelButtons.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -155,10 +155,10 @@ namespace CallMeManager.TwoVoice
         #endregion
         private System.Windows.Forms.Panel panelContent;
         private System.Windows.Forms.Panel panelButtons;
-        private UrmetCustomControlsLib.StyledButton1 btnSave;
-        private UrmetCustomControlsLib.StyledButton1 btnClose;
-        private UrmetCustomControlsLib.StyledButton1 btnResidents;
-        private UrmetCustomControlsLib.StyledButton1 btnCodes;
-        private UrmetCustomControlsLib.StyledButton1 btnMessages;
+        private BelbedexCustomControlsLib.StyledButton1 btnSave;
+        private BelbedexCustomControlsLib.StyledButton1 btnClose;
+        private BelbedexCustomControlsLib.StyledButton1 btnResidents;
+        private BelbedexCustomControlsLib.StyledButton1 btnCodes;
+        private BelbedexCustomControlsLib.StyledButton1 btnMessages;
     }
 }

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using FendaTia.MQTT;
-using FendaTia.UrmetHttp;
+using FendaTia.BelbedexHttp;
 using FendaTia.XMLElements;
 using USharpShared;
 using Newtonsoft.Json.Linq;
@@ -116,7 +116,7 @@ namespace CallMeManager.TwoVoice
             var messageId = Interlocked.Increment(ref _messageID);
 
             // Important to change Site ID to the owner site of the device
-            cfgWrapper.Descriptor.SiteId = UrmetCloudShare.getInstance().GetSiteID();
+            cfgWrapper.Descriptor.SiteId = BelbedexCloudShare.getInstance().GetSiteID();
             cfgWrapper.Descriptor.Source = "remote";
             if (_pendingRequests.ContainsKey(messageId))
             {
