@@ -535,6 +535,7 @@ namespace CallMeManager
             this.tabDevice_textBoxDeviceId.Enabled = mIsAddingNewNode;
             this.tabDevice_comboBoxDeviceType.Enabled = mIsAddingNewNode;
             this.tabDevice_comboBoxDeviceType.SelectedIndex = 0;
+            this.tabPageDevice_buttonDelete.Visible = !mIsAddingNewNode && BelbedexSystem == BelbedexSystemType.TWOVOICE;
 
             this.printButton.Visible = true;
             this.deleteButton.Visible = true;

@@ -799,6 +799,7 @@ namespace CallMeManager
         // DELETE DEVICE PROCEDURE
         private void tabPageDevice_buttonDelete_Click(object sender, EventArgs e)
         {
+            mIsEditingDevice = false;
             var selectedTreeNode = treeViewSites.SelectedNode;
             var stair = (JSONStair)selectedTreeNode.Tag;
             var dev = (JSONDevice)tabPageDevice.Tag;

@@ -103,6 +103,7 @@ namespace CallMeManager
             this.printButton.Visible = this.printButton.Enabled = (apt.is_avatar == "0" || LicenseManager.Instance().isLicenseBoundToApartment(apt, true) || apt.channel_hybrid == "1");
             this.btnLicenses.Enabled = this.btnLicenses.Visible = (apt.is_avatar == "1" && App.isAvatarEnabled());
             this.buttonLicenseInfo.Visible = App.isAvatarEnabled() && apt.is_avatar == "1" && LicenseManager.Instance().isLicenseBoundToApartment(apt, false);
+            this.btnUnAssignLicense.Visible = this.buttonLicenseInfo.Visible;
 
             // The Ipercom system labels the number as an apartment number. Every other system uses
             // the 2Voice wording.
