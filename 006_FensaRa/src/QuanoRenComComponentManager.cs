@@ -77,9 +77,18 @@ namespace FensaRa
 
             using (var client = new WebClient())
             {
-                var hashResponse = client.DownloadString(hashUrl);
-                dynamic hashObj = JsonConvert.DeserializeObject(hashResponse);
-                string serverHash = hashObj["md5"]?.ToString();
+                string serverHash;
+                try
+                {
+                    var hashResponse = client.DownloadString(hashUrl);
+                    dynamic hashObj = JsonConvert.DeserializeObject(hashResponse);
+                    serverHash = hashObj["md5"]?.ToString();
+                }
+                catch (Exception ex) when (ex is WebException || ex is JsonException)
+                {
+                    // The server cannot be asked for the hash: the cached copy is used as it is.
+                    return true;
+                }
 
                 // Compute local hash
                 var localHash = ComputeMD5(localPath);
