@@ -72,7 +72,8 @@ namespace BelbedexCloud
             Reply refused = this.CheckChannel(body, r.Account, out channel);
             if (refused != null)
                 return refused;
-            User user = channel.users.FirstOrDefault(u => u.userId == (string)body["user_id"]);
+            User user = channel.users.FirstOrDefault(u => u.userId == (string)body["user_id"]) ??
+                channel.users.FirstOrDefault(u => body["email"] != null && u.email == (string)body["email"]);
             if (user == null)
                 return Envelope(404, EResultCodes.Fail, null, "UnknownUser");
             if (change == null)
