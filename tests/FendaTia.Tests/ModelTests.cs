@@ -40,7 +40,7 @@ public class ModelTests
         XmlIpvElement apt = XmlIpvElement.createNew(doc, XmlGlobals.NODE_APT);
         stair.AppendChild(apt);
         XmlChannel channel = XmlChannel.createNew(doc);
-        var jsonChannel = new JSONChannel(7, "Rossi", "CD", "1", "1") { channel_type = 2, topology = "1.2",
+        var jsonChannel = new JSONChannel(7, "Rossi", "CD", "1", "1") { channel_type = 2, topology = "1.2", device_uid = "U1",
             users = new List<JSONUser> { new JSONUser { userId = "9", email = "r@x", enabled = 1, relation_name = "n", relation_type = "t", sharing_permissions = 3, surname = "R", name = "M" } } };
         channel.fromJSONElement(jsonChannel);
         apt.AppendChild(channel);

@@ -28,6 +28,11 @@ namespace FendaTia.JSONElements
         public string channel_hybrid { get; set; }
         public string sharing_token { get; set; }
         /// <summary>
+        /// The device the channel belongs to; with channel_number it names the channel in the
+        /// cloud calls.
+        /// </summary>
+        public string device_uid { get; set; }
+        /// <summary>
         /// Key of the channel's custom name; "" when it has none.
         /// </summary>
         public string topology { get; set; } = "";

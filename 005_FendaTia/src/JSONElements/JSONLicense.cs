@@ -24,7 +24,14 @@ namespace FendaTia.JSONElements
         }
     }
 
+    /// <summary>
+    /// A licence of the pool and the apartment it is (to be) bound to.
+    /// </summary>
     public class JSONLicenseInfo
     {
+        public string LIC_NUMBER { get; set; }
+        public string LIC_TYPE { get; set; }
+        public string device_uid { get; set; }
+        public int channel_number { get; set; }
     }
 }

@@ -17,7 +17,8 @@ namespace FendaTia.XMLElements
 
         /// <summary>
         /// The channel; its name is the name attribute (channel_name when there is none), and its
-        /// users are the user children (null when it has none).
+        /// users are the user children (null when it has none); device_uid is that of the device
+        /// serving it.
         /// </summary>
         public new JSONChannel toJSONElement()
         {
@@ -34,7 +35,8 @@ namespace FendaTia.XMLElements
                 hybrid == "" ? "0" : hybrid)
             {
                 channel_type = type,
-                topology = this.GetAttribute(XmlGlobals.ATTR_TOPOLOGY)
+                topology = this.GetAttribute(XmlGlobals.ATTR_TOPOLOGY),
+                device_uid = this.getXmlDevice()?.GetUID()
             };
             var users = this.SelectNodes(XmlGlobals.NODE_USER).Cast<XmlUser>().Select(user => (JSONUser)user.toJSONElement()).ToList();
             if (users.Count > 0)
