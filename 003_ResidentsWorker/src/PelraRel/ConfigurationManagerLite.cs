@@ -8,7 +8,6 @@ using System.IO;
 using System.Threading;
 using UPTK_Extension;
 using static UPTK_Extension.UPTK_Extension_Wrapper;
-using FendaTia;
 using FendaTia.JSONElements;
 using FendaTia.BelbedexHttp;
 using FendaTia.XMLElements;
