@@ -18,6 +18,17 @@ namespace CallMeManager
 	public partial class FormBrowseIpv : LocalizableForm
 	{
 		/// <summary>
+		/// Adds xmlNode (when includePassedNode) and everything below it to treeNodes and returns the
+		/// tree node made for xmlNode, or null when it gets none (an apartment, or a node left out).
+		/// The tree itself is not touched: the load worker builds the nodes on a detached root.
+		/// </summary>
+		private TreeNode AddIpvTreeViewChildNodes(TreeView treeView, TreeNodeCollection treeNodes, XmlNode xmlNode, bool includePassedNode)
+		{
+			AddIpvTreeViewChildNodesHelper(treeNodes, (XmlIpvElement)xmlNode, includePassedNode);
+			return treeNodes.Cast<TreeNode>().FirstOrDefault(node => node.Tag == xmlNode);
+		}
+
+		/// <summary>
 		/// Adds the sub elements of the given XML node to the given tree node at the end of the
 		/// children list.
 		/// </summary>

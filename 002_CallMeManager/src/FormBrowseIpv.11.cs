@@ -74,6 +74,37 @@ namespace CallMeManager {
             return;
         }
 
+        /// <summary>
+        /// After an Ipercom site was registered again, its last device is the intercom the cloud
+        /// now knows; licences still bound to the avatar channels of the site's other devices are
+        /// moved to the same channels of that one. True when licences were taken off an old device,
+        /// so the caller reloads them.
+        /// </summary>
+        private bool IpvMoveAvatarLicensesIfNeeded(XmlIpvDocument doc, XmlSite site) {
+            List<XmlDevice> devices = site.SelectNodes(XmlGlobals.NODE_DEVICE).Cast<XmlDevice>().ToList();
+            if (devices.Count < 2) {
+                return false;
+            }
+            JSONDevice newDevice = devices.Last().toJSONElement();
+            List<JSONChannel> avatarChannels = doc.SelectNodes("//" + XmlGlobals.NODE_CHANNEL + "[@" + XmlGlobals.ATTR_CHAN_IS_AVATAR + "='1']")
+                .Cast<XmlChannel>().Select(xmlChannel => xmlChannel.toJSONElement()).ToList();
+            bool moved = false;
+            foreach (JSONDevice oldDevice in devices.Take(devices.Count - 1).Select(xmlDevice => xmlDevice.toJSONElement())) {
+                if (oldDevice.device_uid == newDevice.device_uid) {
+                    continue;
+                }
+                LicenseManager.Instance().loadLicenseInfoFromDevice(oldDevice, null, 0, 0);
+                List<JSONLicenseInfo> licenses = LicenseManager.Instance().getAssignedLicenseBasicInfo(avatarChannels, oldDevice);
+                if (licenses.Count == 0 || !BelbedexCloudLicense.DoUnAssignLicense(licenses).GetAwaiter().GetResult().isSuccess()) {
+                    continue;
+                }
+                licenses.ForEach(license => license.device_uid = newDevice.device_uid);
+                BelbedexCloudLicense.DoAssignLicense(licenses).GetAwaiter().GetResult();
+                moved = true;
+            }
+            return moved;
+        }
+
         private void refreshTreeviewAvatarStatus() {
             TreeNode rootNode = findRootNode(treeViewSites);
             // The descendants are copied to a list before the loop so icon changes cannot disturb

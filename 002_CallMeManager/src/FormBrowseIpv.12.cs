@@ -543,5 +543,69 @@ namespace CallMeManager
                 this.manageUnrecoverableHttpError(exc);
             }
         }
+
+        /// <summary>
+        /// Reloads the window's site from the cloud and selects again the node that was selected.
+        /// The reload runs in a modal wait window, so it is over when this returns.
+        /// </summary>
+        private Task loadDataAsync()
+        {
+            string pathToRestore = this.treeViewSites.SelectedNode?.FullPath;
+            // A window opened to create a site reloads the site created in it.
+            if (mSiteInfo.SiteId == "0" && this.treeViewSites.Nodes.Count > 0)
+            {
+                foreach (TreeNode siteNode in this.treeViewSites.Nodes[0].Nodes)
+                {
+                    string siteId = siteNode.Tag is JSONSite ? ((JSONSite)siteNode.Tag).site_id : (siteNode.Tag as XmlElement)?.GetAttribute(XmlGlobals.ATTR_SITE_ID);
+                    if (!string.IsNullOrEmpty(siteId))
+                    {
+                        mSiteInfo.SiteId = siteId;
+                    }
+                }
+            }
+
+            this.treeViewSites.Nodes.Clear();
+            mMasterDocument = new XmlIpvDocument();
+            loadData(int.Parse(mSiteInfo.SiteId));
+
+            if (pathToRestore != null && this.treeViewSites.Nodes.Count > 0)
+            {
+                TreeNode node = findPath(this.treeViewSites.Nodes[0], pathToRestore);
+                if (node != null)
+                {
+                    this.treeViewSites.SelectedNode = node;
+                    showTabForSelectedNode();
+                }
+            }
+            return Task.CompletedTask;
+        }
+
+        private System.Windows.Forms.Timer autoRefreshTimer;
+
+        /// <summary>
+        /// From the first call on, the site is reloaded every AUTO_REFRESH_TIME, except while
+        /// something is added or edited, a warning or another window of the program is open, or
+        /// the window is busy.
+        /// </summary>
+        private void startAutoRefresh()
+        {
+            if (autoRefreshOn)
+            {
+                return;
+            }
+            autoRefreshOn = true;
+            autoRefreshTimer = new System.Windows.Forms.Timer(this.components) { Interval = AUTO_REFRESH_TIME };
+            autoRefreshTimer.Tick += (sender, e) =>
+            {
+                bool aptEdited = prevTabPage == tabPageApt && selectedChannel != null && hasAptDataChanged(selectedChannel);
+                bool otherWindow = Form.ActiveForm != null && Form.ActiveForm != this;
+                if (mIsAddingNewNode || mIsEditingDevice || showingWarning || aptEdited || otherWindow || !this.Enabled || WaitWindow.Instance != null)
+                {
+                    return;
+                }
+                reloadButton_Click(null, null);
+            };
+            autoRefreshTimer.Start();
+        }
     }
 }

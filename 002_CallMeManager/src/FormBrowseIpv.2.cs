@@ -397,6 +397,214 @@ namespace CallMeManager
         }
 
         /// <summary>
+        /// Fills and shows the site tab of an XML site, existing or being added. A 2Voice extended
+        /// site is shown by show2VoiceExtSiteTab; an Ipercom site gets its transfer status read
+        /// in the background, and the add button opens its residents.
+        /// </summary>
+        private void showIpvSiteTab(XmlIpvElement node)
+        {
+            if (!XmlGlobals.VALUE_IPERCOM.Equals(node.System))
+            {
+                show2VoiceExtSiteTab(node, 0);
+                return;
+            }
+
+            prevTabPage = tabPageIpvSite;
+            prevSelectedNode = treeViewSites.SelectedNode;
+
+            tabIpvSite_textBoxID.Text = node.GetAttribute(XmlGlobals.ATTR_SITE_ID);
+            tabIpvSite_textBoxSiteName.Text = node.ElementName;
+            tabIpvSite_textBoxSiteDescr.Text = node.GetAttribute(XmlGlobals.ATTR_DESCRIPTION);
+            tabIpvSite_textBoxSiteName.Enabled = !(node as XmlSite).isKXMLSyncEnabled();
+            tabIpvSite_labelTypeLabel.Text = T.getText("STR_TYPE");
+            tabIpvSite_labelType.Text = T.getText("STR_NEW_SITE_IPERCOM");
+            tabIpvSite_importButton.Visible = debugTool.Visible = !mIsAddingNewNode;
+            labelSiteTransferStatus.Visible = tabIpvSite_transferButton.Visible =
+            tabIpvSite_cancelSiteTransfer.Visible = tabIpvSite_groupBoxInstallerAuthorization.Visible = false;
+            tabControl.TabPages.Clear();
+            if (mIsAddingNewNode)
+            {
+                tabPageIpvSite.Text = T.getText("STR_NEW_SITE");
+                textBoxPath.Text += " > " + T.getText("STR_NEW_SITE");
+            }
+            else
+            {
+                textBoxPath.Text = this.treeViewSites.SelectedNode.FullPath.Replace("\\", " > ");
+                tabPageIpvSite.Text = node.ElementName;
+            }
+
+            var selectedTreeNode = this.treeViewSites.SelectedNode;
+            if (node.isRemoved())
+            {
+                selectedTreeNode.ImageIndex = selectedTreeNode.SelectedImageIndex = 50;
+            }
+            else if (node.hasProblematicAvatarApartments() != 0)
+            {
+                selectedTreeNode.ImageIndex = selectedTreeNode.SelectedImageIndex = 28;
+            }
+            else if (node.hasSemiProblematicAvatarApartments())
+            {
+                selectedTreeNode.ImageIndex = selectedTreeNode.SelectedImageIndex = 38;
+            }
+            else
+            {
+                selectedTreeNode.ImageIndex = 1;
+                selectedTreeNode.SelectedImageIndex = 7;
+            }
+
+            tabControl.TabPages.Add(tabPageIpvSite);
+            tabControl.SelectTab(tabPageIpvSite);
+            tabIpvSite_Buttons.Visible = mIsAddingNewNode;
+            tabIpvSite_buttonUpdate.Visible = !mIsAddingNewNode;
+            tabIpvSite_textBoxID.Enabled = false;
+            tabIpvSite_textBoxID.Visible = !mIsAddingNewNode;
+            tabPageIpvSite_labelSiteId.Visible = !mIsAddingNewNode;
+            applyGuiChangesForEditMode();
+            tabIpvSite_textBoxSiteName_TextChanged(null, null);
+
+            if (!mIsAddingNewNode)
+            {
+                // The cloud share is pointed at this site before its transfer status is read.
+                var jsonSite = (JSONSite)node.toJSONElement();
+                Task.Run(() => BelbedexCloudShare.getInstance().SetQuanoRenComUID(jsonSite.ipercom_uid, jsonSite.name, null).GetAwaiter().GetResult())
+                    .ContinueWith(result => checkSiteTransferStatus());
+            }
+
+            addNewButton.Visible = addNewButton.Enabled = isRemoteResidentsEditingEnabled();
+            deleteButton.Visible = deleteButton.Enabled = !mIsAddingNewNode;
+            printButton.Visible = printButton.Enabled = !node.isRemoved() && node.hasChannels();
+            btnLicenses.Visible = btnLicenses.Enabled = node.hasAvatarApartments() && App.isAvatarEnabled();
+            rearrangeTreeviewButtons();
+        }
+
+        /// <summary>
+        /// Fills and shows the stair tab of an Ipercom stair with the devices below it.
+        /// </summary>
+        private void showIpvStairTab(XmlIpvElement node, int tabToFocusOn)
+        {
+            prevTabPage = tabPageIpvStair;
+            prevSelectedNode = treeViewSites.SelectedNode;
+
+            tabIpvStair_textBoxName.Text = node.ElementName;
+            tabIpvStair_textBoxDescription.Text = node.GetAttribute(XmlGlobals.ATTR_DESCRIPTION);
+            tabIpvStair_textBoxID.Text = node.GetAttribute(XmlGlobals.ATTR_CODE);
+            tabIpvStair_labelDescription.Text = T.getText("STR_DESCRIPTION");
+            tabControl.TabPages.Clear();
+            this.textBoxPath.Text = this.treeViewSites.SelectedNode.FullPath.Replace("\\", " > ");
+            tabPageIpvStair.Text = node.ElementName;
+            tabControl.TabPages.Add(tabPageIpvStair);
+
+            var selectedTreeNode = this.treeViewSites.SelectedNode;
+            if (node.isRemoved())
+            {
+                selectedTreeNode.ImageIndex = selectedTreeNode.SelectedImageIndex = 50;
+            }
+            else if (node.hasProblematicAvatarApartments() != 0)
+            {
+                selectedTreeNode.ImageIndex = selectedTreeNode.SelectedImageIndex = 32;
+            }
+            else if (node.hasSemiProblematicAvatarApartments())
+            {
+                selectedTreeNode.ImageIndex = selectedTreeNode.SelectedImageIndex = 42;
+            }
+            else
+            {
+                selectedTreeNode.ImageIndex = 3;
+                selectedTreeNode.SelectedImageIndex = 9;
+            }
+
+            var devicesList = new List<JSONDevice>();
+            foreach (XmlIpvElement devicesNode in node.SelectNodes(XmlGlobals.NODE_DEVICE))
+            {
+                devicesList.Add(devicesNode.toJSONElement() as JSONDevice);
+            }
+            if (0 < devicesList.Count)
+            {
+                showDevicesTab(devicesList);
+            }
+            tabControl.SelectTab(tabToFocusOn == 1 && 0 < devicesList.Count ? tabPageDevices : tabPageIpvStair);
+
+            showIpvNodeButtons(node);
+        }
+
+        /// <summary>
+        /// Fills and shows the block tab of an Ipercom block.
+        /// </summary>
+        private void showIpvBlockTab(XmlIpvElement node)
+        {
+            tabPageBlock_textBoxName.Text = node.ElementName;
+            tabPageBlock_textBoxDescr.Text = node.GetAttribute(XmlGlobals.ATTR_DESCRIPTION);
+            tabPageBlock_textBoxID.Text = node.GetAttribute(XmlGlobals.ATTR_CODE);
+            showIpvNodeTab(tabPageIpvBlock, node);
+
+            var selectedTreeNode = this.treeViewSites.SelectedNode;
+            if (node.isRemoved())
+            {
+                selectedTreeNode.ImageIndex = selectedTreeNode.SelectedImageIndex = 50;
+            }
+            else if (node.hasProblematicAvatarApartments() != 0)
+            {
+                selectedTreeNode.ImageIndex = selectedTreeNode.SelectedImageIndex = 30;
+            }
+            else if (node.hasSemiProblematicAvatarApartments())
+            {
+                selectedTreeNode.ImageIndex = selectedTreeNode.SelectedImageIndex = 40;
+            }
+            else
+            {
+                selectedTreeNode.ImageIndex = 2;
+                selectedTreeNode.SelectedImageIndex = 8;
+            }
+        }
+
+        /// <summary>
+        /// Fills and shows the floor tab of an Ipercom floor.
+        /// </summary>
+        private void showIpvFloorTab(XmlIpvElement node)
+        {
+            tabPageFloor_textBoxName.Text = node.ElementName;
+            textBox3.Text = node.GetAttribute(XmlGlobals.ATTR_DESCRIPTION);
+            showIpvNodeTab(tabPageFloor, node);
+        }
+
+        /// <summary>
+        /// Fills and shows the apartment tab of an apartment element (the tree builders show the
+        /// channels of an apartment in its place).
+        /// </summary>
+        private void showIpvAptTab(XmlIpvElement node)
+        {
+            tabPageApartment_textBoxName.Text = node.ElementName;
+            textBox2.Text = node.GetAttribute(XmlGlobals.ATTR_DESCRIPTION);
+            showIpvNodeTab(tabPageIpvApt, node);
+        }
+
+        /// <summary>
+        /// Shows page alone for the selected node, as the block, floor and apartment tabs do.
+        /// </summary>
+        private void showIpvNodeTab(TabPage page, XmlIpvElement node)
+        {
+            prevTabPage = page;
+            prevSelectedNode = treeViewSites.SelectedNode;
+            this.textBoxPath.Text = this.treeViewSites.SelectedNode.FullPath.Replace("\\", " > ");
+            page.Text = node.ElementName;
+            showTab(page);
+            showIpvNodeButtons(node);
+        }
+
+        /// <summary>
+        /// Below the site only printing and the licences of the apartments underneath are offered.
+        /// </summary>
+        private void showIpvNodeButtons(XmlIpvElement node)
+        {
+            addNewButton.Visible = addNewButton.Enabled = false;
+            deleteButton.Visible = deleteButton.Enabled = false;
+            printButton.Visible = printButton.Enabled = !node.isRemoved() && node.hasChannels();
+            btnLicenses.Visible = btnLicenses.Enabled = node.hasAvatarApartments() && App.isAvatarEnabled();
+            rearrangeTreeviewButtons();
+            applyGuiChangesForEditMode();
+        }
+
+        /// <summary>
         /// Replaces the selected site with the site read from a .kxml or .xml file. The master
         /// document and the tree change only after the cloud accepts the upload.
         /// </summary>

@@ -305,6 +305,52 @@ namespace CallMeManager
             e.Result = response;
         }
 
+        /// <summary>
+        /// The Ipercom twin of addTwoVoiceInstallerSiteToCloudWorker. Arguments: the wait window,
+        /// then either the site replacing the one of the same UID or the site filling one that had
+        /// none. The site takes its UID in the cloud, the intercom is registered and given the
+        /// channels, and the configuration is stored as the site's KXML and blob. The master
+        /// document and the tree are left to the caller.
+        /// </summary>
+        protected void addIpvSiteToCloudWorker(object sender, WaitWindowEventArgs e)
+        {
+            List<object> args = e.Arguments as List<object>;
+            WaitWindow w = (WaitWindow)args[0];
+            XmlSite site = (XmlSite)args[1] ?? (XmlSite)args[2];
+            JSONSite jSite = (JSONSite)site.toJSONElement();
+
+            JSONServerResponse response = string.IsNullOrEmpty(jSite.site_id)
+                ? BelbedexCloudApis.AddSite(jSite).GetAwaiter().GetResult()
+                : BelbedexCloudApis.ModiFySite(jSite).GetAwaiter().GetResult();
+            if (response.isSuccess())
+            {
+                site.fromJSONElement(jSite);
+                w?.setProgress(20);
+
+                // The site's first device stands for the intercom; a site without one gets a new one.
+                XmlDevice xmlDevice = (XmlDevice)site.SelectSingleNode(XmlGlobals.NODE_DEVICE);
+                if (xmlDevice == null)
+                {
+                    xmlDevice = XmlDevice.createNew((XmlIpvDocument)site.OwnerDocument);
+                    site.AppendChild(xmlDevice);
+                }
+                response = FendaTia.BelbedexIpvHttp.BelbedexCloudIpvDevice.addDevice2UC(site, xmlDevice, true).GetAwaiter().GetResult();
+                if (response.isSuccess())
+                {
+                    response = FendaTia.BelbedexIpvHttp.BelbedexCloudIpvDevice.addChannelsToDevice(site, xmlDevice, w, 40).GetAwaiter().GetResult();
+                }
+                if (response.isSuccess())
+                {
+                    XmlIpvDocument kxmlDocument = new XmlIpvDocument();
+                    kxmlDocument.DocumentElement.AppendChild(kxmlDocument.ImportNode(site, true));
+                    BelbedexCloudShare.getInstance().SetSiteKXMLData(USharpShared.SharedUtils.StringCipher.ForkEncrypt(kxmlDocument.OuterXml, KEF_SEED), site.GetAttribute(XmlGlobals.ATTR_IPERCOM_UID), true).GetAwaiter().GetResult();
+                    saveXmlDocumentWorker(sender, w, site, response);
+                }
+            }
+
+            e.Result = response;
+        }
+
         protected JSONServerResponse import2VITXmlSite(XmlSite newSite, bool overWriteAdministratorData, bool reportErrors)
         {
             JSONServerResponse response = new JSONServerResponse(HttpStatusCode.OK);

@@ -165,6 +165,30 @@ namespace CallMeManager
             response.setResultCode((HttpStatusCode.OK == rv) ? EResultCodes.SUCCESS : EResultCodes.SERVER_ERROR);
         }
 
+        /// <summary>
+        /// The Ipercom twin of saveTwoVoiceExtendedXmlDocumentWorker: the site without its channels
+        /// is stored as the IPV blob of its site id (the one DeleteIpvSiteWorker removes); the
+        /// outcome is written into response.
+        /// </summary>
+        protected void saveXmlDocumentWorker(object sender, BelbedexCustomControlsLib.WaitWindow ww, XmlSite site, JSONServerResponse response)
+        {
+            XmlIpvDocument xmlDocument = new XmlIpvDocument();
+            XmlNode siteNode = xmlDocument.ImportNode(site, true);
+            siteNode.SelectNodes("descendant::" + XmlGlobals.NODE_CHANNEL).Cast<XmlNode>().ToList().ForEach(n => n.ParentNode.RemoveChild(n));
+            xmlDocument.DocumentElement.AppendChild(siteNode);
+
+            MemoryStream str = new MemoryStream(32768);
+            xmlDocument.Save(str);
+            str.Seek(0, System.IO.SeekOrigin.Begin);
+
+            HttpStatusCode rv = BelbedexCloudBlob.sendBlobAsync(BelbedexCloudBlob.getIPVBlobKeyFor(site.GetAttribute(XmlGlobals.ATTR_SITE_ID)), str).GetAwaiter().GetResult();
+            if (response != null)
+            {
+                response.setHttpStatusCode(rv);
+                response.setResultCode((HttpStatusCode.OK == rv) ? EResultCodes.SUCCESS : EResultCodes.SERVER_ERROR);
+            }
+        }
+
         private void Delete2VoiceExtSiteWorker(object sender, BelbedexCustomControlsLib.WaitWindowEventArgs e)
         {
             JSONServerResponse serverResponse = new JSONServerResponse();

@@ -152,6 +152,30 @@ namespace CallMeManager
             FFMessageBox.Show(this, T.getText(errResource), T.getText("STR_ERROR"), MessageBoxButtons.OK, MessageBoxIcon.Error);
 		}
 
+		/// <summary>
+		/// Reports a reload that failed with an exception. While the message is open the auto
+		/// refresh waits.
+		/// </summary>
+		private void showServerResponseHttpErrorMessage(Exception ex)
+		{
+			showingWarning = true;
+			FFMessageBox.Show(this, T.getText(ErrorHandler.isConnectionError(ex) ? "STR_NO_INTERNET_TEXT" : "STR_ERROR_API_CLOUD"), T.getText("STR_ERROR"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+			showingWarning = false;
+		}
+
+		/// <summary>
+		/// Leaves page as the only tab; null leaves none, so nothing stale stays editable.
+		/// </summary>
+		private void showTab(TabPage page)
+		{
+			tabControl.TabPages.Clear();
+			if (page != null)
+			{
+				tabControl.TabPages.Add(page);
+				tabControl.SelectTab(page);
+			}
+		}
+
 		private async void reloadButton_Click(object sender, EventArgs e)
         {
             try

@@ -647,5 +647,20 @@ namespace CallMeManager
             // saveUserStatusWorker.
             selectedUser.ToBeOwner = cbSender.Checked;
         }
+
+        /// <summary>
+        /// Marks the user of the row for removal and shows the grid without it; the cloud is
+        /// changed on Save (saveUserStatusWorker).
+        /// </summary>
+        private void buttonDeleteUser_Click(object sender, EventArgs e)
+        {
+            var users = this.selectedChannel.users != null ? this.selectedChannel.users.Where(u => !u.TobeDeleted).ToList() : new List<JSONUser>();
+            int selectedIndex = (int)((Button)sender).Tag;
+            if (selectedIndex < users.Count)
+            {
+                users[selectedIndex].TobeDeleted = true;
+                this.setupUsersGrid(this.selectedChannel);
+            }
+        }
     }
 }
