@@ -377,7 +377,7 @@ namespace CallMeManager
 			XmlSite xmlSite = (XmlSite)((List<object>)e.Arguments)[0];
 			JSONSite site = (JSONSite)xmlSite.toJSONElement();
 			// Backend can only handle one nested object ("device" in this case)
-			JSONDevice jsonDevice = (JSONDevice)((XmlDevice)(xmlSite.SelectSingleNode(XmlGlobals.NODE_DEVICE))?.toJSONElement());
+			JSONDevice jsonDevice = ((XmlDevice)xmlSite.SelectSingleNode(XmlGlobals.NODE_DEVICE))?.toJSONElement();
 
 			if (HttpStatusCode.OK == resp.getResponseCode())
 			{

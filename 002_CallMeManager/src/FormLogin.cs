@@ -42,6 +42,9 @@ namespace CallMeManager
             TableLayoutPanel layout = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, RowCount = 3, Padding = new Padding(12) };
             layout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 35F));
             layout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 65F));
+            layout.RowStyles.Add(new RowStyle(SizeType.Absolute, 40F));
+            layout.RowStyles.Add(new RowStyle(SizeType.Absolute, 40F));
+            layout.RowStyles.Add(new RowStyle(SizeType.Absolute, 48F));
             layout.Controls.Add(new StyledLabel1 { Text = T.getText("STR_USER_NAME"), Anchor = AnchorStyles.Left, AutoSize = true }, 0, 0);
             layout.Controls.Add(textBoxUserName, 1, 0);
             layout.Controls.Add(new StyledLabel1 { Text = T.getText("STR_PASSWORD"), Anchor = AnchorStyles.Left, AutoSize = true }, 0, 1);
@@ -52,7 +55,7 @@ namespace CallMeManager
 
             Text = "CallMeManager - " + T.getText("STR_USER_LOGIN");
             Font = new Font("Dosis", 11F);
-            ClientSize = new Size(460, 170);
+            ClientSize = new Size(460, 152);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             StartPosition = FormStartPosition.CenterScreen;
