@@ -37,12 +37,12 @@ namespace PdfQrGenerator
             private const int normalFontSize = 12;
             private const int captionFontSize = 8;
 
-            private XFont fontHeader = new XFont("Bariol Regular", headerFontSize, XFontStyle.Bold);
-            private XFont fontNormal = new XFont("Bariol Regular", normalFontSize, XFontStyle.Regular);
-            private XFont fontCaption = new XFont("Bariol Regular", captionFontSize, XFontStyle.Italic);
+            private XFont fontHeader = new XFont("Bariol Regular", headerFontSize, XFontStyleEx.Bold);
+            private XFont fontNormal = new XFont("Bariol Regular", normalFontSize, XFontStyleEx.Regular);
+            private XFont fontCaption = new XFont("Bariol Regular", captionFontSize, XFontStyleEx.Italic);
 
-            private XFont forcedFontHeader = new XFont("Arial Unicode MS", headerFontSize, XFontStyle.Bold);
-            private XFont forcedfontNormal = new XFont("Arial Unicode MS", normalFontSize, XFontStyle.Regular);
+            private XFont forcedFontHeader = new XFont("Arial Unicode MS", headerFontSize, XFontStyleEx.Bold);
+            private XFont forcedfontNormal = new XFont("Arial Unicode MS", normalFontSize, XFontStyleEx.Regular);
 
             public LayoutHelper(PdfDocument document, XUnit topPosition, XUnit bottomMargin, bool usesCalibriFont)
             {
@@ -56,9 +56,9 @@ namespace PdfQrGenerator
 
                 if (usesCalibriFont)
                 {
-                    fontHeader = new XFont("Calibri", headerFontSize, XFontStyle.Bold);
-                    fontNormal = new XFont("Calibri", normalFontSize, XFontStyle.Regular);
-                    fontCaption = new XFont("Calibri", captionFontSize, XFontStyle.Italic);
+                    fontHeader = new XFont("Calibri", headerFontSize, XFontStyleEx.Bold);
+                    fontNormal = new XFont("Calibri", normalFontSize, XFontStyleEx.Regular);
+                    fontCaption = new XFont("Calibri", captionFontSize, XFontStyleEx.Italic);
                 }
             }
 
@@ -167,7 +167,6 @@ namespace PdfQrGenerator
                         break;
                 }
                 
-                Gfx.DrawImage(image, xpos, y, width, height);
                 Gfx.DrawImage(image, xpos, y, width, height);
                 // An empty caption skips the caption; a null caption throws here.
                 if (caption.Length > 0)
@@ -389,19 +388,32 @@ namespace PdfQrGenerator
             // Registers code-page encodings so QRCoder can use ones that .NET does not provide by
             // default.
             Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+            // The letter fonts come from LetterFontResolver; it must be set before the first XFont.
+            if (GlobalFontSettings.FontResolver == null)
+            {
+                GlobalFontSettings.FontResolver = new LetterFontResolver();
+            }
             qrGenerator = new QRCodeGenerator();
         }
 
         /// <summary>
-        /// The path is quoted so that paths with spaces reach explorer as one argument.
+        /// Opens the file with explorer on Windows and xdg-open elsewhere. The path is quoted so
+        /// that paths with spaces reach the opener as one argument. Opening is best effort: the
+        /// PDF is already saved, so a missing viewer must not turn the result into a failure.
         /// </summary>
         private void OpenWithDefaultProgram(string path)
         {
-            using (Process fileopener = new Process())
+            try
             {
-                fileopener.StartInfo.FileName = "explorer";
-                fileopener.StartInfo.Arguments = "\"" + path + "\"";
-                fileopener.Start();
+                using (Process fileopener = new Process())
+                {
+                    fileopener.StartInfo.FileName = Environment.OSVersion.Platform == PlatformID.Unix ? "xdg-open" : "explorer";
+                    fileopener.StartInfo.Arguments = "\"" + path + "\"";
+                    fileopener.Start();
+                }
+            }
+            catch (Exception)
+            {
             }
         }
 
