@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -33,6 +34,17 @@ namespace FendaTia.BelbedexHttp
 
     public static class BelbedexCloudGpdr
     {
+        /// <summary>
+        /// The privacy statements of the origin (stm_id, title, text, language, Mandatory "1"/"0")
+        /// with the user's answer in is_applyed ("1" accepted, "-1" refused, "0" none yet); null
+        /// when the call failed.
+        /// </summary>
+        public static async Task<List<Dictionary<string, string>>> GetGpdrStatus(string origin)
+        {
+            JSONServerResponse response = await BelbedexHttpClient.call(HttpMethod.Post, "multiapi/private/get_gdpr_status/", new { origin }).ConfigureAwait(false);
+            return response.isSuccess() ? response.getDataAs<List<Dictionary<string, string>>>() : null;
+        }
+
         public static Task<JSONHttpResponse> UpdateGpdrStatus(JSONGPDR_Update update)
         {
             return BelbedexHttpClient.callHttp(HttpMethod.Post, "multiapi/private/update_gdpr_status/", update);
