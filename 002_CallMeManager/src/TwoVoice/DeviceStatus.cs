@@ -11,6 +11,8 @@ namespace CallMeManager.TwoVoice
         DeviceOnlineAndNotAligned,
         DeviceOnline,
         DeviceBusy,
-        StatusUnknown
+        StatusUnknown,
+        // No answer to the descriptor request, and the model cannot be configured remotely.
+        DeviceOutdated
     }
 }

@@ -46,7 +46,9 @@ namespace CallMeManager.TwoVoice
         }
         private TwoVoiceRemoteConfigurationManager()
         {
+            SessionIdHelper.SetAppID("CallMeManager");
             mSessionID = SessionIdHelper.GenerateSessionId(12);
+            MqttManager.getInstance().RegisterMessageHandler(ConfigMessagesHandler);
         }
         public async Task<DeviceStatus> GetDeviceStatus(XmlDevice device)
         {
@@ -168,9 +170,7 @@ namespace CallMeManager.TwoVoice
             var message = BuildCloseSessionMessage(messageId);
             await MqttManager.getInstance().PublishAsync(topic, message, this.mSessionID);
 
-            // CloseSession reuses the 15 s descriptor timeout. close_session_res is not in the
-            // handler's accepted types, so as the handler stands this wait can only end by
-            // timeout.
+            // CloseSession reuses the 15 s descriptor timeout.
             var timeoutDuration = _requestDescriptorTimeoutDuration;
             var timeoutTask = Task.Delay(timeoutDuration);
 
@@ -279,6 +279,7 @@ namespace CallMeManager.TwoVoice
                 {
                     if (cfgMessage.MessageType == "get_config_res" ||
                         cfgMessage.MessageType == "set_config_res" ||
+                        cfgMessage.MessageType == ConfigMessage.MESSAGE_TYPE_CLOSE_SESSION_RES ||
                         cfgMessage.MessageType == "get_firmware_ver_res" ||
                         cfgMessage.MessageType == "start_firmware_upgrade_res" ||
                         cfgMessage.MessageType == "firmware_upgrade_status_res" ||
