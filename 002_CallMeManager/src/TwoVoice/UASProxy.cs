@@ -48,7 +48,8 @@ namespace CallMeManager.TwoVoice
                     string model = _model.Replace("/", "-");
                     // Region setting defaults to 0 when it is absent.
                     int region = SharedGlobal.SettingsManager.GetAppSetting<int>("cloudRegion", 0);
-                    string url = string.Format("https://updates.example/FIRMWARE/{0}/getManifest.php?level={1}&pver=2&region={2}", model, realm, region);
+                    string server = SharedGlobal.SettingsManager.GetAppSetting<string>("firmwareManifestServer", "https://updates.example/FIRMWARE");
+                    string url = string.Format("{3}/{0}/getManifest.php?level={1}&pver=2&region={2}", model, realm, region, server);
                     try
                     {
                         HttpResponseMessage httpResponseMessage = await client.GetAsync(url);
