@@ -583,6 +583,7 @@ namespace CallMeManager.TwoVoice
                         rec.line4,
                         rec.doorOpener1,
                         rec.doorOpener2)];
+                    UpdateLineEditorsAvailability(row, rec);
                 }
                 row.Tag = rec;
             }
