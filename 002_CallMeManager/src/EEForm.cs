@@ -42,7 +42,7 @@ namespace CallMeManager
                 }
                 else
                 {
-                    return (char)rand.Next(0xE38181, 0xE383B6);
+                    return (char)rand.Next(0x3041, 0x30F7);
                 }
             }
         }
