@@ -30,11 +30,18 @@ namespace CallMeManager.TwoVoice
             {
                 Dock = DockStyle.Fill,
                 ColumnCount = 2,
+                RowCount = tbCodes.Length + 3,
                 AutoScroll = true,
                 Padding = new Padding(50, 0, 50, 0)
             };
             layout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50));
             layout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50));
+            // Title, module and code rows size to their content; the last, empty row takes the rest.
+            for (int i = 0; i < layout.RowCount - 1; i++)
+            {
+                layout.RowStyles.Add(new RowStyle(SizeType.AutoSize));
+            }
+            layout.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
 
             Label lblTitle = new Label
             {
