@@ -19,10 +19,7 @@ using TwoVoiceDevice;
 using USharpShared;
 using Xunit;
 
-// The Windows Forms tests share one display, and the configuration manager is one per process: one test at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-namespace TwoVoice.Tests
+namespace CallMeManager.Tests
 {
     // 2Voice remote editing against mosquitto on 127.0.0.1:1883 (the test command starts it) and, in-process, the
     // 1168/15 gateway stand-in serving a cards panel and a mixed panel; a third gateway never answers.
