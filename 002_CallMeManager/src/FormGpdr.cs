@@ -64,7 +64,7 @@ namespace CallMeManager
             {
                 bool mandatory = valueOf(stm, "Mandatory") == "1";
                 GroupBox box = new GroupBox { Text = valueOf(stm, "title") + (mandatory ? " (" + T.getText("STR_MANDATORY") + ")" : ""), Size = new Size(600, 170) };
-                TextBox text = new TextBox { Text = valueOf(stm, "text"), Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Location = new Point(10, 24), Size = new Size(580, 100) };
+                TextBox text = new TextBox { Text = valueOf(stm, "text"), Multiline = true, ReadOnly = true, TabStop = false, ScrollBars = ScrollBars.Vertical, Location = new Point(10, 24), Size = new Size(580, 100) };
                 RadioButton accept = new RadioButton { Text = T.getText("STR_GDPR_ACCEPT"), Location = new Point(10, 132), AutoSize = true, Checked = valueOf(stm, "is_applyed") == "1" };
                 RadioButton refuse = new RadioButton { Text = T.getText("STR_GDPR_REFUSE"), Location = new Point(300, 132), AutoSize = true, Checked = valueOf(stm, "is_applyed") == "-1" };
                 accept.CheckedChanged += (sender, e) => updateOkButton();

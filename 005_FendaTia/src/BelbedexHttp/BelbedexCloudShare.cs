@@ -15,7 +15,7 @@ namespace FendaTia.BelbedexHttp
     /// who installs it, and the site documents kept by the cloud (the encrypted KXML and the
     /// customization XML). The status getters answer from what the last load read.
     /// </summary>
-    public class BelbedexCloudShare
+    public partial class BelbedexCloudShare
     {
         public enum eSiteType
         {
