@@ -126,6 +126,7 @@ namespace CallMeManager {
                             MessageBoxButtons.OK, MessageBoxIcon.Error);
                         break;
                 }
+                OnResidentsEditingComplete(preCheckResultValue);
                 return false;
             }
 
@@ -210,7 +211,7 @@ namespace CallMeManager {
 
             // start in background and wait for the results
             QuanoRenComComponentManager componentManager = new QuanoRenComComponentManager(
-                    "https://uapk.vendor.example/QuanoRenCom/components",
+                    SharedGlobal.SettingsManager.GetAppSetting<string>("componentServerAddress", "https://uapk.vendor.example/QuanoRenCom/components"),
                     probingPath);
             try {
                 // we are at 20%
@@ -293,6 +294,8 @@ namespace CallMeManager {
                 Logger.log("Launching configurator failed!");
                 dispose();
                 rv = false;
+            } else {
+                rv = true;
             }
 
             return rv;
@@ -369,11 +372,12 @@ namespace CallMeManager {
                 // get default interface
                 best = GetDefaultInternetInterface();
                 // set parameters
-                mRMC.setRemoteConnectionParams(systemId, adminPwd, installerPwd, UPTK_PROXY, best);
+                mRMC.setRemoteConnectionParams(systemId, adminPwd, installerPwd, SharedGlobal.SettingsManager.GetAppSetting<string>("uptkProxyHost", UPTK_PROXY), best);
             } catch (Exception ex) {
                 dispose();
                 e.Result = (int)ERR_NO_ACTIVE_NETWORK_INTERFACE;
                 WaitWindow.Instance.setProgress(100);
+                OnResidentsEditingComplete((int)e.Result);
                 return;
             }
 
@@ -492,6 +496,7 @@ namespace CallMeManager {
 
             // get parameters
             string configurationFilePath = (string)e.Arguments[0];
+            e.Result = false;
 
             // The flag is reset before applying, so a completion from an earlier run cannot end
             // this wait. The constructor's DistributionComplete handler sets it.

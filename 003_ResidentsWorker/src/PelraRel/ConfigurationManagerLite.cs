@@ -623,7 +623,7 @@ namespace PelraRel
             // user.email.
             response = BelbedexCloudIpvDevice.addDevice2UC(sites2Import, createdDeviceXML, amISiteOwner(user.email)).GetAwaiter().GetResult();
 
-            string createdDeviceUid = ((XmlNode)createdDeviceXML).Attributes[XmlGlobals.ATTR_DEVICE_UID].Value.ToString();
+            string createdDeviceUid = ((XmlNode)createdDeviceXML).Attributes[XmlGlobals.ATTR_DEVICE_UID]?.Value;
             BelbedexCloudShare.getInstance().GetSiteID();
             if (!response.isSuccess())
             {
@@ -678,7 +678,7 @@ namespace PelraRel
                     string resp_XmlData = textWriter.ToString();
                     // Encryption runs after the passwords and config_blob are in place, so the
                     // whole serialised document is encrypted as one string.
-                    resp_XmlData = SharedUtils.StringCipher.ForkEncrypt(resp_XmlData, "<CIPHER_KEY>");
+                    resp_XmlData = USharpShared.SharedUtils.StringCipher.ForkEncrypt(resp_XmlData, "<CIPHER_KEY>");
 
                     Logger.log("SetSiteKXMLData");
                     Logger.log("System ID from library: " + BelbedexCloudShare.getInstance().getQuanoRenComUID());

@@ -114,7 +114,7 @@ namespace ResidentsWorker
             // A time-out on the system side. It asks whether the system itself can reach the
             // Internet, unlike STR_ERR_TIMED_OUT_CHECK_INTERNET_CONNECTION_OR_FIREWALL, which
             // blames the PC's link.
-            T.addTranslation("en", "STR_ERR_CONNECTION_TIMED_OUT", "Connection to the system timed out.Does the system have internet access?");
+            T.addTranslation("en", "STR_ERR_CONNECTION_TIMED_OUT", "Connection to the system timed out. Does the system have internet access?");
             // The Italian text is phrased as an instruction rather than a question. It still
             // belongs to the same key and the same situation.
             T.addTranslation("it", "STR_ERR_CONNECTION_TIMED_OUT", "Timeout nella connessione con l'impianto. Assicurarsi che l'impianto abbia un accesso a Internet funzionante.");
@@ -175,7 +175,7 @@ namespace ResidentsWorker
 
             // An authentication failure caused by the administrator password.
             T.addTranslation("en", "STR_ERR_CONNECTION_AUTH_ERROR_ADMIN_PWD", "Configuration mismatch: wrong administrator password");
-            T.addTranslation("it", "STR_ERR_CONNECTION_AUTH_ERROR_ADMIN_PWD", "Errore di configurazion: password amministratore errata");
+            T.addTranslation("it", "STR_ERR_CONNECTION_AUTH_ERROR_ADMIN_PWD", "Errore di configurazione: password amministratore errata");
             T.addTranslation("nl", "STR_ERR_CONNECTION_AUTH_ERROR_ADMIN_PWD", "Configuratie komt niet overeen: verkeerd beheerderswachtwoord");
             T.addTranslation("nl-BE", "STR_ERR_CONNECTION_AUTH_ERROR_ADMIN_PWD", "Configuratie komt niet overeen: verkeerd beheerderswachtwoord");
             T.addTranslation("fr", "STR_ERR_CONNECTION_AUTH_ERROR_ADMIN_PWD", "Incompatibilité de configuration : mot de passe administrateur incorrect");
@@ -515,7 +515,7 @@ namespace ResidentsWorker
             T.addTranslation("nl-BE", "STR_CLOUD_SYNC_IN_PROGRESS", "Synchronisatie met Urmet Cloud bezig ...");
             T.addTranslation("fr", "STR_CLOUD_SYNC_IN_PROGRESS", "Synchronisation avec Urmet Cloud en cours ...");
             T.addTranslation("es", "STR_CLOUD_SYNC_IN_PROGRESS", "Sincronización con Urmet Cloud en curso ...");
-            T.addTranslation("de", "STR_CLOUD_SYNC_IN_PROGRESS", "Synchronisation Mit Laufender Urmet Cloud ...");
+            T.addTranslation("de", "STR_CLOUD_SYNC_IN_PROGRESS", "Synchronisation mit der Urmet Cloud läuft ...");
             T.addTranslation("ru", "STR_CLOUD_SYNC_IN_PROGRESS", "Выполняется синхронизация с облаком Urmet ...");
             T.addTranslation("cs", "STR_CLOUD_SYNC_IN_PROGRESS", "Probíhá synchronizace s cloudem Urmet ...");
             T.addTranslation("he", "STR_CLOUD_SYNC_IN_PROGRESS", "סנכרון עם Urmet Cloud בעיצומו ...");

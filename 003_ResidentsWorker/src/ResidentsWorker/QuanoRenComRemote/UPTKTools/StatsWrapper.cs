@@ -398,7 +398,7 @@ namespace ResidentsWorker.QuanoRenComRemote.UPTKTools
                     this.StdIntRegisterToSystemStatusUpdates();
 
                 }
-                else if (newmsg.command == "SystemStatusNotify")
+                else if (newmsg.command == "SystemStatusNotify" && newmsg.response != "ko")
                 {
                     lock (mLock)
                     {
