@@ -171,6 +171,40 @@ public class DialogTests : IDisposable
     }
 
     [Fact]
+    public void AssignLicencesOffersTheOperationsChannels_AndTheCsvHasEveryColumn()
+    {
+        JSONChannel a = new JSONChannel(1, "Rossi", "", "1", "0") { topology = "B1;A1" }, b = new JSONChannel(2, null, "", "1", "0") { topology = "B1;A2" };
+        var device = new JSONDevice { device_uid = "IPC1" };
+        Func<IpvFormAssignLicenses> open = () => Shown(new IpvFormAssignLicenses(device, new List<JSONChannel> { a, b }, new List<JSONChannel>(), new List<JSONChannel> { b }, new List<JSONChannel> { a, b }, "Via Po"));
+        using (var dialog = open())
+        {
+            Assert.Equal(2, Find<ListView>(dialog, "listViewApartments").Items.Count);
+            Assert.False(Find<Button>(dialog, "runButton").Enabled); // the licence pool is empty
+            Find<RadioButton>(dialog, "radioButtonRemove").Checked = true;
+            Find<Button>(dialog, "runButton").PerformClick();
+            Assert.Equal(DialogResult.OK, dialog.DialogResult);
+            Assert.Equal(IpvFormAssignLicenses.OPERATION_REMOVE, dialog.selectedOP);
+            Assert.Equal(new[] { b }, dialog.selectedChannels);
+        }
+        using (var dialog = open())
+        {
+            string csv = Path.Combine(dir, "licences.csv");
+            File.WriteAllText(csv, new string('x', 2000));
+            // Mono's save dialog, then its overwrite question
+            WhenShown(f => f.Text == "Save As", save =>
+            {
+                All(save).OfType<ComboBox>().Single(c => c.Text.StartsWith("Licenses-Via Po-")).Text = csv;
+                WhenShown(f => f.Text == "Save", ask => All(ask).OfType<Button>().First(x => x.Text == "OK").PerformClick());
+                All(save).OfType<Button>().Single(x => x.Text == "Save").PerformClick();
+            });
+            Find<Button>(dialog, "buttonCSV").PerformClick();
+            Assert.Equal(new[] {
+                string.Join(";", new[] { "STR_TOPOLOGIC", "STR_APARTMENT", "STR_LICENSE_ASSIGNED_CSV", "STR_LICENSE_TYPE", "STR_LICENSE_STATUS", "STR_LICENSE_ASSIGNMENT_DATE", "STR_LICENSE_EXPIRY_DATE", "STR_DAYS_TO_EXPIRATION" }.Select(k => T.getText(k))),
+                "B1;A1;Rossi;" + T.getText("STR_NO") + ";---;---;---;---;---", "B1;A2;;" + T.getText("STR_NO") + ";---;---;---;---;---" }, File.ReadAllLines(csv));
+        }
+    }
+
+    [Fact]
     public void LicenseInfoShowsTheApartmentsLicenceOrThatItHasNone()
     {
         var license = new JSONLicense { LIC_STATUS = "ASSIGNED", LIC_TYPE_NAME = "Avatar 1 year", LIC_ASSIGNMENT_DATE = "2024-01-10", LIC_EXPIRATION_DATE = DateTime.Now.AddDays(10).ToString("yyyy-MM-ddTHH:mm:ss") };
@@ -246,6 +280,42 @@ public class DialogTests : IDisposable
             Assert.Equal(DialogResult.OK, dialog.DialogResult);
             Assert.Equal("new-Pw2", dialog.NewPassword);
         }
+    }
+
+    [Fact]
+    public void SiteAndInstallerHandOversGoToTheCloudAndArePulledBack_ARefusalIsShown()
+    {
+        JSONAdministrator user = LogIn();
+        BelbedexCloudShare.Create(user, "IPC-T1", "Via Po 1").GetAwaiter().GetResult();
+        BelbedexCloudShare share = BelbedexCloudShare.getInstance();
+        Func<Form, string, DialogResult> send = (form, email) =>
+        {
+            using (Shown(form))
+            {
+                if (email != null)
+                {
+                    Find<TextBox>(form, "textBoxEmail").Text = "not an e-mail";
+                    Assert.False(Find<Button>(form, "buttonSend").Enabled);
+                    Find<TextBox>(form, "textBoxEmail").Text = email;
+                }
+                Find<Button>(form, "buttonSend").PerformClick();
+                return form.DialogResult;
+            }
+        };
+        Assert.Equal(DialogResult.OK, send(share.ShowTransferForm(), "new.owner@example.com"));
+        Assert.Equal("IN_TRANSFER new.owner@example.com", share.CanSiteBetransferred().status + " " + share.CanSiteBetransferred().proposedOwner);
+        Assert.Equal(DialogResult.OK, send(share.ShowCancelSharingForm(), null));
+        Assert.Equal(BelbedexCloudShare.TransferStatus.eTransferStatus.NO_OWNER, share.CanSiteBetransferred().status);
+        Assert.Equal(DialogResult.OK, send(share.ShowTransferInstallerForm(new List<string> { "CallMeManagerIPV-1" }), "fitter@example.com"));
+        Assert.Equal("IN_TRANSFER fitter@example.com", share.CanInstallerMakeChangesEx("IPC-T1").status + " " + share.CanInstallerMakeChangesEx("IPC-T1").proposedInstaller);
+        Assert.Equal(DialogResult.OK, send(share.ShowCancelInstallerTransferForm(), null));
+        Assert.Equal(BelbedexCloudShare.InstallerTransferStatus.eInstallerTransferStatus.NONE, share.CanInstallerMakeChangesEx("IPC-T1").status);
+
+        share.SetQuanoRenComUID("IPC-NOT-MINE", "Elsewhere", null).GetAwaiter().GetResult();
+        string message = null;
+        WhenShown(f => f.Text == T.getText("STR_ERROR"), box => { message = MessageText(box); box.Close(); });
+        Assert.NotEqual(DialogResult.OK, send(share.ShowTransferForm(), "new.owner@example.com"));
+        Assert.Equal(T.getText("STR_RESULTCODE_UNKNOWNSITE"), message);
     }
 
     [Fact]
