@@ -171,6 +171,30 @@ public class DialogTests : IDisposable
     }
 
     [Fact]
+    public void IpvPrintShowsTheFloorOf2VoiceExtendedAndGivesTheTickedApartments()
+    {
+        var letters = Letters("Rossi", "Bianchi");
+        using (var dialog = Shown(new IpvPrint(letters, FormBrowseIpv.BelbedexSystemType.TWOVOICE_XML)))
+        {
+            var list = Find<ListView>(dialog, "listViewApartments");
+            Assert.Equal(new[] { "1 1 Rossi", "2 2 Bianchi" }, list.Items.Cast<ListViewItem>().Select(i => string.Join(" ", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text))));
+            Find<RadioButton>(dialog, "radioButtonSelectApartments").Checked = true;
+            Assert.False(Find<Button>(dialog, "printButton").Enabled);
+            list.Items[0].Checked = true;
+            Find<CheckBox>(dialog, "checkBoxPrintSingleFile").Checked = false;
+            Find<Button>(dialog, "printButton").PerformClick();
+            Assert.Equal(new[] { letters[0] }, dialog.selectedChannelsInfo);
+            Assert.False(SharedGlobal.SettingsManager.GetAppSetting("printAllLettersInASingleFile", true));
+        }
+        using (var dialog = Shown(new IpvPrint(letters, FormBrowseIpv.BelbedexSystemType.IPERCOM)))
+        {
+            Assert.Equal(2, Find<ListView>(dialog, "listViewApartments").Columns.Count);
+            Find<Button>(dialog, "printButton").PerformClick();
+            Assert.Equal(letters, dialog.selectedChannelsInfo);
+        }
+    }
+
+    [Fact]
     public void AssignLicencesOffersTheOperationsChannels_AndTheCsvHasEveryColumn()
     {
         JSONChannel a = new JSONChannel(1, "Rossi", "", "1", "0") { topology = "B1;A1" }, b = new JSONChannel(2, null, "", "1", "0") { topology = "B1;A2" };
