@@ -391,7 +391,7 @@ namespace CallMeManager
                     var tcs = new TaskCompletionSource<int>();
                     proc.Exited += (s, ev) =>
                     {
-                        try { tcs.TrySetResult(proc.ExitCode); }
+                        try { tcs.TrySetResult((sbyte)proc.ExitCode); }
                         catch (Exception ex) { tcs.TrySetException(ex); }
                     };
 

@@ -150,7 +150,7 @@ public class WorkerTests : IDisposable
         // Synced: the site's KXML in the cloud, encrypted under the worker's key.
         JObject site = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "cloud.json")))["sites"].First(s => (string)s["ipercom_uid"] == "123456789");
         var kxml = new XmlDocument();
-        kxml.LoadXml(StringCipher.ForkDecrypt((string)site["kxml"], "<CIPHER_KEY>"));
+        kxml.LoadXml(StringCipher.ForkDecrypt((string)site["kxml"], "<KXML_CIPHER_SEED>"));
         var s1 = (XmlElement)kxml.SelectSingleNode("//site");
         Assert.Equal("1|4242|admin|inst", s1.GetAttribute("kxml_sync") + "|" + s1.GetAttribute("system_id") + "|" + s1.GetAttribute("admin_password") + "|" + s1.GetAttribute("installer_password"));
         Assert.Equal("ROSSI MARIO:1 BIANCHI:0", string.Join(" ", kxml.SelectNodes("//channel").Cast<XmlElement>().Select(c => c.GetAttribute("name") + ":" + c.GetAttribute("verified"))));

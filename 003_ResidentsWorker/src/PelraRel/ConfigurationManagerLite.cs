@@ -678,7 +678,7 @@ namespace PelraRel
                     string resp_XmlData = textWriter.ToString();
                     // Encryption runs after the passwords and config_blob are in place, so the
                     // whole serialised document is encrypted as one string.
-                    resp_XmlData = USharpShared.SharedUtils.StringCipher.ForkEncrypt(resp_XmlData, "<CIPHER_KEY>");
+                    resp_XmlData = USharpShared.SharedUtils.StringCipher.ForkEncrypt(resp_XmlData, "<KXML_CIPHER_SEED>");
 
                     Logger.log("SetSiteKXMLData");
                     Logger.log("System ID from library: " + BelbedexCloudShare.getInstance().getQuanoRenComUID());
