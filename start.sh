@@ -16,6 +16,7 @@ for app in CallMeManager ResidentsWorker; do
   <setting key="uptkProxyHost" value="127.0.0.1" />
   <setting key="mqttBrokerHost" value="127.0.0.1" />
   <setting key="mqttBrokerPort" value="1883" />
+  <setting key="manualsAddress" value="$PWD/002_CallMeManager/bin/Debug/net48/Manuals/" />
 </settings>
 XML
 done

@@ -541,7 +541,7 @@ namespace CallMeManager
             // The template file is chosen by the application culture, for example
             // "Letter-it-IT.pdf", while the store link uses the separate language argument. A
             // culture with no matching template file has no letter template.
-            string templatePathFile = "Templates\\CallMe5\\Letter-" + SharedGlobal.getApplicationLanguage().cultureInfo.ToString() + ".pdf";
+            string templatePathFile = Path.Combine("Templates", "CallMe5", "Letter-" + SharedGlobal.getApplicationLanguage().cultureInfo.ToString() + ".pdf");
             string googleUrl = "https://play.google.com/store/apps/details?id=YOUR_ANDROID_PACKAGE_ID";
             string appleUrl = "https://apps.apple.com/" + language + "/app/callme/idYOUR_APPLE_APP_ID";
             string fromGoogleUrl = googleUrl;
@@ -653,21 +653,38 @@ namespace CallMeManager
 				// The manual is chosen by the first two letters of the UI language; any language
 				// not listed gets the same manual as Italian.
 				if (USharpShared.SharedGlobal.getApplicationLanguage().cultureInfo.TwoLetterISOLanguageName.ToLower().StartsWith("it")) {
-					Process.Start("https://downloads.example/OTATools/CallMeManager/Manuals/LBT20787.pdf");
+					openManual("LBT20787.pdf");
 				}
 				else if (USharpShared.SharedGlobal.getApplicationLanguage().cultureInfo.TwoLetterISOLanguageName.ToLower().StartsWith("de") ||
 						 USharpShared.SharedGlobal.getApplicationLanguage().cultureInfo.TwoLetterISOLanguageName.ToLower().StartsWith("nl")) {
-					Process.Start("https://downloads.example/OTATools/CallMeManager/Manuals/LBT20862.pdf");
+					openManual("LBT20862.pdf");
 				}
 				else if (USharpShared.SharedGlobal.getApplicationLanguage().cultureInfo.TwoLetterISOLanguageName.ToLower().StartsWith("fr") ||
 						 USharpShared.SharedGlobal.getApplicationLanguage().cultureInfo.TwoLetterISOLanguageName.ToLower().StartsWith("es")) {
-					Process.Start("https://downloads.example/OTATools/CallMeManager/Manuals/LBT20861.pdf");
+					openManual("LBT20861.pdf");
 				}
 				else {
-					Process.Start("https://downloads.example/OTATools/CallMeManager/Manuals/LBT20787.pdf");
+					openManual("LBT20787.pdf");
 				}
 			}
 		}
+
+        /// <summary>
+        /// Opens the manual from the manuals address (a setting, default the download server) with the
+        /// desktop's opener: xdg-open on Linux, where Mono's shell execute finds none. Best effort.
+        /// </summary>
+        private void openManual(string name)
+        {
+            string manual = SharedGlobal.SettingsManager.GetAppSetting<string>("manualsAddress", "https://downloads.example/OTATools/CallMeManager/Manuals/") + name;
+            try
+            {
+                if (Environment.OSVersion.Platform == PlatformID.Unix) Process.Start("xdg-open", "\"" + manual + "\"");
+                else Process.Start(manual);
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+            }
+        }
 
         /// <summary>
         /// Reloading the tree replaces its nodes, so the selection is saved as a path first and

@@ -228,6 +228,7 @@ namespace CallMeManager
             { "STR_RESULTCODE_EUNKNOWNDEVICEID", "Unknown device ID." },
             { "STR_RESULTCODE_ENODEVICEASSIGNED", "No device is assigned." },
             { "STR_RESULTCODE_EMAXIMUMREACHED", "The maximum number has been reached." },
+            { "STR_RESULTCODE_INVALIDSCRATCHCODE", "The scratch code is not valid." },
 
             // dialogs of the main window
             { "STR_CHOOSE_SITE_TYPE", "Which kind of site do you want to create?" },
