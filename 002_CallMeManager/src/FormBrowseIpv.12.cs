@@ -584,8 +584,8 @@ namespace CallMeManager
 
         /// <summary>
         /// From the first call on, the site is reloaded every AUTO_REFRESH_TIME, except while
-        /// something is added or edited, a warning or another window of the program is open, or
-        /// the window is busy.
+        /// something is added or edited (or typed into a box of the page), a warning or another
+        /// window of the program is open, or the window is busy.
         /// </summary>
         private void startAutoRefresh()
         {
@@ -599,7 +599,8 @@ namespace CallMeManager
             {
                 bool aptEdited = prevTabPage == tabPageApt && selectedChannel != null && hasAptDataChanged(selectedChannel);
                 bool otherWindow = Form.ActiveForm != null && Form.ActiveForm != this;
-                if (mIsAddingNewNode || mIsEditingDevice || showingWarning || aptEdited || otherWindow || !this.Enabled || WaitWindow.Instance != null)
+                bool typing = ActiveControl is TextBoxBase && tabControl.Contains(ActiveControl);
+                if (mIsAddingNewNode || mIsEditingDevice || showingWarning || aptEdited || typing || otherWindow || !this.Enabled || WaitWindow.Instance != null)
                 {
                     return;
                 }

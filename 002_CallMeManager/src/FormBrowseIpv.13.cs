@@ -280,7 +280,7 @@ namespace CallMeManager
                 if (system.Equals("IPERCOM"))
                 {
                     // parse and load the xmlDoc into the tree                
-                    result = injectQuanoRenComSiteIntoTreeView(xmlDoc, ref rootNode, null);               
+                    result = injectQuanoRenComSiteIntoTreeView(xmlDoc, ref rootNode, site);               
                 }
                 else // 2VOICE XML system
                 {
