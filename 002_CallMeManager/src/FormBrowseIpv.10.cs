@@ -445,7 +445,7 @@ namespace CallMeManager
 						// The site is removed from the XML document and the tree only after the
 						// server confirmed the deletion.
 						site.ParentNode.RemoveChild(site);
-						treeViewSites.Nodes.Remove(treeViewSites.SelectedNode);
+						treeViewSites.SelectedNode.Remove();
 						// After removal, the first root node is selected before the form closes.
 						treeViewSites.SelectedNode = treeViewSites.Nodes[0];
 
@@ -541,7 +541,7 @@ namespace CallMeManager
 				{
 					showServerResponseErrorMessage(resp);
 					// revert back to previous state
-					treeViewSites.Nodes.Remove(newNode);
+					newNode.Remove();
 					treeViewSites.SelectedNode = treeViewSites.Nodes[0];
 					showTabForSelectedNode();
 				}

@@ -466,7 +466,7 @@ namespace CallMeManager {
                                         // local site as it was.
                                         mMasterDocument.DocumentElement.RemoveChild(selectedSite);
                                         mMasterDocument.DocumentElement.AppendChild(newAssignedNodeImported);
-                                        treeViewSites.Nodes.Remove(selectedNode);
+                                        selectedNode.Remove();
 
                                         TreeNode addedTreeNode = AddIpvTreeViewChildNodes(treeViewSites, treeViewSites.Nodes[0].Nodes, newAssignedNodeImported, true);
                                         treeViewSites.Sort();

@@ -745,7 +745,7 @@ namespace CallMeManager
                                     mMasterDocument.DocumentElement.RemoveChild(currentSite);
                                     mMasterDocument.DocumentElement.AppendChild(siteNode);
 
-                                    treeViewSites.Nodes.Remove(selNode);
+                                    selNode.Remove();
 
                                     // Nodes[0] is taken as the tree's root node.
                                     var newSiteNode = AddIpvTreeViewChildNodes(this.treeViewSites, treeViewSites.Nodes[0].Nodes, siteNode, true);

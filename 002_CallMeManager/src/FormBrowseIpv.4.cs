@@ -166,9 +166,9 @@ namespace CallMeManager
         }
 
         /// <summary>
-        /// The Ipercom twin of saveTwoVoiceExtendedXmlDocumentWorker: the site without its channels
-        /// is stored as the IPV blob of its site id (the one DeleteIpvSiteWorker removes); the
-        /// outcome is written into response.
+        /// The site without its channels is stored as the blob of its site id that its delete worker
+        /// removes: the 2Voice extended blob for a 2VOICE site, else the IPV blob; the outcome is
+        /// written into response.
         /// </summary>
         protected void saveXmlDocumentWorker(object sender, BelbedexCustomControlsLib.WaitWindow ww, XmlSite site, JSONServerResponse response)
         {
@@ -181,7 +181,8 @@ namespace CallMeManager
             xmlDocument.Save(str);
             str.Seek(0, System.IO.SeekOrigin.Begin);
 
-            HttpStatusCode rv = BelbedexCloudBlob.sendBlobAsync(BelbedexCloudBlob.getIPVBlobKeyFor(site.GetAttribute(XmlGlobals.ATTR_SITE_ID)), str).GetAwaiter().GetResult();
+            string siteId = site.GetAttribute(XmlGlobals.ATTR_SITE_ID);
+            HttpStatusCode rv = BelbedexCloudBlob.sendBlobAsync(site.System == XmlGlobals.VALUE_2VOICE ? BelbedexCloudBlob.getTwoVoiceExtendedBlobKeyFor(siteId) : BelbedexCloudBlob.getIPVBlobKeyFor(siteId), str).GetAwaiter().GetResult();
             if (response != null)
             {
                 response.setHttpStatusCode(rv);
@@ -482,8 +483,15 @@ namespace CallMeManager
                 WaitWindow.Instance.setProgress(50);
                 WaitWindow.Instance.setText(T.getText("STR_REMOTE_DEVICE_ONLINE_REQUESTING_CONFIG"));
 
-                ConfigStatus ret = TwoVoiceRemoteConfigurationManager.Instance
-                    .GetConfigWrapper(device, true).GetAwaiter().GetResult();
+                ConfigStatus ret;
+                try
+                {
+                    ret = TwoVoiceRemoteConfigurationManager.Instance.GetConfigWrapper(device, true).GetAwaiter().GetResult();
+                }
+                catch (TimeoutException ex)
+                {
+                    ret = new ConfigStatus(ConfigStatus.RESULT_ERROR, ex.Message);
+                }
                 if (ret.IsSuccess())
                 {
 
@@ -537,6 +545,11 @@ namespace CallMeManager
             //el color del texto
             Font font = e.Node.TreeView.Font; 
             Brush brush = System.Drawing.SystemBrushes.WindowText; 
+            // Mono leaves the selection highlight to the owner.
+            if ((e.State & TreeNodeStates.Selected) != 0)
+            {
+                e.Graphics.FillRectangle(System.Drawing.SystemBrushes.Highlight, e.Bounds);
+            }
             e.Graphics.DrawString(e.Node.Text, font, brush, e.Bounds.Location);
         }
 

@@ -85,7 +85,7 @@ namespace CallMeManager
                         // site tab can be shown.
                         var selectedNode = treeViewSites.SelectedNode;
                         treeViewSites.SelectedNode = treeViewSites.SelectedNode.Parent;
-                        treeViewSites.Nodes.Remove(selectedNode);
+                        selectedNode.Remove();
 
                         showSiteTab((JSONSite)treeViewSites.SelectedNode.Tag); ;
                     }
@@ -140,7 +140,7 @@ namespace CallMeManager
                         var selectedNode = treeViewSites.SelectedNode;
                         treeViewSites.SelectedNode = treeViewSites.SelectedNode.Parent;
 
-                        treeViewSites.Nodes.Remove(selectedNode);
+                        selectedNode.Remove();
                         FFMessageBox.Show(this,
                                           T.getText("STR_SITE_DELETED_SUCCESSFULLY"),
                                          T.getText("STR_DELETE"),
@@ -365,7 +365,7 @@ namespace CallMeManager
             var oldNode = treeViewSites.SelectedNode;
             mIsAddingNewNode = false;
             treeViewSites.SelectedNode = oldNode.Parent;
-            treeViewSites.Nodes.Remove(oldNode);
+            oldNode.Remove();
             showWrapperTab((JSONAdministrator)treeViewSites.SelectedNode.Tag);
         }
 
@@ -645,7 +645,7 @@ namespace CallMeManager
             var site = (JSONSite)node.Parent.Tag;
 
             treeViewSites.SelectedNode = node.Parent;
-            treeViewSites.Nodes.Remove(node);
+            node.Remove();
             // Path separators are shown as " > ", e.g. "Admin\Site" becomes "Admin > Site".
             textBoxPath.Text = treeViewSites.SelectedNode.FullPath.Replace("\\", " > ");
             showSiteTab((JSONSite)treeViewSites.SelectedNode.Tag);

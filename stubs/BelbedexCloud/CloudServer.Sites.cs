@@ -71,10 +71,13 @@ namespace BelbedexCloud
             return new Reply();
         }
 
+        /// <summary>
+        /// Idempotent: the window deletes a site's blob after the load has already removed it.
+        /// </summary>
         private Reply DeleteBlob(Request r)
         {
-            int removed = this.mStore.BlobsOf(r.Account.email).RemoveAll(b => b.key == r.Arg(0));
-            return new Reply { Status = removed > 0 ? 200 : 404 };
+            this.mStore.BlobsOf(r.Account.email).RemoveAll(b => b.key == r.Arg(0));
+            return new Reply();
         }
 
         /// <summary>

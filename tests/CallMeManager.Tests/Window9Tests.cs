@@ -338,17 +338,4 @@ public class Window9Tests : IDisposable
         Assert.Null(find(@"a\b\c\d"));
         Assert.Null(find(@"a\bc\c"));
     }
-
-    [Fact]
-    public void ZZExplore()
-    {
-        Open(Classic());
-        Select(@"installer@example.com\Via Verdi 3\Via Verdi 3\Rossi");
-        Pump(() => false);
-        var p4 = Field<Panel>("panel4");
-        var users = Field<TableLayoutPanel>("tableLayoutPanelUsers");
-        Console.WriteLine("panel4 vis=" + p4.Visible + " bounds=" + p4.Bounds + " parent=" + p4.Parent.Name + " " + p4.Parent.Bounds + " children=" + string.Join(",", p4.Controls.Cast<Control>().Select(c => c.Name + ":" + c.Visible + c.Bounds)));
-        Console.WriteLine("users parent=" + users.Parent?.Name + " vis=" + users.Visible + " bounds=" + users.Bounds + " rows=" + users.RowCount + " ctrls=" + string.Join(",", users.Controls.Cast<Control>().Select(c => c.Text.Replace("\n"," ") + c.Bounds)));
-        Console.WriteLine("tlp4 " + Field<TableLayoutPanel>("tableLayoutPanel4").Bounds + " apt page " + Field<TabPage>("tabPageApt").Bounds);
-    }
 }

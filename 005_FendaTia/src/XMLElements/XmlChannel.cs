@@ -6,6 +6,9 @@ namespace FendaTia.XMLElements
 {
     public class XmlChannel : XmlIpvElement
     {
+        // The device of the cloud record read by fromJSONElement, for a channel not yet under its device.
+        private string mDeviceUid;
+
         internal XmlChannel(string prefix, string localname, string nsURI, XmlDocument doc) : base(prefix, localname, nsURI, doc)
         {
         }
@@ -18,7 +21,7 @@ namespace FendaTia.XMLElements
         /// <summary>
         /// The channel; its name is the name attribute (channel_name when there is none), and its
         /// users are the user children (null when it has none); device_uid is that of the device
-        /// serving it.
+        /// serving it, else that of the cloud record it was read from.
         /// </summary>
         public new JSONChannel toJSONElement()
         {
@@ -36,7 +39,7 @@ namespace FendaTia.XMLElements
             {
                 channel_type = type,
                 topology = this.GetAttribute(XmlGlobals.ATTR_TOPOLOGY),
-                device_uid = this.getXmlDevice()?.GetUID()
+                device_uid = this.getXmlDevice()?.GetUID() ?? this.mDeviceUid
             };
             var users = this.SelectNodes(XmlGlobals.NODE_USER).Cast<XmlUser>().Select(user => (JSONUser)user.toJSONElement()).ToList();
             if (users.Count > 0)
@@ -57,6 +60,7 @@ namespace FendaTia.XMLElements
         {
             var jsonChannel = (JSONChannel)element;
 
+            this.mDeviceUid = jsonChannel.device_uid;
             this.SetAttribute(XmlGlobals.ATTR_CHAN_NUMBER, jsonChannel.channel_number.ToString());
             this.setAttributeIfAny(XmlGlobals.ATTR_NAME, jsonChannel.channel_name);
             this.setAttributeIfAny(XmlGlobals.ATTR_CHAN_NAME, jsonChannel.channel_name);

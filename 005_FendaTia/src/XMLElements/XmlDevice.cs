@@ -50,7 +50,9 @@ namespace FendaTia.XMLElements
 
         /// <summary>
         /// The device with the channels it serves (those of its parent's subtree for which it is
-        /// the nearest device) and the site_id of its site.
+        /// the nearest device; null when it serves none, as for a device the cloud has told nothing
+        /// about) and the site_id of its site; no description when it has none, so that registering
+        /// the device keeps the one the cloud holds.
         /// </summary>
         public new JSONDevice toJSONElement()
         {
@@ -59,7 +61,7 @@ namespace FendaTia.XMLElements
                 device_uid = this.GetAttribute(XmlGlobals.ATTR_DEVICE_UID),
                 device_id = this.GetAttribute(XmlGlobals.ATTR_DEVICE_ID),
                 device_name = this.GetAttribute(XmlGlobals.ATTR_NAME),
-                device_description = this.GetAttribute(XmlGlobals.ATTR_DESCRIPTION),
+                device_description = this.HasAttribute(XmlGlobals.ATTR_DESCRIPTION) ? this.GetAttribute(XmlGlobals.ATTR_DESCRIPTION) : null,
                 device_model = this.GetAttribute(XmlGlobals.ATTR_DEVICE_MODEL),
                 site_id = this.getParentSite()?.GetAttribute(XmlGlobals.ATTR_SITE_ID),
                 channels = new List<JSONChannel>()
@@ -68,6 +70,8 @@ namespace FendaTia.XMLElements
                 jsonDevice.channels.AddRange(this.ParentNode.SelectNodes("descendant::" + XmlGlobals.NODE_CHANNEL).Cast<XmlChannel>()
                     .Where(channel => channel.getXmlDevice() == this)
                     .Select(channel => channel.toJSONElement()));
+            if (jsonDevice.channels.Count == 0)
+                jsonDevice.channels = null;
             return jsonDevice;
         }
 
