@@ -597,6 +597,8 @@ namespace CallMeManager
             // it.
             treeViewSites.Enabled = !mIsAddingNewNode;
             tableLayoutPanel_treeView.Visible = !mIsAddingNewNode;
+            // the buttons were laid out while the panel may have been hidden (adding): lay them out again
+            rearrangeTreeviewButtons();
         }
 
         /// <summary>
