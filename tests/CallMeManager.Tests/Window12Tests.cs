@@ -231,12 +231,18 @@ public class Window12Tests : IDisposable
     }
 
     [Fact]
-    public void ASiteWhoseDeviceIsGoneIsOfferedForDeletionWhileLoading()
+    public void ASiteWhoseDeviceIsGone_ItsDeleteIsRefused_ItIsOfferedForDeletionWhileLoading()
     {
         FormBrowseIpv w = Created("Via Roma 1");
         Import(w, Kxml());
         JToken site = CloudSite("Via Roma 1");
         Assert.True(BelbedexCloudDevice.DeleteDevice(new JSONDevice { device_uid = "123456789" }).GetAwaiter().GetResult().isSuccess());
+        // deleting it from the window is refused (its device is in no site): reported, the site stays
+        boxes.Clear();
+        Run(() => Click(w, "deleteIpvButton_Click"));
+        Assert.Equal(new[] { "Do you really want to delete Via Roma 1?", "No device is assigned." }, boxes);
+        Assert.True(w.Visible);
+        Assert.NotNull(CloudSite("Via Roma 1"));
 
         // the loaded site as the load holds it when the cloud registered no device for it: it is
         // offered for deletion twice (for its empty device list, then for having no device)
@@ -324,7 +330,7 @@ public class Window12Tests : IDisposable
     }
 
     [Fact]
-    public void ImportRefusals_A2VoiceFile_AFileWithoutASite_AnotherSystem_ASystemOfAnotherSite()
+    public void ImportRefusals_A2VoiceFile_AFileWithoutASite_TheSameSystemAsksToReplace_AnotherSystem_ASystemOfAnotherSite()
     {
         FormBrowseIpv w = Created("Via Roma 1");
         string twoVoice = Path.Combine(dir, "2voice.xml"), empty = Path.Combine(dir, "empty.xml");
@@ -333,11 +339,12 @@ public class Window12Tests : IDisposable
         Import(w, twoVoice);
         Import(w, empty);
         Import(w, Kxml());
+        Import(w, Kxml());
         Import(w, Kxml("IPC1060A001"));
         FormBrowseIpv other = Created("Via Roma 2");
         Import(other, Kxml());
         Assert.Equal(new[] { "The site has been added.", "A 2Voice configuration cannot be loaded into an Ipercom site.", "The file is not a valid configuration.",
-            "The file belongs to another site.", "The site has been added.", "The Ipercom system is already assigned to a site." }, boxes);
+            "The file holds the configuration of site \"Via Roma 1\". Replace it?", "The file belongs to another site.", "The site has been added.", "The Ipercom system is already assigned to a site." }, boxes);
         Assert.Equal("Via Roma 2", Shape(Tree(other).SelectedNode));
     }
 }
