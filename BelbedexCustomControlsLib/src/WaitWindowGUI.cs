@@ -52,6 +52,12 @@ namespace BelbedexCustomControlsLib
             onUiThread(() =>
             {
                 mDone = true;
+                // Mono ignores the close of a window disabled under a box opened above it: it
+                // closes when enabled again.
+                if (!Enabled)
+                {
+                    EnabledChanged += (s, e) => { if (Enabled) Close(); };
+                }
                 Close();
             });
         }

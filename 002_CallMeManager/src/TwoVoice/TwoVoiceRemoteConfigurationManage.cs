@@ -53,7 +53,7 @@ namespace CallMeManager.TwoVoice
         public async Task<DeviceStatus> GetDeviceStatus(XmlDevice device)
         {
             // Defaults to online: a descriptor reply that is not successful means busy, and any
-            // exception, including a timeout, falls back to a check of the device's capability.
+            // exception, including a timeout, means not online.
             DeviceStatus ret = DeviceStatus.DeviceOnline;
             try
             {
@@ -72,9 +72,9 @@ namespace CallMeManager.TwoVoice
             }
             catch (Exception ex)
             {
-                // No reply or a failed parse is taken to mean the device may lack remote
-                // configuration support, unless CanBeConfiguredWithCallMeSet says otherwise.
-                ret = device.CanBeConfiguredWithCallMeSet() ? DeviceStatus.DeviceOnline : DeviceStatus.DeviceOutdated;
+                // No reply or a failed parse: the device is offline, or outdated when it lacks
+                // remote configuration support.
+                ret = device.CanBeConfiguredWithCallMeSet() ? DeviceStatus.DeviceOfflineConfigureWithCallMeSet : DeviceStatus.DeviceOutdated;
             }
             return ret;
         }
