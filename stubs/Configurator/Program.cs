@@ -3,8 +3,8 @@
 // Contract (the real one is open, gaps/F section 7):
 //   Configurator.exe <configFile> [installerPassword] [env] [region]
 //   <configFile> is the configuration as the UPTK stand-in imports it: XML, root <configuration>, one
-//   <site> with a <channel channel_number name mac/> per resident. The other arguments are accepted
-//   and not used.
+//   <site> holding a <channel channel_number name mac/> per resident at any depth (block, stair, floor,
+//   apt). The other arguments are accepted and not used.
 //   The user's edits come from the environment variable CONFIGURATOR_EDITS, "number=name;number=name":
 //   each gives the channel with that channel_number a new name. A change is saved in place.
 //   Exit code 0: saved with a change. 2: closed without a change (no edits, or the names were already
@@ -52,7 +52,7 @@ namespace Configurator
                 int number;
                 XmlElement channel = null;
                 if (eq > 0 && int.TryParse(edit.Substring(0, eq).Trim(), out number))
-                    channel = site.SelectSingleNode("channel[@channel_number='" + number + "']") as XmlElement;
+                    channel = site.SelectSingleNode("descendant::channel[@channel_number='" + number + "']") as XmlElement;
                 if (channel == null)
                 {
                     Console.Error.WriteLine("no channel for the edit " + edit);

@@ -7,7 +7,9 @@
 //                  relay="host the system is reached through (127.0.0.1)" link="ok|offline|silent|down (ok)"
 //                  delayMs="answer delay (200)" timeoutMs="connection timeout when silent (10000)">
 //     <device mac ip name model devType="McastDevType name" version alive="1|0" inConfiguration="1|0" configTimestamp/>
-//     <configuration systemId timestamp><site name site_uid><channel channel_number name mac/>...</site></configuration>
+//     <configuration systemId timestamp><site name site_uid family uptk_version scl_version>
+//       the CallMe structure as the system keeps it (block, stair, floor, apt; <channel channel_number name mac
+//       uptk_type is_avatar topology/>), reported whole by get_callme_structure</site></configuration>
 //   </ipercomSystem>
 // Connecting: another relay host, link="offline" or another system id -> Unavailable; "down" -> Failed;
 // "silent" -> Timeout after timeoutMs; another installer password -> Unauthorized; else Connected.

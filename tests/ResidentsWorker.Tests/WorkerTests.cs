@@ -80,9 +80,9 @@ public class WorkerTests : IDisposable
             "<device mac='02:00:00:00:10:01' ip='10.0.0.10' name='Panel' model='1060.48' devType='McastMaster' version='2.4' alive='1'/>" +
             "<device mac='02:00:00:00:10:02' ip='10.0.0.21' name='Apt 1' model='1717.21' devType='McastMTouch10' version='1.9' alive='1'/>" +
             "<device mac='02:00:00:00:10:03' ip='10.0.0.22' name='Apt 2' model='1717.21' devType='McastMTouch10' version='1.9' alive='0'/>" +
-            "<configuration systemId='4242' timestamp='1760000000'><site name='Via Roma 1' site_uid='123456789'>" +
-            "<channel channel_number='1' name='ROSSI' mac='02:00:00:00:10:02'/><channel channel_number='2' name='BIANCHI' mac='02:00:00:00:10:03'/>" +
-            "</site></configuration></ipercomSystem>");
+            "<configuration systemId='4242' timestamp='1760000000'><site name='Via Roma 1' site_uid='123456789' family='3.6.0' uptk_version='5.5.0' scl_version='2.1.0'>" +
+            "<block name='Block A'><stair name='Stair 1'><floor name='Floor 0'><apt name='Apt 1'><channel channel_number='1' name='ROSSI' mac='02:00:00:00:10:02' is_avatar='1' topology='1.1.0.1'/></apt>" +
+            "<apt name='Apt 2'><channel channel_number='2' name='BIANCHI' mac='02:00:00:00:10:03' topology='1.1.0.2'/></apt></floor></stair></block></site></configuration></ipercomSystem>");
     }
 
     static ResidentsWorkerParams Params(string installerPwd = "inst", string adminPwd = "admin", string sclVersion = "2.1.0")
@@ -153,6 +153,9 @@ public class WorkerTests : IDisposable
         kxml.LoadXml(StringCipher.ForkDecrypt((string)site["kxml"], "<KXML_CIPHER_SEED>"));
         var s1 = (XmlElement)kxml.SelectSingleNode("//site");
         Assert.Equal("1|4242|admin|inst", s1.GetAttribute("kxml_sync") + "|" + s1.GetAttribute("system_id") + "|" + s1.GetAttribute("admin_password") + "|" + s1.GetAttribute("installer_password"));
+        // the site keeps the system's CallMe structure and the attributes the main window's residents button needs
+        var c1 = (XmlElement)kxml.SelectSingleNode("//site/block/stair/floor/apt/channel[@channel_number='1']");
+        Assert.Equal("3.6.0 5.5.0 2.1.0 1 1.1.0.1", string.Join(" ", s1.GetAttribute("family"), s1.GetAttribute("uptk_version"), s1.GetAttribute("scl_version"), c1?.GetAttribute("is_avatar"), c1?.GetAttribute("topology")));
         Assert.Equal("ROSSI MARIO:1 BIANCHI:0", string.Join(" ", kxml.SelectNodes("//channel").Cast<XmlElement>().Select(c => c.GetAttribute("name") + ":" + c.GetAttribute("verified"))));
         Assert.Contains("ROSSI MARIO", System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(kxml.SelectSingleNode("//config_blob").InnerText)));
         Assert.Empty(Directory.GetFiles(Path.Combine(app, "smartconfiglib_tmp")));
