@@ -44,6 +44,10 @@ public class Window11Tests : IDisposable
     {
         Directory.CreateDirectory(dir);
         Texts.LoadEnglish();
+        // The site page lock is static: one that a window of an earlier test left held on a thread that pumps no more
+        // is replaced for this test's window.
+        if (PageLock.CurrentCount == 0)
+            PageLockField.SetValue(null, new System.Threading.SemaphoreSlim(1, 1));
         var data = JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed.json")));
         Func<string, string, int, JObject> device = (uid, model, site) => new JObject { ["device_uid"] = uid, ["device_id"] = uid, ["device_model"] = model,
             ["status"] = 3, ["site_id"] = site, ["channels"] = model == "1168/15" ? new JArray() : JArray.Parse("[{channel_number:1},{channel_number:2}]") };
@@ -68,6 +72,7 @@ public class Window11Tests : IDisposable
 
     public void Dispose()
     {
+        Pump();
         foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Dispose();
         server.Stop();
         SharedGlobal.SettingsManager.SetAppSetting("cloudAddress", oldCloud);
@@ -127,10 +132,14 @@ public class Window11Tests : IDisposable
         finally { timer.Dispose(); }
     }
 
-    /// <summary>Lets the window's posted work (BeginInvoke, async handlers) run.</summary>
+    static readonly FieldInfo PageLockField = typeof(FormBrowseIpv).GetField("_show2VoiceExtSiteTabLock", BindingFlags.NonPublic | BindingFlags.Static);
+
+    static System.Threading.SemaphoreSlim PageLock => (System.Threading.SemaphoreSlim)PageLockField.GetValue(null);
+
+    /// <summary>Lets the window's posted work (BeginInvoke, async handlers) run, and a site page still loading finish.</summary>
     static void Pump()
     {
-        for (int i = 0; i < 25; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+        for (int i = 0; i < 25 || (PageLock.CurrentCount == 0 && i < 500); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
     }
 
     void Open(string siteId)
