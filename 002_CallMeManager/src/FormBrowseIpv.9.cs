@@ -77,13 +77,13 @@ namespace CallMeManager
                 apt.users.Sort(JSONUser.UserSorter);
             }
 
-            // Set the users panel.
-            this.setupUsersGrid(apt);
-
-
             this.tabControl.TabPages.Clear();
             this.tabControl.TabPages.Add(this.tabPageApt);
             this.tabControl.SelectTab(this.tabPageApt);
+
+            // Set the users panel, once the page is shown: a panel whose window is made before its
+            // page's stays out of the page under Mono.
+            this.setupUsersGrid(apt);
 
             // Check if device is connected.
             if (this.treeViewSites.SelectedNode.Parent.Tag is JSONStair)

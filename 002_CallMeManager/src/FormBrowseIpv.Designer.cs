@@ -1026,10 +1026,10 @@ namespace CallMeManager
             // 
             // tabPageApt
             // 
-            // panel4 fills what the apartment fields leave: setupUsersGrid replaces the users table
-            // inside it at run time.
-            this.tabPageApt.Controls.Add(this.panel4);
+            // panel4 fills the page behind the apartment fields (232 high): setupUsersGrid puts the
+            // users table inside it below them (at 232) at run time.
             this.tabPageApt.Controls.Add(this.tableLayoutPanel4);
+            this.tabPageApt.Controls.Add(this.panel4);
             this.tabPageApt.Name = "tabPageApt";
             this.tabPageApt.Padding = new System.Windows.Forms.Padding(3);
             this.tabPageApt.Size = new System.Drawing.Size(700, 678);
@@ -1054,16 +1054,18 @@ namespace CallMeManager
             this.tableLayoutPanel4.Controls.Add(this.btnUnAssignLicense, 1, 4);
             this.tableLayoutPanel4.Controls.Add(this.tabPageApt_LabelAssociatedUsers, 0, 5);
             this.tableLayoutPanel4.Controls.Add(this.tabPagetApt_Buttons, 1, 5);
-            this.tableLayoutPanel4.Dock = System.Windows.Forms.DockStyle.Top;
+            this.tableLayoutPanel4.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+                        | System.Windows.Forms.AnchorStyles.Right)));
+            this.tableLayoutPanel4.Location = new System.Drawing.Point(3, 3);
             this.tableLayoutPanel4.Name = "tableLayoutPanel4";
             this.tableLayoutPanel4.RowCount = 6;
             this.tableLayoutPanel4.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 40F));
             this.tableLayoutPanel4.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 40F));
             this.tableLayoutPanel4.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 40F));
-            this.tableLayoutPanel4.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 44F));
-            this.tableLayoutPanel4.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 44F));
-            this.tableLayoutPanel4.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 48F));
-            this.tableLayoutPanel4.Size = new System.Drawing.Size(694, 256);
+            this.tableLayoutPanel4.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 36F));
+            this.tableLayoutPanel4.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 36F));
+            this.tableLayoutPanel4.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 40F));
+            this.tableLayoutPanel4.Size = new System.Drawing.Size(694, 232);
             this.tableLayoutPanel4.TabIndex = 0;
             // 
             // tabPageApt_labelNumber

@@ -328,6 +328,10 @@ public class Window10Tests : IDisposable
     {
         JSONStair stair = StairWithDevice();
         Select(Node(stair).Nodes[0]);
+        // the users are seen: their table lies on the page (its window inside the page's)
+        TabPage page = Get<TabPage>("tabPageApt");
+        var table = Get<TableLayoutPanel>("tableLayoutPanelUsers");
+        Assert.True(page.RectangleToScreen(page.ClientRectangle).Contains(table.RectangleToScreen(table.ClientRectangle)));
         Func<string, Control> cell = n => Get<TableLayoutPanel>("tableLayoutPanelUsers").Controls.Find(n, false).Single();
         Assert.Equal(new[] { "mario@example.com", "anna@example.com", "ugo@example.com" }, Enumerable.Range(1, 3).Select(i => cell("labelUser" + i).Text.Split('\n').Last()));
         Assert.Equal(new[] { true, true, false }, Enumerable.Range(1, 3).Select(i => ((CheckBox)cell("checkBoxUserEnabled" + i)).Checked));
@@ -384,7 +388,10 @@ public class Window10Tests : IDisposable
         Select(Node(stair).Nodes[0]);
         Run(() => BelbedexCloudUser.RemoveSharing(channel, channel.users.Single(u => u.email == "anna@example.com")));
         ((CheckBox)Get<TableLayoutPanel>("tableLayoutPanelUsers").Controls.Find("checkBoxUserEnabled2", false).Single()).Checked = false;
+        int shown = messages.Count;
         Click("tabPageApt_saveButton_Click");
+        // the error box and the page's return are posted
+        for (int i = 0; i < 200 && messages.Count == shown; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
         Application.DoEvents();
         Assert.Equal(T.getText("STR_ERROR_UPDATING_USER") + " Anna", messages.Last());
         Assert.True(((CheckBox)Get<TableLayoutPanel>("tableLayoutPanelUsers").Controls.Find("checkBoxUserEnabled2", false).Single()).Checked);
