@@ -225,16 +225,16 @@ namespace CallMeManager.Tests
         }
 
         [Fact]
-        public async Task ReplyWithAnUnknownIdIsDroppedAndATimeoutRemovesThePendingRequest()
+        public void ReplyWithAnUnknownIdIsDroppedAndATimeoutRemovesThePendingRequest()
         {
             var pending = (IDictionary)typeof(TwoVoiceRemoteConfigurationManager).GetField("_pendingRequests", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mManager);
             Task<ConfigStatus> asked = mManager.GetConfigWrapper(mSilent, false);
             int id = (int)typeof(TwoVoiceRemoteConfigurationManager).GetField("_messageID", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             mManager.ConfigMessagesHandler(JObject.Parse("{'message_type':'get_config_res','message_id':" + (id + 1) + ",'return_value':{'status':{'result':'ok'}}}"), "callme/x/y/1");
-            await Task.Delay(200);
+            System.Threading.Thread.Sleep(200);
             Assert.False(asked.IsCompleted);
             Assert.True(pending.Contains(id));
-            await Assert.ThrowsAsync<TimeoutException>(() => asked);
+            Assert.Throws<TimeoutException>(() => asked.GetAwaiter().GetResult());
             Assert.False(pending.Contains(id));
         }
 

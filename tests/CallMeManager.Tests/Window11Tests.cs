@@ -44,10 +44,6 @@ public class Window11Tests : IDisposable
     {
         Directory.CreateDirectory(dir);
         Texts.LoadEnglish();
-        // The site page lock is static: one that a window of an earlier test left held on a thread that pumps no more
-        // is replaced for this test's window.
-        if (PageLock.CurrentCount == 0)
-            PageLockField.SetValue(null, new System.Threading.SemaphoreSlim(1, 1));
         var data = JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed.json")));
         Func<string, string, int, JObject> device = (uid, model, site) => new JObject { ["device_uid"] = uid, ["device_id"] = uid, ["device_model"] = model,
             ["status"] = 3, ["site_id"] = site, ["channels"] = model == "1168/15" ? new JArray() : JArray.Parse("[{channel_number:1},{channel_number:2}]") };
