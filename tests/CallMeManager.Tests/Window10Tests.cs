@@ -202,7 +202,7 @@ public class Window10Tests : IDisposable
             Click(handler);
             Application.DoEvents();
         }
-        Assert.Equal(new[] { "Via Po 10", "Via Po 11" }, Sites().Where(s => s.site_id != "900").Select(s => s.name).OrderBy(n => n));
+        Assert.Equal(new[] { "Via Po 10", "Via Po 11" }, Sites().Where(s => int.Parse(s.site_id) >= 1000).Select(s => s.name).OrderBy(n => n));
         Assert.Equal(new[] { "Via Po 10", "Via Po 11" }, admin.Nodes.Cast<TreeNode>().Select(n => n.Text));
         // the page of the saved site offers the new stair at once
         Assert.NotEqual(0, Get<Button>("addNewButton").Width);

@@ -175,7 +175,7 @@ public class Window12Tests : IDisposable
         Click(w, "tabIpvSite_Cancel_Click");
         Assert.True(w.IsDisposed || !w.Visible);
         Assert.Equal(DialogResult.Cancel, w.DialogResult);
-        Assert.Single(Cloud()["sites"]);
+        Assert.Equal(2, Cloud()["sites"].Count());
 
         w = Created("Via Roma 1");
         Assert.Equal("Via Roma 1 building", (string)CloudSite("Via Roma 1")["description"]);

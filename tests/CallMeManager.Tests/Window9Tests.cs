@@ -85,8 +85,8 @@ public class Window9Tests : IDisposable
     /// </summary>
     JSONSite Extended()
     {
-        JSONSite site = Site("Corso Como 5", "2V1168A001");
-        Kxml(site, "<buildingStructure><site name='Corso Como 5' system='2VOICE' ipercom_uid='2V1168A001'><stair name='Scala B'>" +
+        JSONSite site = Site("Corso Como 5", "2V1168C001");
+        Kxml(site, "<buildingStructure><site name='Corso Como 5' system='2VOICE' ipercom_uid='2V1168C001'><stair name='Scala B'>" +
             "<device device_uid='2V1083A001' device_model='1083/83' name='Gate' address='0' topology='1'/>" +
             "<apt name='Bianchi' address='2'/><apt name='' address='3'/><apt name='Rossi' address='1'/></stair><stair name='Scala A'/></site></buildingStructure>");
         return site;
@@ -197,8 +197,8 @@ public class Window9Tests : IDisposable
             list.Show();
             var box = (ListBox)Member(list, "listBoxSites");
             Pump(() => box.Items.Count > 0);
-            Assert.Equal(new[] { "Corso Como 5", "Via Verdi 3" }, box.Items.Cast<JSONSite>().Select(s => s.name));
-            box.SelectedIndex = 1;
+            Assert.Equal(new[] { "Corso Como 5", "Corso Italia 8", "Via Verdi 3" }, box.Items.Cast<JSONSite>().Select(s => s.name));
+            box.SelectedIndex = 2;
             Member(list, "openSelectedSite");
             Assert.Equal(verdi.site_id, list.SelectedSite.SiteId);
         }
