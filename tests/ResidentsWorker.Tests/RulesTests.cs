@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using FensaRa.Uptk;
@@ -89,6 +90,39 @@ public class RulesTests
         finally
         {
             UPTKManager.Instance.Stop();
+        }
+    }
+
+    [Fact]
+    public void ProvisioningCountsTheAliveDevicesConsideredForSecurity()
+    {
+        string file = Path.Combine(Path.GetTempPath(), "provisioning-" + Guid.NewGuid().ToString("N") + ".xml");
+        File.WriteAllText(file, "<ipercomSystem systemId='4242' installerPassword='inst' adminPassword='admin' keysTimestamp='1' relay='127.0.0.1'>" +
+            "<device mac='02:00:00:00:20:01' ip='10.0.0.1' name='A' model='1717.21' devType='McastMTouch10' version='1' alive='1'/>" +   // configuration and security
+            "<device mac='02:00:00:00:20:02' ip='10.0.0.2' name='B' model='9999.1' devType='McastMTouch10' version='1' alive='1'/>" +    // security only
+            "<device mac='02:00:00:00:20:03' ip='10.0.0.3' name='C' model='9999.1' devType='McastMTouch10' version='1' alive='0'/>" +    // dead
+            "<device mac='02:00:00:00:20:04' ip='10.0.0.4' name='D' model='9999.1' devType='McastMaster' version='1' alive='1'/>" +      // neither
+            "</ipercomSystem>");
+        Environment.SetEnvironmentVariable("IPERCOM_SYSTEM_FILE", file);
+        UPTKManager.Instance.Start();
+        UPTKManager.Instance.SelectedInterface = new InterfaceDefinition { MacAddr = "02:00:00:00:00:FF" };
+        try
+        {
+            Assert.Equal(0, ConnectRemote(4242, "inst", "127.0.0.1", "02:00:00:00:00:FF"));
+            for (int i = 0; i < 50 && UPTKManager.Instance.GetDescriptorListCopy().Count < 4; i++)
+                Thread.Sleep(100);
+            string counts = null;
+            var ready = new ManualResetEventSlim();
+            ProvisioningWrapper.create(0, (s, alive, configurable, securable, a, b, c, d, e, f, g, h, i) => { counts = alive + " " + configurable + " " + securable; ready.Set(); });
+            Assert.True(ready.Wait(15000));
+            ProvisioningWrapper.Instance.Dispose();
+            Assert.Equal("2 1 2", counts);
+        }
+        finally
+        {
+            UPTKManager.Instance.Stop();
+            Environment.SetEnvironmentVariable("IPERCOM_SYSTEM_FILE", null);
+            File.Delete(file);
         }
     }
 }

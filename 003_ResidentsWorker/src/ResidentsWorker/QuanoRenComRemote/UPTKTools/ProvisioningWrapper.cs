@@ -194,6 +194,8 @@ namespace ResidentsWorker.QuanoRenComRemote.UPTKTools
                         mStats[(int)eCountDevicesOptions.COUNT_DEVICES_ALIVE]++;
                     if (d.isAlive && d.configTimestamp > 0)
                         mStats[(int)eCountDevicesOptions.COUNT_DEVICES_ALIVE_AND_CONFIGURED]++;
+                    if (d.isAlive && ConfigurationManagerLite.isConsideredForSecurity(d))
+                        mStats[(int)eCountDevicesOptions.COUNT_DEVICES_ALIVE_AND_SECURABLE]++;
                     // Only a device that is alive and considered for configuration goes into one
                     // of the four configuration lists. A device considered only for security can
                     // raise the alive counts but never reaches a list.
