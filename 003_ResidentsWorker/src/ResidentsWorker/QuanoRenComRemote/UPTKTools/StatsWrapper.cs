@@ -74,9 +74,7 @@ namespace ResidentsWorker.QuanoRenComRemote.UPTKTools
                     // Every other reason is printed raw by the else branch.
                     if(fr.code==1 && fr.deviceData.model=="1060.48")
                     {
-                        // This assigns rather than appends, so any text built from earlier reasons
-                        // in the list is discarded.
-                        s = USharpShared.T.getText("STR_MISMATCHING_MODULES")+"\n";
+                        s += USharpShared.T.getText("STR_MISMATCHING_MODULES")+"\n";
                         try
                         {
                             if (fr.description.Length > 0)
