@@ -243,6 +243,29 @@ public class CloudClientTests : IDisposable
     }
 
     [Fact]
+    public void AUserTheCloudCannotRemoveLeavesTheOtherUsersOfTheAvatarTestChannelRemoved()
+    {
+        // The avatar test channel holds an invitation the cloud cannot remove by id (no user id yet), then two users.
+        server.Stop();
+        JObject data = JObject.Parse(File.ReadAllText(dataFile));
+        ((JArray)data["devices"].First(d => (string)d["device_uid"] == "2V1083A001")["channels"]).Add(new JObject {
+            ["channel_number"] = BelbedexCloudIpvDevice.AVATAR_TEST_CHANNEL,
+            ["users"] = JArray.Parse("[{userId:'',email:'new@example.com'},{userId:'u-201',email:'luca@example.com'},{userId:'u-202',email:'sara@example.com'}]") });
+        File.WriteAllText(dataFile, data.ToString());
+        server.Start(server.Port, dataFile);
+        Login();
+        AddDevice(NewSite("Via Po 9"), "2V1083A001");
+        var doc = new XmlIpvDocument();
+        doc.LoadXml("<buildingStructure><site name='Via Po 9'><device device_uid='2V1083A001'/></site></buildingStructure>");
+        var site = (XmlSite)doc.SelectSingleNode("//site");
+
+        Assert.False(Run(BelbedexCloudIpvDevice.disconnectAllUsersFromAvatarTestChannel(site, (XmlDevice)site.SelectSingleNode("device"), 1)).isSuccess());
+        var device = new JSONDevice { device_uid = "2V1083A001" };
+        Assert.True(Run(BelbedexCloudDevice.GetDeviceData(device)).isSuccess());
+        Assert.Equal(new[] { "new@example.com" }, device.channels.Single(c => c.channel_number == BelbedexCloudIpvDevice.AVATAR_TEST_CHANNEL).users.Select(u => u.email));
+    }
+
+    [Fact]
     public void FailedCallsAreToldFromEmptyAnswers()
     {
         var otherSite = new JSONSite { site_id = "900" };

@@ -345,8 +345,8 @@ namespace FendaTia.BelbedexIpvHttp
         /// <summary>
         /// Removes every user from the cloud copy of the test channel: first as master user if they
         /// are the owner, then as a sharing user. If removing the master user fails, removing the
-        /// sharing is skipped for that user, yet the loop goes on and the returned result is that
-        /// of the last call made.
+        /// sharing is skipped for that user, yet the loop goes on with the next user; the returned
+        /// result is the first failure, else that of the last call made.
         /// </summary>
         public static async Task<JSONServerResponse> disconnectAllUsersFromAvatarTestChannel(XmlSite site, XmlDevice device, int testChannelNo)
         {
@@ -369,14 +369,17 @@ namespace FendaTia.BelbedexIpvHttp
                         // loop.
                         foreach (JSONUser aptUser in avatarTestChannel.users.ToList())
                         {
+                            JSONServerResponse removed = null;
                             if (aptUser.Owner)
                             {
-                                result = await BelbedexCloudUser.RemoveMasterUser(avatarTestChannel, aptUser);
+                                removed = await BelbedexCloudUser.RemoveMasterUser(avatarTestChannel, aptUser);
                             }
-                            if (result != null && result.isSuccess())
+                            if (!aptUser.Owner || removed.isSuccess())
                             {
-                                result = await BelbedexCloudUser.RemoveSharing(avatarTestChannel, aptUser);
+                                removed = await BelbedexCloudUser.RemoveSharing(avatarTestChannel, aptUser);
                             }
+                            if (result.isSuccess())
+                                result = removed;
                             avatarTestChannel.users.Remove(aptUser);
                         }
                     }
