@@ -576,8 +576,8 @@ namespace CallMeManager
 				object[] args = new object[1] { site };
 				resp = (JSONServerResponse)WaitWindow.Show(new EventHandler<WaitWindowEventArgs>(UpdateIpvSiteWorker),
 				T.getText("STR_CONNECTING"), true, args);
-				// Success here is judged by the HTTP status alone.
-				if (HttpStatusCode.OK == resp.getResponseCode())
+				// Success needs the HTTP status and the result code: the worker saves only then.
+				if (resp.isSuccess())
 				{
 					treeViewSites.SelectedNode.Text = site.ElementName;
 					treeViewSites.Sort();

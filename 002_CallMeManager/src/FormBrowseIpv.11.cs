@@ -394,7 +394,7 @@ namespace CallMeManager {
                                             xmlChannel.ParentNode.RemoveChild(xmlChannel);
                                         }
                                     } else {
-                                        if (xmlChannel.Attributes.GetNamedItem(XmlGlobals.ATTR_CHAN_MAC).ToString().Length > 0) {
+                                        if (xmlChannel.GetAttribute(XmlGlobals.ATTR_CHAN_MAC).Length > 0) {
                                             xmlChannel.SetAttribute(XmlGlobals.ATTR_CHAN_DOORPHONE, "0");
                                         }
                                     }

@@ -569,7 +569,7 @@ namespace CallMeManager
                                                                    T.getText("STR_CONNECTING"),
                                                                    true,
                                                                    objsIpv);
-                    remoteSaveIsDone = (HttpStatusCode.OK == httpResultIpv.getResponseCode());            
+                    remoteSaveIsDone = httpResultIpv.isSuccess();            
                 }
 
                 if (remoteSaveIsDone)

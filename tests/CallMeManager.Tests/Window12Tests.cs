@@ -347,4 +347,29 @@ public class Window12Tests : IDisposable
             "The file holds the configuration of site \"Via Roma 1\". Replace it?", "The file belongs to another site.", "The site has been added.", "The Ipercom system is already assigned to a site." }, boxes);
         Assert.Equal("Via Roma 2", Shape(Tree(other).SelectedNode));
     }
+
+    [Fact]
+    public void ARenameWithAFailureCodeGoesBack_UnverifiedAvatarChannelsKeepTheirDoorphoneWithoutAMac()
+    {
+        FormBrowseIpv w = Created("Via Roma 1");
+        using (var cloud = new FaultyCloud(server.Port))
+        {
+            cloud.Fail("POST /modify_site", 200, EResultCodes.ePermissionDenied);
+            Field<TextBox>(w, "tabIpvSite_textBoxSiteName").Text = "Via Roma 2";
+            Run(() => Click(w, "tabIpvSite_buttonUpdate_Click"));
+        }
+        Assert.Equal("Via Roma 1", Field<TextBox>(w, "tabIpvSite_textBoxSiteName").Text);
+        Assert.Equal("Via Roma 1", ((XmlSite)Tree(w).SelectedNode.Tag).GetAttribute("name"));
+
+        // imported, then read back from the cloud: unverified avatar channels, without a MAC or with an empty one
+        string file = Kxml();
+        File.WriteAllText(file, StringCipher.ForkEncrypt(StringCipher.ForkDecrypt(File.ReadAllText(file), "<KXML_CIPHER_KEY>")
+            .Replace("mac='02:00:00:00:10:02' verified='1'", "verified='0' doorphone='1'").Replace("mac='02:00:00:00:10:03' verified='1'", "mac='' verified='0' is_avatar='0' doorphone='1'"), "<KXML_CIPHER_KEY>"));
+        Import(w, file);
+        Open((string)CloudSite("Via Roma 1")["site_id"]);
+        Assert.Equal(new[] { "The site has been added.", "Permission denied." }, boxes);
+        var kxml = new XmlDocument();
+        kxml.LoadXml(StringCipher.ForkDecrypt((string)CloudSite("Via Roma 1")["kxml"], "<KXML_CIPHER_SEED>"));
+        Assert.Equal("1 1", string.Join(" ", kxml.SelectNodes("//channel/@doorphone").Cast<XmlNode>().Select(n => n.Value)));
+    }
 }
