@@ -72,8 +72,8 @@ namespace CallMeManager
                 try
                 {
                     // The stair is already removed from the site's list, so saveStairsWorker sends
-                    // the site's remaining stairs; a non-OK answer leaves it removed locally while
-                    // the tree node stays.
+                    // the site's remaining stairs; a non-OK answer puts it back, as its tree node
+                    // stays.
                     if (HttpStatusCode.OK == (HttpStatusCode)WaitWindow.Show(saveStairsWorker,
                                                   T.getText("STR_SAVING"),
                                                   true,
@@ -91,6 +91,7 @@ namespace CallMeManager
                     }
                     else
                     {
+                        site.addStair(stair);
                         FFMessageBox.Show(this,
                                      T.getText("STR_ERROR_API_CLOUD"),
                                      T.getText("STR_DELETE"),

@@ -418,7 +418,7 @@ namespace CallMeManager
 		/// <summary>
 		/// Renames channels from the extracted apartment list. Each aptNumber has to match exactly
 		/// one channel; zero or several matches fail the whole run with RESULTCODE_FAIL. The first
-		/// failed cloud call stops the loop.
+		/// failed cloud call stops the loop, and a failed loop ends the run with its result.
 		/// </summary>
 		private void SetChannelsInfoFromAptExtractorWorker(object sender, WaitWindowEventArgs e)
         {
@@ -446,6 +446,11 @@ namespace CallMeManager
                     response.setResultCode(EResultCodes.RESULTCODE_FAIL);
                     break;
                 }
+            }
+            if (response != null && !response.isSuccess())
+            {
+                e.Result = response;
+                return;
             }
 
             //check if there are still apartments that have been removed

@@ -96,12 +96,17 @@ namespace CallMeManager
             }
             try
             {
-                // The old site is deleted only after the upload returns HTTP 200, so a failed
+                // The old site is deleted only after the upload succeeded, so a failed
                 // upload leaves the original site in place.
                 var jser = (JSONServerResponse)BelbedexCustomControlsLib.WaitWindow.Show(UpdateIpvSiteWorker, T.getText("STR_ADDING_SUPPORT_FOR_INSTALLER_TOOL"), true, new object[] { newSite });
-                if (System.Net.HttpStatusCode.OK == jser.getResponseCode())
+                if (jser.isSuccess())
                 {
                     var dres = (JSONServerResponse)BelbedexCustomControlsLib.WaitWindow.Show(DeleteSiteWorker, T.getText("STR_DELETING_OLD_2VOICE_SITE"), true, new object[] { site });
+                    if (!dres.isSuccess())
+                    {
+                        showServerResponseErrorMessage(dres);
+                        return;
+                    }
                     BelbedexCustomControlsLib.FFMessageBox.Show(this, T.getText("STR_CONVERSION_COMPLETED_CLICK_TO_RELOAD"), USharpShared.T.getText("STR_OPERATION_COMPLETED"),
                                             MessageBoxButtons.OK, MessageBoxIcon.Information, null);
                     reloadButton_Click(null, null);

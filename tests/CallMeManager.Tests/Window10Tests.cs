@@ -396,4 +396,41 @@ public class Window10Tests : IDisposable
         Assert.Equal(T.getText("STR_ERROR_UPDATING_USER") + " Anna", messages.Last());
         Assert.True(((CheckBox)Get<TableLayoutPanel>("tableLayoutPanelUsers").Controls.Find("checkBoxUserEnabled2", false).Single()).Checked);
     }
+
+    [Fact]
+    public void FailuresAreReported_ARefusedStairDeleteKeepsTheStair_AFailedRenameRunAndConversionAreNotShownAsDone()
+    {
+        JSONStair stair = StairWithDevice();
+        JSONSite site = stair.parentSite;
+        JSONStair empty = AddStair(site);
+        using (var cloud = new FaultyCloud(server.Port))
+        {
+            cloud.Fail("POST /multiapi/private/userdata", 500);
+            Select(Node(empty));
+            Click("deleteIpvButton_Click");
+            Assert.Equal(T.getText("STR_ERROR_API_CLOUD"), Last());
+            Assert.Contains(empty, site.stairs);
+
+            // apartment 9 has no channel: the run fails, though clearing Rossi's removed name succeeds
+            var worker = (EventHandler<BelbedexCustomControlsLib.WaitWindowEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<BelbedexCustomControlsLib.WaitWindowEventArgs>), window,
+                typeof(FormBrowseIpv).GetMethod("SetChannelsInfoFromAptExtractorWorker", BindingFlags.NonPublic | BindingFlags.Instance));
+            var apts = new List<ApartmentsExtractor.Extraction.ApartmentRecord> { new ApartmentsExtractor.Extraction.ApartmentRecord("Neri", "9", "9") };
+            Assert.False(((JSONServerResponse)BelbedexCustomControlsLib.WaitWindow.Show(worker, "", true, apts, stair.getDevices()[0])).isSuccess());
+
+            // the conversion's site update answered with a failure code: the site is not deleted
+            cloud.Clear();
+            cloud.Fail("POST /modify_site", 200, EResultCodes.ePermissionDenied);
+            Select(Node(site));
+            Click("btnConvertSiteTo2VExtended_Click");
+            Assert.Equal(T.getText("STR_CONVERSION_FAILED"), Last());
+            Assert.Contains(Sites(), s => s.site_id == site.site_id);
+
+            cloud.Clear();
+            cloud.Fail("DELETE /delete_site", 403, EResultCodes.ePermissionDenied);
+            Select(Node(site));
+            Click("btnConvertSiteTo2VExtended_Click");
+            // the converted site's old record cannot be deleted: reported, not shown as converted
+            Assert.Equal(T.getText("STR_RESULTCODE_EPERMISSIONDENIED"), Last());
+        }
+    }
 }
