@@ -620,11 +620,10 @@ namespace CallMeManager
                                         string[] msgArgs = { ((System.Xml.XmlNode)device).Attributes["device_uid"].Value, ((System.Xml.XmlNode)device).Attributes["name"].Value, ((System.Xml.XmlNode)device).Attributes["device_model"].Value };
 
                                         FFMessageBox.Show(this, T.getText("STR_DEVICE_NOT_CONFIGURED", msgArgs), ((XmlElement)newSite).GetAttribute(XmlGlobals.ATTR_NAME), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-
-                                        ((XmlIpvElement)device).fromJSONElement(jDevice);
-                                        ((XmlIpvElement)newSite).fromJSONElement(jSite);
                                     }));
                                 }
+                                ((XmlIpvElement)device).fromJSONElement(jDevice);
+                                ((XmlIpvElement)newSite).fromJSONElement(jSite);
                             }
                             else
                             {

@@ -227,6 +227,7 @@ namespace CallMeManager
             }
             catch (Exception ex)
             {
+                serverResponse.setResultCode(EResultCodes.SERVER_ERROR);
             }
 
             // The site record is deleted only after every device delete succeeded, so a site is

@@ -321,4 +321,26 @@ public class Window11Tests : IDisposable
         Assert.Equal(2, boxes.Count);
         Assert.Equal("The device is offline.", boxes[0]);
     }
+
+    [Fact]
+    public void ADeviceDeleteThatThrowsKeepsTheSite_AnApartmentDeviceWithoutChannelsIsReadBackSilently()
+    {
+        Open("901");
+        using (var cloud = new FaultyCloud(server.Port))
+        {
+            cloud.Fail("DELETE /delete_device", 0);
+            Select(n => n.Text == "Via Verdi 2");
+            Call("deleteIpvButton_Click");
+        }
+        Assert.Equal(new[] { "Do you really want to delete Via Verdi 2?", "Cloud server error." }, boxes);
+        Assert.Contains(Cloud()["sites"], s => (int)s["site_id"] == 901);
+
+        // the gateway without channels in an apartment, loaded with its errors unreported: it takes the cloud's fields
+        var doc = new XmlIpvDocument();
+        doc.LoadXml("<buildingStructure><site name='Via Verdi 2' system='2VOICE' site_id='901' ipercom_uid='" + Gateway + "'><stair name='Scala A'>" +
+            "<apt name='Neri' address='3' code='003'><device device_uid='" + Silent + "' device_model='1168/15' address='0'/></apt></stair></site></buildingStructure>");
+        var site = (XmlSite)doc.SelectSingleNode("//site");
+        System.Threading.Tasks.Task.Run(() => typeof(FormBrowseIpv).GetMethod("import2VITXmlSite", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { site, true, false })).Wait();
+        Assert.Equal(Silent, ((System.Xml.XmlElement)doc.SelectSingleNode("//device")).GetAttribute("device_id"));
+    }
 }
