@@ -433,7 +433,10 @@ namespace CallMeManager {
                                 newAssignedNodeImported.SetAttribute(XmlGlobals.ATTR_DESCRIPTION, selectedSite.GetAttribute(XmlGlobals.ATTR_DESCRIPTION));
                                 newAssignedNodeImported.SetAttribute(XmlGlobals.ATTR_SITE_ID, selectedSite.GetAttribute(XmlGlobals.ATTR_SITE_ID));
 
-                                // Original document devices and channels destination
+                                // Original document devices and channels destination: only a
+                                // site saved on the cloud gives them to the import; an unsaved
+                                // one is replaced.
+                                if (!deleteDevicesAndChannels) {
                                 selectedSite.SelectNodes("descendant::" + XmlGlobals.NODE_DEVICE)
                                 .Cast<XmlDevice>().ToList().ForEach(xmlDevice => {
                                     // AppendChild moves each device out of the selected site
@@ -442,6 +445,7 @@ namespace CallMeManager {
                                     // replaced.
                                     newAssignedNodeImported.AppendChild(xmlDevice);
                                 });
+                                }
 
                                 // Exactly one of the two nodes passed to the worker is non-null. A
                                 // new node means the site replaces an unsaved one; an old node

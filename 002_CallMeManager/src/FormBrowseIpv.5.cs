@@ -429,8 +429,7 @@ namespace CallMeManager
                 btn.FlatAppearance.MouseOverBackColor = btn.FlatAppearance.MouseDownBackColor = Color.Transparent;
                 btn.Tag = dev;
                 btn.Click += btnDeviceRemove_Click;
-                // The enabled state and the column placement follow different system types. The
-                // button is only added to the grid on IPV.
+                // The button is added to the grid, enabled, only on 2Voice classic sites.
                 btn.Enabled = (BelbedexSystem == BelbedexSystemType.TWOVOICE);
                 btn.MouseEnter += btnDeviceRemove_MouseEnter;
                 btn.MouseLeave += btnDeviceRemove_MouseLeave;
