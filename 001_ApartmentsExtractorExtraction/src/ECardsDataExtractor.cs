@@ -308,6 +308,13 @@ namespace ApartmentsExtractor.Extraction
             int aptsRead = 0;
             try
             {
+                // A parse starts from empty lists, so parsing again or after a new load does not
+                // keep the modules, apartments, info and codes of the earlier parse.
+                modules.Clear();
+                mInfoData.Clear();
+                mServiceDoorOpenerCodes.Clear();
+                mApartmentData = new ApartmentData();
+
                 //unpack json array into binary data
                 int sizeToRead = cards.Count;
                 Program.log("Found " + sizeToRead + " bytes in cards config");

@@ -127,4 +127,20 @@ public class ExtractionTests : IDisposable
         Assert.Equal("1234", rec.doorOpener1);
         Assert.Equal(module, JArray.Parse(x.saveConfigurationString()).Select(t => (int)t).ToArray());
     }
+
+    [Fact]
+    public void ECardsParsedAgainOrLoadedAgainKeepsOneSetOfModules()
+    {
+        var cards = new int[2 * 1148];
+        cards[0] = 0x03; cards[1148] = 0x01; // a single button module, then a keyboard module
+        var json = new JArray(cards.Select(b => b.ToString())).ToString();
+        var x = new ECardsDataExtractor();
+        Assert.True(x.loadConfigurationString(json));
+        x.parseConfigurationData();
+        Assert.Single(x.parseConfigurationData().Apartments);
+        Assert.True(x.loadConfigurationString(json));
+        Assert.Single(x.parseConfigurationData().Apartments);
+        Assert.Single(x.GetServiceDoorOpenerCodes());
+        Assert.Equal(cards, JArray.Parse(x.saveConfigurationString()).Select(t => (int)t).ToArray());
+    }
 }
