@@ -299,8 +299,8 @@ namespace ApartmentsExtractor.Extraction
        public ECardsDataExtractor(string defaultAptName = "APT") : base(defaultAptName) { }
 
         /// <summary>
-        /// Here minApt and maxApt bound the running count of records kept, not apartment numbers,
-        /// and the default upper bound is 9999.
+        /// Here minApt and maxApt bound the running index of the records read, not apartment
+        /// numbers, and the default upper bound is 9999.
         /// </summary>
         public override ApartmentData parseConfigurationData(int minApt = 0, int maxApt = 9999)
         {
@@ -418,13 +418,13 @@ namespace ApartmentsExtractor.Extraction
 
                         
 
-                        // aptsRead only grows when a record is kept, and it starts at minApt's
-                        // lower side; with minApt above 0 no record is ever added.
+                        // aptsRead counts every record, so only those whose running index lies
+                        // within minApt..maxApt are kept.
                         if (aptsRead >= minApt && aptsRead <= maxApt)
                         {
                             mApartmentData.addApartment(newRecord);
-                            aptsRead++;
                         }
+                        aptsRead++;
                     }
 
                     //special handling for info

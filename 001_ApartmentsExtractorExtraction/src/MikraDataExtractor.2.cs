@@ -18,8 +18,8 @@ namespace ApartmentsExtractor.Extraction
         const int MACADDRESS_OFFSET = 0xA4;
         const int NAMES_TABLE_OFFSET = 0xAa;
         /// <summary>
-        /// Not const because parsing lowers it to 4 for 1784_3 panels, and it is never set back, so
-        /// a later parse on the same instance still reads only 4 slots.
+        /// Not const because each parse sets it from the panel type: 4 for 1784_3 panels, 32 for
+        /// the others.
         /// </summary>
         int MAX_USERS = 32;
         const int VPE_TYPE_1784_3 = 85;
@@ -43,10 +43,14 @@ namespace ApartmentsExtractor.Extraction
                     data[index++] = byte.Parse((string)value);
                 }
                 // Byte 35 of the export holds the panel type; a 1784_3 panel only has 4 user
-                // slots, and every other type keeps the 32 set in the field.
+                // slots, and every other type has 32.
                 if (data[35]== VPE_TYPE_1784_3)
                 {
                     MAX_USERS = 4;
+                }
+                else
+                {
+                    MAX_USERS = 32;
                 }
                 UnicodeEncoding ue = new UnicodeEncoding();
                 for (int i = 0; i < MAX_USERS; i++)
