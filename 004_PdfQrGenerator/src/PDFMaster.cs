@@ -330,7 +330,8 @@ namespace PdfQrGenerator
                         }
                     }
                     // The file is named after the apartment when one is given, with angle brackets
-                    // removed, otherwise after the resident.
+                    // removed, otherwise after the resident; characters a file name cannot hold
+                    // are removed, so the letter stays in the output folder.
                     string pdfFilename = residents[page - 1];
                     if (apartments[page - 1].Length > 0)
                     {
@@ -338,6 +339,7 @@ namespace PdfQrGenerator
                         pdfFilename = pdfFilename.Replace("<", "");
                         pdfFilename = pdfFilename.Replace(">", "");
                     }
+                    pdfFilename = string.Concat(pdfFilename.Split(System.IO.Path.GetInvalidFileNameChars()));
                     tmpString = System.IO.Path.Combine(outputFileName, tmpString + "-" + pdfFilename + ".pdf");
                     try
                     {
@@ -359,7 +361,7 @@ namespace PdfQrGenerator
             }
 
             // An empty sharingTokens array leaves outputSingleFile null, so the single-file save
-            // throws and is caught here, giving false, but the Dispose below then throws.
+            // throws and is caught here, giving false, and there is no document to dispose.
             try
             {
                 if (singleFile)
@@ -376,7 +378,7 @@ namespace PdfQrGenerator
             }
             if (singleFile)
             {
-                outputSingleFile.Dispose();
+                outputSingleFile?.Dispose();
                 outputSingleFile = null;
             }
 

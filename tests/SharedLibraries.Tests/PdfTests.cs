@@ -60,6 +60,16 @@ namespace SharedLibraries.Tests
         }
 
         [Fact]
+        public void ANameWithASlashKeepsItsLetterInTheFolder_AndNoTokenInOneFileIsFalse()
+        {
+            Assert.True(new PDFMaster().createPDFLetters(template, PLAY, APPLE, new[] { token(1) }, dir,
+                new[] { "Rossi/Bianchi" }, new[] { "" }, "Dear ", false));
+            Assert.True(File.Exists(Path.Combine(dir, "000-RossiBianchi.pdf")));
+            Assert.False(new PDFMaster().createPDFLetters(template, PLAY, APPLE, new string[0], Path.Combine(dir, "none.pdf"),
+                new string[0], new string[0], "Dear ", true));
+        }
+
+        [Fact]
         public void AllLettersInOneFileFromTheWaitWindowWorker()
         {
             string output = Path.Combine(dir, "letters.pdf");
