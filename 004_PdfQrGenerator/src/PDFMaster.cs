@@ -183,20 +183,25 @@ namespace PdfQrGenerator
 
         /// <summary>
         /// The store QR codes are generated once per call and shared by every letter; scale 20 sets
-        /// the pixels per module of the bitmap.
+        /// the pixels per module of the bitmap. The store images of an earlier call are released.
         /// </summary>
         protected void generateFixedQRCodes(string PlayStoreLink, string AppleStoreLink)
         {
             byte[] buffer = null;
+            Dispose();
             QRCodeData qrCodeData = qrGenerator.CreateQrCode(PlayStoreLink, QRCodeGenerator.ECCLevel.Q, false);
             BitmapByteQRCode qrCodeBitmap = new BitmapByteQRCode(qrCodeData);
             buffer = qrCodeBitmap.GetGraphic(20);
             qrCodePlayStore = XImage.FromStream(new MemoryStream(buffer));
+            qrCodeBitmap.Dispose();
+            qrCodeData.Dispose();
 
             qrCodeData = qrGenerator.CreateQrCode(AppleStoreLink, QRCodeGenerator.ECCLevel.Q, false);
             qrCodeBitmap = new BitmapByteQRCode(qrCodeData);
             buffer = qrCodeBitmap.GetGraphic(20);
             qrCodeAppleStore = XImage.FromStream(new MemoryStream(buffer));
+            qrCodeBitmap.Dispose();
+            qrCodeData.Dispose();
         }
 
         public bool createPDFLetters(string templateFileName, string playStore, string appleStore, string[] sharingTokens, string outputFileName,
