@@ -72,6 +72,20 @@ namespace FensaRa
             return ret;
         }
         /// <summary>
+        /// Removes the subscriber from every topic, so nothing more is queued for it.
+        /// </summary>
+        /// <param name="subscriber"></param>
+        public void unsubscribeFromAllTopics(PubSubSubscriber<T> subscriber)
+        {
+            lock (syncLock)
+            {
+                foreach (List<PubSubSubscriber<T>> l in m_SubscribersList.Values)
+                {
+                    l.Remove(subscriber);
+                }
+            }
+        }
+        /// <summary>
         /// Thread safe
         /// </summary>
         /// <param name="topic"></param>

@@ -37,6 +37,11 @@ namespace FensaRa
         {
             try
             {
+                // Leave the publisher first, so nothing is queued for a reader that stops.
+                if (m_Publisher != null)
+                {
+                    m_Publisher.unsubscribeFromAllTopics(this);
+                }
                 m_ShouldStop = true;
                 //signal thread to stop
                 if (m_WorkerThread.IsAlive)
@@ -62,7 +67,8 @@ namespace FensaRa
         public bool subscribeToTopic(string topic)
         {
             bool ret = false;
-            if (m_Publisher != null)
+            // A disposed subscriber is not registered again: its reader has stopped for good.
+            if (m_Publisher != null && !m_ShouldStop)
             {
                 ret = m_Publisher.subscribeToTopic(topic, this);
             }

@@ -35,5 +35,9 @@ public class PubSubTests
         Assert.True(b.Got.TryTake(out msg, 2000));
         Assert.False(a.Got.TryTake(out msg, 200));
         a.Dispose(); b.Dispose(); other.Dispose();
+
+        // Disposed subscribers are off the publisher, and none is registered again.
+        Assert.False(b.Leave("t"));
+        Assert.False(other.subscribeToTopic("v"));
     }
 }
