@@ -22,6 +22,7 @@ namespace FensaRa
                     if (process.ProcessName.ToLower().Contains(processName[i].ToLower()))
                     {
                         ret = i;
+                        break;
                     }
                 }
                 if (ret == 0)
