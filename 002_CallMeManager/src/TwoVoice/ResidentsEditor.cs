@@ -365,8 +365,10 @@ namespace CallMeManager.TwoVoice
                         var info = mECardsMaster?.GetLineInfo(rec.moduleID, rec.keyNumber);
                         if (info != null)
                         {
+                            // As at the end of the edit, the floor number shares only Line2 of
+                            // a two-line card.
                             string truncated = TwoVoice.DisplayUtils.DisplayTextHelper.TruncateForRealDisplay(
-                                input, info.lineLength, info.isLargeFont, info.isHalfWidth, info.isFloorNoVisible);
+                                input, info.lineLength, info.isLargeFont, info.isHalfWidth, info.isFloorNoVisible && colName == "Line2" && info.numberOfLines == 2);
                             // The cell is written only when trimming changed the text, so input
                             // that already fits is left untouched.
                             if (truncated != input)
@@ -395,12 +397,13 @@ namespace CallMeManager.TwoVoice
                 case "Line1":
                     rec.line1 = value;
                     // The apartment name is rebuilt from the first two lines on every change, for
-                    // example "ROSSI" and "MARIO" give "ROSSI MARIO".
-                    rec.aptName = rec.line1 + " " + rec.line2;
+                    // example "ROSSI" and "MARIO" give "ROSSI MARIO"; a four-line record keeps
+                    // lines 3 and 4 in it, as the Line3 and Line4 cases do.
+                    rec.aptName = rec.supportsFourLines ? (rec.line1 + " " + rec.line2 + " " + rec.line3 + " " + rec.line4).Trim() : rec.line1 + " " + rec.line2;
                     break;
                 case "Line2":
                     rec.line2 = value;
-                    rec.aptName = rec.line1 + " " + rec.line2;
+                    rec.aptName = rec.supportsFourLines ? (rec.line1 + " " + rec.line2 + " " + rec.line3 + " " + rec.line4).Trim() : rec.line1 + " " + rec.line2;
                     break;
                 case "Line3":
                     if (rec.supportsFourLines)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -35,10 +36,10 @@ namespace CallMeManager.TwoVoice
 
         /// <summary>
         /// Maps outgoing message IDs to their waiting tasks; ConfigMessagesHandler completes and
-        /// removes entries when a response with the same ID arrives. The dictionary itself is not
-        /// synchronised.
+        /// removes entries when a response with the same ID arrives. Replies arrive on the MQTT
+        /// thread, so the dictionary is a concurrent one.
         /// </summary>
-        private readonly Dictionary<int, TaskCompletionSource<ConfigStatus>> _pendingRequests = new Dictionary<int, TaskCompletionSource<ConfigStatus>>();
+        private readonly IDictionary<int, TaskCompletionSource<ConfigStatus>> _pendingRequests = new ConcurrentDictionary<int, TaskCompletionSource<ConfigStatus>>();
         private string mSessionID = "";
         public static TwoVoiceRemoteConfigurationManager Instance
         {
