@@ -357,9 +357,10 @@ namespace CallMeManager {
                     filePath = openFIleDialog.FileName;
                     try {
                         XmlIpvDocument xmlDocument = new XmlIpvDocument();
-                        // The extension test is a substring match, so any path containing ".kxml"
-                        // is decrypted first. All other files are loaded as plain XML.
-                        if (filePath.Contains(".kxml")) {
+                        // The extension test is a substring match in any case, so any path
+                        // containing ".kxml" or ".KXML" is decrypted first. All other files are
+                        // loaded as plain XML.
+                        if (filePath.IndexOf(".kxml", StringComparison.OrdinalIgnoreCase) >= 0) {
                             StreamReader sr = new StreamReader(filePath);
                             String data = sr.ReadToEnd();
                             sr.Close();

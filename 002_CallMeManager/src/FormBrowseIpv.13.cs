@@ -231,6 +231,12 @@ namespace CallMeManager
             }
             catch (Exception)
             {
+                // A 2VOICE site whose import threw is not imported, rather than taken as ipercom.
+                if (node.GetAttribute(XmlGlobals.ATTR_SYSTEM).Equals("2VOICE"))
+                {
+                    system = "2VOICE";
+                    return false;
+                }
                 system = "IPERCOM";
             }
             return importIpercomSiteFromCloudKxml(kXML, customizationsXML, site, out mustReloadLicenses, ref xmlDoc);
@@ -276,8 +282,9 @@ namespace CallMeManager
             if (result)
             {
                 PerformanceLogger.Instance.Log("   > KXML parsed successfully, now adding site to the treeview");   
-                // for IPERCOM system we need to parse and add all the nodes to the tree
-                if (system.Equals("IPERCOM"))
+                // for IPERCOM system we need to parse and add all the nodes to the tree; as in
+                // importSiteFromCloudKxml, every system but 2VOICE is one
+                if (!system.Equals("2VOICE"))
                 {
                     // parse and load the xmlDoc into the tree                
                     result = injectQuanoRenComSiteIntoTreeView(xmlDoc, ref rootNode, site);               

@@ -644,9 +644,9 @@ namespace CallMeManager
                         // Setting the resolver to null stops DTDs and external entities in the
                         // file from being fetched.
                         tempDocument.XmlResolver = null;
-                        // This is a case-sensitive substring check anywhere in the path, so
-                        // "a.KXML" is loaded as plain XML.
-                        if (fileName.Contains(".kxml"))
+                        // This is a substring check anywhere in the path, in any case, so
+                        // "a.KXML" is decrypted too.
+                        if (fileName.IndexOf(".kxml", StringComparison.OrdinalIgnoreCase) >= 0)
                         {
                             string encryptedContent;
                             using (var reader = new StreamReader(fileName))

@@ -467,12 +467,13 @@ namespace CallMeManager
             Form form = (Form)((List<object>)e.Arguments)[1];
 
             bool wantToTalk = TwoVoiceRemoteConfigurationManager.Instance.IWantToTalkWith(device).GetAwaiter().GetResult();
-            // A refused session sets the result to null but does not return, so the status query
-            // and config request below still run.
+            // A refused session leaves the result null and ends the worker before the status query
+            // and config request.
             if (!wantToTalk)
             {
                 WaitWindow.Instance.setProgress(100);
                 e.Result = null;
+                return;
             }
 
             // Only an online device is asked for its configuration; a busy device gets its own
