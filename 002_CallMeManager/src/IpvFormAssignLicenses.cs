@@ -178,6 +178,12 @@ namespace CallMeManager
                     listViewApartments.Columns.Remove(listViewApartments.Columns[2]);
                 }
             }
+            // The checks above cover the whole list; with apartments to select, Run waits for a
+            // checked one (listViewApartments_ItemCheck), and none is checked when this runs.
+            if (!radioButtonAllApartments.Checked)
+            {
+                runButton.Enabled = false;
+            }
         }
 
         private void cancelButton_Click(object sender, EventArgs e)
@@ -265,17 +271,17 @@ namespace CallMeManager
             // ItemCheck fires before the check state changes, so CheckedItems.Count does not yet
             // include this click and the +1 or -1 adds it. With 2 items checked and 3 licences
             // free, checking a third gives 2+1=3 and keeps Run enabled; checking a fourth gives 4
-            // and disables it.
+            // and disables it, as does unchecking the last one (0).
             int checkedAPT = ((e.NewValue == CheckState.Checked) ? 1 : -1);
             if (selectedOP == OPERATION_ASSIGN)
             {
                 int availableNo = LicenseManager.Instance().getAssignableLicenseNo();
-                this.runButton.Enabled = listViewApartments.CheckedItems.Count + checkedAPT <= availableNo;
+                this.runButton.Enabled = listViewApartments.CheckedItems.Count + checkedAPT > 0 && listViewApartments.CheckedItems.Count + checkedAPT <= availableNo;
             }
             else if (selectedOP == OPERATION_RENEW)
             {
                 int renewableNo = LicenseManager.Instance().getRenewableLicenseNo();
-                this.runButton.Enabled = listViewApartments.CheckedItems.Count + checkedAPT <= renewableNo;
+                this.runButton.Enabled = listViewApartments.CheckedItems.Count + checkedAPT > 0 && listViewApartments.CheckedItems.Count + checkedAPT <= renewableNo;
             }
             else
                 this.runButton.Enabled = (listViewApartments.CheckedItems.Count + checkedAPT) > 0;
@@ -350,7 +356,8 @@ namespace CallMeManager
                         using (StreamWriter streamWriter = new StreamWriter(t))
                         {
                             // The header order must match the key order of each row below; fields
-                            // are joined with ";" and written as they are.
+                            // are joined with ";", and the names (topology, apartment, licence type)
+                            // go through csvField.
                             streamWriter.WriteLine(T.getText("STR_TOPOLOGIC") + ";" +
                                 T.getText("STR_APARTMENT") + ";" +
                                 T.getText("STR_LICENSE_ASSIGNED_CSV") + ";" +
@@ -361,10 +368,10 @@ namespace CallMeManager
                                 T.getText("STR_DAYS_TO_EXPIRATION"));
                             foreach (Dictionary<string, string> dictionary in tmp)
                             {
-                                string row = dictionary["topology"] + ";" +
-                                    dictionary["name"] + ";" +
+                                string row = csvField(dictionary["topology"]) + ";" +
+                                    csvField(dictionary["name"]) + ";" +
                                     dictionary["license_assigned"] + ";" +
-                                    dictionary["license_type"] + ";" +
+                                    csvField(dictionary["license_type"]) + ";" +
                                     dictionary["license_status"] + ";" +
                                     dictionary["assignment_date"] + ";" +
                                     dictionary["expiration_date"] + ";" +
@@ -376,6 +383,15 @@ namespace CallMeManager
                     }
                 }
             } 
+        }
+
+        /// <summary>
+        /// A field holding ";", a quote or a line break goes in quotes, its quotes doubled, so
+        /// "B1;A1" stays one column; any other field (null too) is written as it is.
+        /// </summary>
+        private static string csvField(string field)
+        {
+            return (field != null && field.IndexOfAny(new[] { ';', '"', '\r', '\n' }) >= 0) ? "\"" + field.Replace("\"", "\"\"") + "\"" : field;
         }
 
         private void cbLicenseTypeToUse_SelectedIndexChanged(object sender, EventArgs e)

@@ -224,7 +224,7 @@ public class DialogTests : IDisposable
             Find<Button>(dialog, "buttonCSV").PerformClick();
             Assert.Equal(new[] {
                 string.Join(";", new[] { "STR_TOPOLOGIC", "STR_APARTMENT", "STR_LICENSE_ASSIGNED_CSV", "STR_LICENSE_TYPE", "STR_LICENSE_STATUS", "STR_LICENSE_ASSIGNMENT_DATE", "STR_LICENSE_EXPIRY_DATE", "STR_DAYS_TO_EXPIRATION" }.Select(k => T.getText(k))),
-                "B1;A1;Rossi;" + T.getText("STR_NO") + ";---;---;---;---;---", "B1;A2;;" + T.getText("STR_NO") + ";---;---;---;---;---" }, File.ReadAllLines(csv));
+                "\"B1;A1\";Rossi;" + T.getText("STR_NO") + ";---;---;---;---;---", "\"B1;A2\";;" + T.getText("STR_NO") + ";---;---;---;---;---" }, File.ReadAllLines(csv));
         }
     }
 
