@@ -219,6 +219,8 @@ namespace CallMeManager
             { "STR_RESULTCODE_DEVICEALREADYASSIGNED_IPERCOM", "The Ipercom system is already assigned to a site." },
             { "STR_RESULTCODE_RESULTCODE_DEVICE_ALREADY_ASSIGNED", "The device is already assigned to a site." },
             { "STR_RESULTCODE_FAIL", "The cloud refused the request." },
+            { "STR_RESULTCODE_RESULTCODE_FAIL", "The cloud refused the request." },
+            { "STR_RESULTCODE_JSON_ERROR", "The cloud refused the request." },
             { "STR_RESULTCODE_UNAUTHORIZED", "The session has expired: log in again." },
             { "STR_RESULTCODE_SERVER_ERROR", "Cloud server error." },
             { "STR_RESULTCODE_ERROR_SQL_DELETE", "The cloud could not delete the data." },
