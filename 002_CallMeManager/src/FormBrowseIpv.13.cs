@@ -133,7 +133,8 @@ namespace CallMeManager
         /// <summary>
         /// Builds a JSON array with one entry per device and uploads it under the site's blob key.
         /// For example, two devices give "[{...},{...}]". site_id is written unquoted, so it must
-        /// be numeric text. With no devices nothing is uploaded and the method returns false.
+        /// be numeric text; name and description are written as JSON strings (quotes and
+        /// backslashes escaped). With no devices nothing is uploaded and the method returns false.
         /// </summary>
         private bool create2VoiceBlobForSite(JSONSite site)
         {
@@ -152,7 +153,7 @@ namespace CallMeManager
                     cfgFileName += "{" +
                         "\"device_ids\":" + "[\"" + device.device_id + "\"],"
                         + "\"siteId\":" + site.site_id + ","
-                        + "\"name\":" + "\"" + site.name + "\"," + "\"description\":" + "\"" + site.description + "\"" +
+                        + "\"name\":" + Newtonsoft.Json.JsonConvert.ToString(site.name) + "," + "\"description\":" + Newtonsoft.Json.JsonConvert.ToString(site.description) +
                         "}";
                 }
                 cfgFileName += "]";

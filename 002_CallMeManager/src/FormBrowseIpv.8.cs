@@ -361,9 +361,8 @@ namespace CallMeManager
                 // The stair takes the device's installation name as its own name.
                 jStair.name = jDevice.installation_name;
                 jStair.addDevice(jDevice);
-                //update cloud
-                HttpStatusCode delReponse = BelbedexCloudBlob.deleteBlobAsync(BelbedexCloudBlob.getBlobKeyFor(jDevice.parentSite)).GetAwaiter().GetResult(); 
-                delReponse = BelbedexCloudBlob.sendBlobAsync(BelbedexCloudBlob.getBlobKeyFor(jDevice.parentSite), JsonConvert.SerializeObject(jDevice.parentSite.stairs)).GetAwaiter().GetResult();
+                //update cloud: the upload replaces the blob, so a failed upload keeps the old one
+                HttpStatusCode delReponse = BelbedexCloudBlob.sendBlobAsync(BelbedexCloudBlob.getBlobKeyFor(jDevice.parentSite), JsonConvert.SerializeObject(jDevice.parentSite.stairs)).GetAwaiter().GetResult();
                 response.setHttpStatusCode(delReponse);
 			}
 			e.Result = response;

@@ -23,12 +23,12 @@ namespace CallMeManager
         /// <param name="ipvChannel">The ipv channel.</param>
         private void showIpvChannelTab(XmlChannel ipvChannel)
         {
-            // A null channel, or one whose conversion yields null, leaves the current tab as it
-            // is.
-            this.selectedChannel = (JSONChannel)ipvChannel?.toJSONElement();
+            // A null channel, or one whose conversion yields null, leaves the current tab and its
+            // selected channel as they are.
+            var channel = (JSONChannel)ipvChannel?.toJSONElement();
 
-            if (this.selectedChannel != null)
-                this.showApartmentTab(this.selectedChannel, false);
+            if (channel != null)
+                this.showApartmentTab(channel, false);
         }
 
         private void showApartmentTab(JSONChannel apt, bool showDescription = true)

@@ -381,6 +381,43 @@ public class Window10Tests : IDisposable
     }
 
     [Fact]
+    public void ASiteWithoutBlobGetsOneThatReadsBack_QuotesAndBackslashesInItsName()
+    {
+        var site = new JSONSite { name = "Via \"Po\" 60", description = "back\\door", ipercom_uid = "", system_id = "" };
+        Assert.True(Run(() => BelbedexCloudApis.AddSite(site)).isSuccess());
+        Assert.True(Run(() => BelbedexCloudDevice.addNewDevice(site, new JSONDevice { device_uid = "2V1083S101" })).isSuccess());
+        Open(site.site_id);
+        for (int i = 0; i < 500 && Tree.Nodes.Count == 0; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+        JToken saved = JArray.Parse(Blob(site)).Single();
+        Assert.Equal(site.name + " " + site.description, saved["name"] + " " + saved["description"]);
+    }
+
+    [Fact]
+    public void ADeviceAddedWhileTheBlobUploadFailsKeepsTheStairsBlob()
+    {
+        JSONStair stair = AddStair(NewSite("Via Po 50"));
+        string saved = Blob(stair.parentSite);
+        Assert.NotNull(saved);
+        using (var cloud = new FaultyCloud(server.Port))
+        {
+            cloud.Fail("POST /multiapi/private/userdata", 500);
+            AddDevice(stair, "2V1083S101");
+            Assert.Equal(saved, Blob(stair.parentSite));
+        }
+    }
+
+    [Fact]
+    public void AChannelPageWithoutAChannelKeepsTheShownApartmentsUsers()
+    {
+        JSONStair stair = StairWithDevice();
+        Select(Node(stair).Nodes[0]);
+        Call("showIpvChannelTab", (object)null);
+        ((CheckBox)Get<TableLayoutPanel>("tableLayoutPanelUsers").Controls.Find("checkBoxUserEnabled2", false).Single()).Checked = false;
+        Click("tabPageApt_saveButton_Click");
+        Assert.Equal(0, CloudDevice("2V1083S101").channels[0].users.Single(u => u.email == "anna@example.com").enabled);
+    }
+
+    [Fact]
     public void AUserChangeTheCloudRefusesIsReportedAndThePageGoesBack()
     {
         JSONStair stair = StairWithDevice();
