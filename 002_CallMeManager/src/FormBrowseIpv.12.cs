@@ -341,7 +341,7 @@ namespace CallMeManager
 
         /// <summary>
         /// Launches ResidentsWorker.exe with all site and login parameters packed into one argument
-        /// string. The form stays disabled until the helper exits.
+        /// string. The form stays disabled until the helper exits or fails to start.
         /// </summary>
         private async void residentsButtonQuanoRenCom_Click(object sender, EventArgs e)
         {
@@ -395,7 +395,15 @@ namespace CallMeManager
                         catch (Exception ex) { tcs.TrySetException(ex); }
                     };
 
-                    proc.Start();
+                    // A helper that is missing or cannot start gives the form back with the error.
+                    try { proc.Start(); }
+                    catch (Exception ex)
+                    {
+                        this.Enabled = true;
+                        FFMessageBox.Show(this, T.getText("STR_EDITING_RESIDENTS_FAILED") + "\n" + ex.Message, T.getText("STR_ERROR"),
+                            MessageBoxButtons.OK, MessageBoxIcon.Error, null);
+                        return;
+                    }
 
                     // Drain the redirected stdout before waiting for exit. Otherwise the helper
                     // can block on a full output pipe and never exit. The text itself is

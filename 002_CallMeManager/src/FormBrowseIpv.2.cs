@@ -77,16 +77,17 @@ namespace CallMeManager
                 if (jsonDevices != null && jsonDevices.Count == 0)
                 {
                     // BeginInvoke queues the prompt on the UI thread, so it runs after this method
-                    // has returned. Setting response inside it does not change retVal.
+                    // has returned. Setting response inside it does not change retVal. The prompt
+                    // names and deletes the site that was checked.
                     BeginInvoke((MethodInvoker)(() =>
                     {
-                        var abortMessage = T.getText(@"STR_SITE_DEVICE_DOES_NOT_EXIST_DELETE_SITE", new string[] { ((XmlElement)tempSite).GetAttribute(XmlGlobals.ATTR_NAME) });
+                        var abortMessage = T.getText(@"STR_SITE_DEVICE_DOES_NOT_EXIST_DELETE_SITE", new string[] { ((XmlElement)xmlSite).GetAttribute(XmlGlobals.ATTR_NAME) });
                         if (DialogResult.Yes == FFMessageBox.Show(this, abortMessage, T.getText(@"STR_ERROR"), MessageBoxButtons.YesNo, MessageBoxIcon.Question))
                         {
-                            response = WaitWindow.Show(DeleteIpvSiteWorker, T.getText("STR_CONNECTING"), true, tempSite) as JSONServerResponse;
+                            response = WaitWindow.Show(DeleteIpvSiteWorker, T.getText("STR_CONNECTING"), true, xmlSite) as JSONServerResponse;
                             if (response.isSuccess())
                             {
-                                tempSite.ParentNode.RemoveChild(tempSite);
+                                xmlSite.ParentNode.RemoveChild(xmlSite);
                             }
                             else
                             {
@@ -128,13 +129,13 @@ namespace CallMeManager
                 {
                     BeginInvoke((MethodInvoker)(() =>
                     {
-                        var deleteSiteMessage = T.getText(@"STR_SITE_DEVICE_DOES_NOT_EXIST_DELETE_SITE", new string[] { tempSite.GetAttribute(XmlGlobals.ATTR_NAME) });
+                        var deleteSiteMessage = T.getText(@"STR_SITE_DEVICE_DOES_NOT_EXIST_DELETE_SITE", new string[] { importedSite.GetAttribute(XmlGlobals.ATTR_NAME) });
                         if (DialogResult.Yes == FFMessageBox.Show(this, deleteSiteMessage, T.getText(@"STR_ERROR"), MessageBoxButtons.YesNo, MessageBoxIcon.Question))
                         {
-                            response = WaitWindow.Show(DeleteIpvSiteWorker, T.getText("STR_CONNECTING"), true, tempSite) as JSONServerResponse;
+                            response = WaitWindow.Show(DeleteIpvSiteWorker, T.getText("STR_CONNECTING"), true, importedSite) as JSONServerResponse;
                             if (response.isSuccess())
                             {
-                                tempSite.ParentNode.RemoveChild(tempSite);
+                                importedSite.ParentNode.RemoveChild(importedSite);
                             }
                             else
                             {

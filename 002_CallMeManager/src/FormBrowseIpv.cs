@@ -522,14 +522,18 @@ namespace CallMeManager
                 WaitWindow.Instance.setProgress(60);
             }
 
-            // The re-encrypted KXML is uploaded only when adding the channels succeeded. The
-            // result of the upload is not checked.
+            // The re-encrypted KXML is uploaded only when adding the channels succeeded; a failed
+            // upload returns false.
             if (jsoncallChans.isSuccess())
             {
                 // Encrypts the whole document, not only the site node, so the changes made to it
                 // above are part of the upload.
                 var encryptedKxml = StringCipher.ForkEncrypt(xmlDoc.OuterXml, KEF_SEED);
                 var callProfileCustomData = BelbedexCloudShare.getInstance().SetSiteKXMLData(encryptedKxml, xmlSite.GetAttribute(XmlGlobals.ATTR_IPERCOM_UID), true).GetAwaiter().GetResult();
+                if (!callProfileCustomData)
+                {
+                    return false;
+                }
             }
             
             if (!jsoncallChans.isSuccess())

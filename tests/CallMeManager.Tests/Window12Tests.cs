@@ -5,6 +5,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
 using BelbedexCloud;
@@ -261,6 +262,63 @@ public class Window12Tests : IDisposable
         Assert.Empty(root.Nodes);
     }
 
+    XmlIpvDocument Loaded(string name)
+    {
+        var loaded = new XmlIpvDocument();
+        loaded.LoadXml(StringCipher.ForkDecrypt((string)CloudSite(name)["kxml"], "<KXML_CIPHER_SEED>"));
+        return loaded;
+    }
+
+    /// <summary>Loads the site as the window's load worker does, off the window's thread.</summary>
+    void Inject(FormBrowseIpv w, XmlIpvDocument doc, int boxesAfter) => Run(() =>
+    {
+        Task load = Task.Run(() => Call(w, "injectQuanoRenComSiteIntoTreeView", doc, new TreeNode("root"), null));
+        Pump(() => load.IsCompleted && boxes.Count == boxesAfter);
+        Pump();
+    });
+
+    [Fact]
+    public void ASiteLoadedWithoutDevices_ItsPromptNamesAndDeletesItself_TheWindowDropsIt()
+    {
+        Import(Created("Via Roma 1"), Kxml());
+        Import(Created("Via Roma 2"), Kxml("IPC1060A001"));
+        XmlIpvDocument first = Loaded("Via Roma 1"), second = Loaded("Via Roma 2");
+        Assert.True(BelbedexCloudDevice.DeleteDevice(new JSONDevice { device_uid = "123456789" }).GetAwaiter().GetResult().isSuccess());
+        boxes.Clear();
+        // Via Roma 1 kept when loaded; while Via Roma 2 loads, Via Roma 1 is offered again and deleted
+        FormBrowseIpv loading = Open("0");
+        foreach (string a in new[] { "No", "No", "Yes" })
+            answers.Enqueue(a);
+        Inject(loading, first, 2);
+        Inject(loading, second, 3);
+        Assert.Null(CloudSite("Via Roma 1"));
+        Assert.NotNull(CloudSite("Via Roma 2"));
+        // Via Roma 2 without its device: deleted at the prompt for having none (shown within the one for its empty
+        // device list, so answered first), it leaves the window's sites
+        Assert.True(BelbedexCloudDevice.DeleteDevice(new JSONDevice { device_uid = "IPC1060A001" }).GetAwaiter().GetResult().isSuccess());
+        loading = Open("0");
+        answers.Enqueue("Yes");
+        answers.Enqueue("No");
+        Inject(loading, Loaded("Via Roma 2"), 5);
+        Assert.Equal(new[] { 1, 1, 1, 2, 2 }.Select(n => T.getText("STR_SITE_DEVICE_DOES_NOT_EXIST_DELETE_SITE", new[] { "Via Roma " + n })), boxes);
+        Assert.Null(CloudSite("Via Roma 2"));
+        Assert.Empty(Field<XmlIpvDocument>(loading, "mMasterDocument").SelectNodes("//site[@name='Via Roma 2']"));
+    }
+
+    [Fact]
+    public void AKxmlTheCloudDoesNotStoreFailsTheLoadOfTheSite()
+    {
+        Import(Created("Via Roma 1"), Kxml());
+        boxes.Clear();
+        using (var cloud = new FaultyCloud(server.Port))
+        {
+            cloud.Fail("POST /callmeapi/private/set_site_kxml", 500);
+            FormBrowseIpv again = Open((string)CloudSite("Via Roma 1")["site_id"]);
+            Assert.Equal(new[] { T.getText("STR_UNABLE_TO_LOAD_SITE_UC_FAILURE") }, boxes);
+            Assert.Equal("installer@example.com", Shape(Tree(again).Nodes[0]));
+        }
+    }
+
     void Zip(string name, string entry, byte[] content)
     {
         string path = Path.Combine(dir, "components", name);
@@ -315,6 +373,19 @@ public class Window12Tests : IDisposable
         finally { Environment.SetEnvironmentVariable("DISPLAY", display); }
         Assert.Single(boxes);
         Assert.Contains("name=\"ROSSI MARIO\"", File.ReadAllText(system));
+    }
+
+    [Fact]
+    public void AResidentsWorkerThatCannotStartIsReported_TheWindowComesBack()
+    {
+        FormBrowseIpv w = Created("Via Roma 2");
+        Import(w, Kxml("IPC1060A001"));
+        string exe = Path.Combine(app, "ResidentsWorker.exe");
+        File.Move(exe, exe + ".away");
+        try { Residents(w, ""); }
+        finally { File.Move(exe + ".away", exe); }
+        Assert.True(w.Enabled);
+        Assert.StartsWith(T.getText("STR_EDITING_RESIDENTS_FAILED") + "\n", boxes.Last());
     }
 
     [Fact]
