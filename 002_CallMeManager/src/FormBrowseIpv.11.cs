@@ -123,9 +123,9 @@ namespace CallMeManager {
         }
 
         private TreeNode findRootNode(TreeView treeView) {
-            // TopNode is the first visible node, which is treated here as the root of the site
-            // tree.
-            return treeView.TopNode;
+            // The first node is the root of the site tree (TopNode, the first visible node, is
+            // another one once the tree is scrolled).
+            return treeView.Nodes[0];
         }
 
         public IEnumerable<TreeNode> GetChildren(TreeNode Parent) {

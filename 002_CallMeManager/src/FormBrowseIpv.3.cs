@@ -357,8 +357,9 @@ namespace CallMeManager
             response.setResultCode(EResultCodes.eEverythingOk);
 
             // Remove existing avatar channels from the passed newSite
-            // so we are sure the site structure reflects the one on the BM
-            foreach (XmlNode avatarChannel in newSite.SelectNodes("descendant::" + XmlGlobals.NODE_CHANNEL))
+            // so we are sure the site structure reflects the one on the BM. The list is taken
+            // first: removing nodes while the selection is read would stop it early.
+            foreach (XmlNode avatarChannel in newSite.SelectNodes("descendant::" + XmlGlobals.NODE_CHANNEL).Cast<XmlNode>().ToList())
             {
                 avatarChannel.ParentNode.RemoveChild(avatarChannel);
             }

@@ -244,11 +244,9 @@ namespace CallMeManager
             PerformanceLogger.Instance.Log("   > Import XML");
             import2VITXmlSite(xmlSite, true, false);
 
-            // Channel processing runs on a copy in a separate document. Channels removed from that
-            // copy stay in xmlSite.
-            var tempDocument = new XmlIpvDocument();
-            XmlNode importedSite = tempDocument.ImportNode(xmlSite, true);
-            var xmlChannels = importedSite.SelectNodes("descendant-or-self::" + XmlGlobals.NODE_CHANNEL).Cast<XmlChannel>().ToList();
+            // Channel processing runs on xmlSite itself, so the returned document keeps the custom
+            // names and loses the channels (the tree's import builds them again from the cloud).
+            var xmlChannels = xmlSite.SelectNodes("descendant-or-self::" + XmlGlobals.NODE_CHANNEL).Cast<XmlChannel>().ToList();
             xmlChannels.ForEach(xmlChannel =>
             {
                 // The device is looked up under the channel's parent first, then one level higher
@@ -276,7 +274,7 @@ namespace CallMeManager
                 }
             });
 
-            var xmlChans = importedSite.SelectNodes("descendant::" + XmlGlobals.NODE_CHANNEL).Cast<XmlNode>().ToList();
+            var xmlChans = xmlSite.SelectNodes("descendant::" + XmlGlobals.NODE_CHANNEL).Cast<XmlNode>().ToList();
             xmlChans.ForEach(xmlChan =>
             {
                 xmlChan.ParentNode.RemoveChild(xmlChan);

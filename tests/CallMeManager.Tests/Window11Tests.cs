@@ -267,6 +267,16 @@ public class Window11Tests : IDisposable
         Assert.True(CMMCustomDataManager.getInstance().SiteSupportsCustomizations);
     }
 
+    [Fact]
+    public void ACustomNameOfTheSiteIsTheLoadedApartmentsName()
+    {
+        string custom = "<customizations><custom_channel_name topologic='" + Panel + ";1' name='Rossi Mario'/></customizations>";
+        Assert.True(BelbedexCloudShare.getInstance().SetSiteKXMLData(custom, Gateway, false).GetAwaiter().GetResult());
+        Open("901");
+        // the tree takes the name from the cloud's channel; the site the window holds (and saves) has it too
+        Assert.Equal("Rossi Mario", Field<XmlIpvDocument>("mMasterDocument").SelectSingleNode("//apt[@address='1']/@name").Value);
+    }
+
     /// <summary>The residents button on the site, answering the choice of its two gateways with uid.</summary>
     void Residents(string uid, Action<SmartEditor> edit)
     {

@@ -376,6 +376,20 @@ public class Window13Tests : IDisposable
     }
 
     [Fact]
+    public void TheLicenceIconsOfTheWholeTreeAreRefreshedWhenItIsScrolled()
+    {
+        Open(1002);
+        Select(Node("Via Roma 2"));
+        TreeNode rossi = Node("ROSSI");
+        rossi.ImageIndex = 99;
+        Tree.Height = 40;
+        Tree.TopNode = Nodes(Tree.Nodes).Last();
+        Assert.NotSame(Tree.Nodes[0], Tree.TopNode);
+        Call("refreshTreeviewAvatarStatus");
+        Assert.NotEqual(99, rossi.ImageIndex);
+    }
+
+    [Fact]
     public void PerApartmentLettersAreNamedByTheirOrderAndApartmentOrResident()
     {
         window = new FormBrowseIpv(new SiteInfo("1001", BelbedexCloudShare.eSiteType.TWOVOICE));
