@@ -16,7 +16,7 @@ for app in CallMeManager ResidentsWorker; do
   <setting key="uptkProxyHost" value="127.0.0.1" />
   <setting key="mqttBrokerHost" value="127.0.0.1" />
   <setting key="mqttBrokerPort" value="1883" />
-  <setting key="manualsAddress" value="$PWD/002_CallMeManager/bin/Debug/net48/Manuals/" />
+  <setting key="manualsAddress" value="$PWD/CallMeManager/bin/Debug/net48/Manuals/" />
 </settings>
 XML
 done
@@ -30,5 +30,5 @@ if [ -f "$gateway" ]; then
     mono stubs/TwoVoiceDevice/bin/Debug/net48/TwoVoiceDevice.exe --broker 127.0.0.1:1883 --config "$gateway" &
     pids+=($!)
 fi
-cd 002_CallMeManager/bin/Debug/net48
+cd CallMeManager/bin/Debug/net48
 if [ -n "${DISPLAY:-}" ]; then mono CallMeManager.exe; else xvfb-run -a -s "-screen 0 1400x900x24" mono CallMeManager.exe; fi
