@@ -175,8 +175,8 @@ namespace FendaTia.BelbedexHttp
       // Disposing the form also disposes the parts added to it.
       using (var formData = new MultipartFormDataContent())
       {
-        formData.Add((HttpContent) c, blobKey, blobKey);
-        response = await BelbedexHttpClient.Client.PostAsync("multiapi/private/userdata/" + blobKey, (HttpContent) formData);
+        formData.Add(c, blobKey, blobKey);
+        response = await BelbedexHttpClient.Client.PostAsync("multiapi/private/userdata/" + blobKey, formData);
       }
       // PostAsync returns a response or throws, so the result is the server status; transport
       // errors are not caught here.
@@ -193,9 +193,9 @@ namespace FendaTia.BelbedexHttp
       {
         Stream stream = blobStream;
         StreamContent c = new StreamContent(stream);
-        formData.Add((HttpContent) c, blobkey, blobkey);
+        formData.Add(c, blobkey, blobkey);
 
-        response = await BelbedexHttpClient.Client.PostAsync("multiapi/private/userdata/" + blobkey, (HttpContent) formData);
+        response = await BelbedexHttpClient.Client.PostAsync("multiapi/private/userdata/" + blobkey, formData);
       }
       return response != null ? response.StatusCode : HttpStatusCode.BadRequest;
     }

@@ -191,7 +191,7 @@ namespace FendaTia.BelbedexIpvHttp
                     return responseJObj;
                 }
 
-                channels = xmlChannels.Select(channel => (JSONChannel)channel.toJSONElement()).ToList();
+                channels = xmlChannels.Select(channel => channel.toJSONElement()).ToList();
 
                 // Progress fills the range from baseProgress to 100 in steps of one batch. For
                 // example, with baseProgress 40 and 450 channels there are 3 batches, so progress
@@ -279,7 +279,7 @@ namespace FendaTia.BelbedexIpvHttp
 
                 foreach (XmlChannel xmlChannel in missingXmlChannels)
                 {
-                    JSONChannel ch = (JSONChannel)xmlChannel.toJSONElement();
+                    JSONChannel ch = xmlChannel.toJSONElement();
                     if (ch.channel_number <= 0 || ch.channel_number == testChannelNo)
                     {
                         xmlChannels.Add(xmlChannel);
@@ -395,7 +395,7 @@ namespace FendaTia.BelbedexIpvHttp
         public static async Task<JSONServerResponse> GetIpvDeviceData(XmlDevice ipvDevice, WaitWindow w=null, int baseProgress=0, int progressContrib=0)
         {
             JSONServerResponse responseJObj = null;
-            JSONDevice device = (JSONDevice)ipvDevice.toJSONElement();
+            JSONDevice device = ipvDevice.toJSONElement();
 
             responseJObj = await JSONServerResponse.readResponse(await BelbedexHttpClient.Client.GetAsync(String.Concat("callmeapi/private/get_device_data/", device.device_uid)));
 
@@ -435,7 +435,7 @@ namespace FendaTia.BelbedexIpvHttp
             XmlNodeList nodeList = site.SelectNodes(String.Concat("descendant-or-self::", XmlGlobals.NODE_CHANNEL));
             foreach (XmlNode xmlChannel in nodeList)
             {
-                jSonChannels.Add((JSONChannel)((XmlChannel)xmlChannel).toJSONElement());
+                jSonChannels.Add(((XmlChannel)xmlChannel).toJSONElement());
             }
 
             return jSonChannels;
