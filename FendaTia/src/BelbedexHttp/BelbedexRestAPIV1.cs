@@ -191,8 +191,7 @@ namespace FendaTia.BelbedexHttp
       HttpResponseMessage response = null;
       using (var formData = new MultipartFormDataContent())
       {
-        Stream stream = blobStream;
-        StreamContent c = new StreamContent(stream);
+        StreamContent c = new StreamContent(blobStream);
         formData.Add(c, blobkey, blobkey);
 
         response = await BelbedexHttpClient.Client.PostAsync("multiapi/private/userdata/" + blobkey, formData);
@@ -254,8 +253,7 @@ namespace FendaTia.BelbedexHttp
       {
         HttpResponseMessage response = BelbedexHttpClient.Client.GetAsync("multiapi/private/userdata/" + blobKey).GetAwaiter().GetResult();
         response.EnsureSuccessStatusCode();
-        var streamTask = response.Content.ReadAsStreamAsync();
-        return streamTask.GetAwaiter().GetResult();
+        return response.Content.ReadAsStreamAsync().GetAwaiter().GetResult();
       }
       catch (HttpRequestException)
       {

@@ -94,7 +94,7 @@ namespace FendaTia.BelbedexIpvHttp
             
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             
-            responseJObj = await JSONServerResponse.readResponse(await BelbedexHttpClient.Client.PutAsync(String.Concat("callmeapi/private/add_device_2UC/"), content));
+            responseJObj = await JSONServerResponse.readResponse(await BelbedexHttpClient.Client.PutAsync("callmeapi/private/add_device_2UC/", content));
 
             if (responseJObj.isSuccess() && responseJObj.hasData())
             {
@@ -128,11 +128,9 @@ namespace FendaTia.BelbedexIpvHttp
 
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             
-            var response = await BelbedexHttpClient.Client.PutAsync(String.Concat("callmeapi/private/add_device_2UC/"), content);
+            var response = await BelbedexHttpClient.Client.PutAsync("callmeapi/private/add_device_2UC/", content);
             
-            var rJO = await JSONServerResponse.readResponse(response);
-
-            return rJO;
+            return await JSONServerResponse.readResponse(response);
         }
 
         /// <summary>
@@ -157,7 +155,7 @@ namespace FendaTia.BelbedexIpvHttp
 
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
 
-            return await JSONServerResponse.readResponse(await BelbedexHttpClient.Client.PutAsync(String.Concat("callmeapi/private/add_device_2UC/"), content));
+            return await JSONServerResponse.readResponse(await BelbedexHttpClient.Client.PutAsync("callmeapi/private/add_device_2UC/", content));
         }
 
         /// <summary>
@@ -221,7 +219,7 @@ namespace FendaTia.BelbedexIpvHttp
 
                     Console.WriteLine(requestBody);
 
-                    response = await BelbedexHttpClient.Client.PostAsync(String.Concat("callmeapi/private/add_channels_to_device/"), content);
+                    response = await BelbedexHttpClient.Client.PostAsync("callmeapi/private/add_channels_to_device/", content);
                     responseJObj = await JSONServerResponse.readResponse(response);
 
 
@@ -320,7 +318,7 @@ namespace FendaTia.BelbedexIpvHttp
 
                     Console.WriteLine(requestBody);
 
-                    response = await BelbedexHttpClient.Client.PostAsync(String.Concat("callmeapi/private/add_channels_to_device/"), content);
+                    response = await BelbedexHttpClient.Client.PostAsync("callmeapi/private/add_channels_to_device/", content);
                     responseJObj = await JSONServerResponse.readResponse(response);
 
 
