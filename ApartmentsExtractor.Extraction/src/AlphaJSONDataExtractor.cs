@@ -22,7 +22,7 @@ namespace ApartmentsExtractor.Extraction
                 {
                     // Properties other than label and address are ignored. A duplicate property
                     // overwrites the earlier value.
-                    string name = property.Name.ToString();
+                    string name = property.Name;
                     if (name == "label")
                     {
                         label = property.Value.ToString();
@@ -64,8 +64,6 @@ namespace ApartmentsExtractor.Extraction
                 //go to "ui" tag.  Should be an array
                 foreach (JProperty property in jOb.Properties())
                 {
-                    string name = property.Name.ToString();
-
                     if (property.First.Type != JTokenType.Array)
                     {
                         Program.log("bad token: " + jOb["ui"].Type);

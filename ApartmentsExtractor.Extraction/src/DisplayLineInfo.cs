@@ -23,28 +23,28 @@ namespace ApartmentsExtractor.Extraction
         {
             int logicalLayout = eCardDataStructure.PhysicalLayoutToLogicalLayout(idLayout);
 
-            isLargeFont = (logicalLayout == 992 || logicalLayout == 991);
-            isHalfWidth = (logicalLayout == 994);
+            isLargeFont = (logicalLayout == eCardDataStructure.MOD_TOUCH_LOGICAL_LAYOUT_TWO_BUTTONS || logicalLayout == eCardDataStructure.MOD_TOUCH_LOGICAL_LAYOUT_ONE_BUTTON);
+            isHalfWidth = (logicalLayout == eCardDataStructure.MOD_TOUCH_LOGICAL_LAYOUT_EIGHT_BUTTONS);
             // Only physical layout 3 has four lines; every other layout has two.
-            numberOfLines = (idLayout == 3) ? 4 : 2;
+            numberOfLines = (idLayout == eCardDataStructure.MOD_TOUCH_LAYOUT_SINGLE_BUTTON) ? 4 : 2;
             isFloorNoVisible = floorNoVisible;
 
             switch (idLayout)
             {
-                case 3:
-                case 4:
-                case 5:
-                case 7:
-                case 14:
+                case eCardDataStructure.MOD_TOUCH_LAYOUT_SINGLE_BUTTON:
+                case eCardDataStructure.MOD_TOUCH_LAYOUT_BIG_BTN:
+                case eCardDataStructure.MOD_TOUCH_LAYOUT_SHORT_BTN_4:
+                case eCardDataStructure.MOD_TOUCH_LAYOUT_SHORT_BTN_6:
+                case eCardDataStructure.MOD_TOUCH_LAYOUT_SHORT_BTN_2:
                     lineLength = 16;
                     break;
 
-                case 9:
+                case eCardDataStructure.MOD_TOUCH_LAYOUT_SHORT_BTN_8:
                     lineLength = 11;
                     break;
 
-                case 6:
-                case 8:
+                case eCardDataStructure.MOD_TOUCH_LAYOUT_LONG_BTN_2:
+                case eCardDataStructure.MOD_TOUCH_LAYOUT_LONG_BTN_3:
                 // Any layout not listed falls back to 32 characters per line.
                 default:
                     lineLength = 32;
