@@ -156,14 +156,14 @@ namespace PdfQrGenerator
                 switch (align)
                 {
                     case eTextAlignment.ALIGN_LEFT:
-                        xpos = XUnit.FromCentimeter(2.5) + xoffset;
+                        xpos = left + xoffset;
                         break;
                     case eTextAlignment.ALIGN_RIGHT:
                         xpos = XUnit.FromCentimeter(18.5) - width - xoffset;
                         break;
                     case eTextAlignment.ALIGN_CENTER:
                     default:
-                        xpos = XUnit.FromCentimeter(2.5) + (XUnit.FromCentimeter(16.0) - width) / 2;
+                        xpos = left + (XUnit.FromCentimeter(16.0) - width) / 2;
                         break;
                 }
                 
@@ -207,7 +207,6 @@ namespace PdfQrGenerator
         public bool createPDFLetters(string templateFileName, string playStore, string appleStore, string[] sharingTokens, string outputFileName,
                                      string[] residents, string[] apartments, string prefix, bool singleFile, WaitWindowGUI waitWindow = null, string baseMessage = null)
         {
-            string token;
             bool retCode = true;
             QRCodeData qrCodeData;
             BitmapByteQRCode qrCodeBitmap;
@@ -236,9 +235,9 @@ namespace PdfQrGenerator
             // One letter per sharing token; residents and apartments are indexed by page - 1, so
             // both arrays need at least as many entries as sharingTokens or an
             // IndexOutOfRangeException is thrown.
-            foreach (string g in sharingTokens)
+            foreach (string token in sharingTokens)
             {
-                waitWindow?.SetProgress((int)(((double)index / (double)sharingTokens.Length) * 100.0));
+                waitWindow?.SetProgress((int)(((double)index / sharingTokens.Length) * 100.0));
                 waitWindow?.SetMessage(baseMessage + String.Format(" {0}/{1}", index, sharingTokens.Length));
                 // In single-file mode one document and LayoutHelper are created on the first token
                 // and reused, each token adding a page; otherwise every token gets a fresh
@@ -293,7 +292,6 @@ namespace PdfQrGenerator
                 }
 
                 //QR code: generation of sharing code
-                token = g;
                 // Unlike the store links, the sharing token is encoded with forceUtf8 true.
                 qrCodeData = qrGenerator.CreateQrCode(token, QRCodeGenerator.ECCLevel.Q, true);
                 qrCodeBitmap = new BitmapByteQRCode(qrCodeData);
