@@ -109,11 +109,11 @@ namespace FensaRa
         {
             lock (syncLock)
             {
-                List<PubSubSubscriber<T>> temp = getListOfTopicSubscribers(topic);
-                if (temp != null)
+                List<PubSubSubscriber<T>> subscribers = getListOfTopicSubscribers(topic);
+                if (subscribers != null)
                 {
                     //publish message to all susbscribers
-                    foreach (PubSubSubscriber<T> subscriber in temp)
+                    foreach (PubSubSubscriber<T> subscriber in subscribers)
                     {
                         subscriber.addMsgToqueue(topic, datatopublish);
                     }

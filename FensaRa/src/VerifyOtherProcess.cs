@@ -12,14 +12,14 @@ namespace FensaRa
     {
         // Returns the index of a list element that is a substring of the name of a
         // running process (0 takes precedence).  Or if no such element exists, return -1.
-        private static int IsProcessOpen(List<string> processName)
+        private static int IsProcessOpen(List<string> processNames)
         {
             int ret = -1;
             foreach (var process in Process.GetProcesses())
             {
-                for (int i = 0; i < processName.Count; i++)
+                for (int i = 0; i < processNames.Count; i++)
                 {
-                    if (process.ProcessName.ToLower().Contains(processName[i].ToLower()))
+                    if (process.ProcessName.ToLower().Contains(processNames[i].ToLower()))
                     {
                         ret = i;
                         break;
@@ -34,25 +34,25 @@ namespace FensaRa
         private static bool CloseProcess(string processName)
         {
             bool deleted = true;
-            Process execute = Process.GetProcesses().FirstOrDefault(x => x.ProcessName.ToLower().Contains(processName.ToLower()));
-            if (execute != null)
+            Process process = Process.GetProcesses().FirstOrDefault(x => x.ProcessName.ToLower().Contains(processName.ToLower()));
+            if (process != null)
             {
                 try
                 {
-                    execute.CloseMainWindow();  // Could be 2 executes if previos didn't close.
+                    process.CloseMainWindow();  // Could be 2 executes if previos didn't close.
                     Thread.Sleep(500);          // So give it some time. Main one should close. If close
-                    if (!execute.HasExited)     // main was called and process didn't exit, call kill.
-                        execute.Kill();         // NOTE: main is non-blocking
+                    if (!process.HasExited)     // main was called and process didn't exit, call kill.
+                        process.Kill();         // NOTE: main is non-blocking
 
                     Thread.Sleep(500);          // For safety.
 
-                    execute.Refresh();
+                    process.Refresh();
                     deleted = true;
                 }
-                catch (Exception ex1) //Win32Exception  InvalidOperationException
+                catch (Exception ex) //Win32Exception  InvalidOperationException
                 {
                     deleted = false;
-                    Console.Out.Write("Kill Process exception: '{0}'\n", ex1.Message);
+                    Console.Out.Write("Kill Process exception: '{0}'\n", ex.Message);
                 }
                 if (deleted)
                 {
