@@ -67,7 +67,6 @@ namespace ApartmentsExtractor.Extraction
 
             try
             {
-                var userNodes = xmlData.DocumentElement.GetElementsByTagName("user");
                 var devicemodel = xmlData.DocumentElement;
 
                 // A null root still reaches the attribute access below, throws, and the catch

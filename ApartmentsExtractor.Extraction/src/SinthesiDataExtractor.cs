@@ -71,7 +71,6 @@ namespace ApartmentsExtractor.Extraction
 
             try
             {
-                var userNodes = xmlData.DocumentElement.GetElementsByTagName("user");
                 var devicemodel = xmlData.DocumentElement;
 
                 // A missing root element makes DocumentElement null, so the attribute read below
