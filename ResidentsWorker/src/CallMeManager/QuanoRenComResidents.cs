@@ -143,7 +143,7 @@ namespace CallMeManager {
             if (UPTKManager.AreUPTKPortsInUse()) {
                 return false;
             }
-            int retValue = (int)ERR_GENERIC;
+            int retValue = ERR_GENERIC;
             try {
                 // If the worker throws, retValue stays ERR_GENERIC and the user sees the generic
                 // failure message from the default branch.
@@ -194,7 +194,7 @@ namespace CallMeManager {
         private void ComponentsCheckWorker(object sender, WaitWindowEventArgs e) {
             // Starts as OK. Each failure path below overwrites the result and returns early, and
             // unhandled extraction errors are mapped inside.
-            e.Result = (int)ERR_OK;
+            e.Result = ERR_OK;
 
             // get parameters
             string uptkversion = (string)e.Arguments[0];
@@ -247,7 +247,7 @@ namespace CallMeManager {
                     ExtractUptkFiles(uptkCache, runningAppDir);
                 } catch (Exception uptkException) {
                     Logger.log($"Error extracting UPTK files for version {uptkversion} !!!!!");
-                    e.Result = (int)ERR_UNABLE_TO_UNZIP_UPTK;
+                    e.Result = ERR_UNABLE_TO_UNZIP_UPTK;
                     WaitWindow.Instance.setProgress(100);
                     return;
                 }
@@ -262,7 +262,7 @@ namespace CallMeManager {
                     ExtractZipToDirectory(cfgCache, configuratorPath, true);    // overwrites
                 } catch (Exception configuratorException) {
                     Logger.log($"Error unzipping Configurator for version { scl_version } !!!!!");
-                    e.Result = (int)ERR_UNABLE_TO_UNZIP_CONFIGURATOR;
+                    e.Result = ERR_UNABLE_TO_UNZIP_CONFIGURATOR;
                     WaitWindow.Instance.setProgress(100);
                     return;
                 }
@@ -272,7 +272,7 @@ namespace CallMeManager {
                 Console.WriteLine($"Error: {ex.Message}");
                 if (ex.InnerException != null)
                     Console.WriteLine($"Details: {ex.InnerException.Message}");
-                e.Result = (int)ERR_COMPONENT_NOT_FOUND;
+                e.Result = ERR_COMPONENT_NOT_FOUND;
                 WaitWindow.Instance.setProgress(100);
             }
 
@@ -375,7 +375,7 @@ namespace CallMeManager {
                 mRMC.setRemoteConnectionParams(systemId, adminPwd, installerPwd, SharedGlobal.SettingsManager.GetAppSetting<string>("uptkProxyHost", UPTK_PROXY), best);
             } catch (Exception ex) {
                 dispose();
-                e.Result = (int)ERR_NO_ACTIVE_NETWORK_INTERFACE;
+                e.Result = ERR_NO_ACTIVE_NETWORK_INTERFACE;
                 WaitWindow.Instance.setProgress(100);
                 OnResidentsEditingComplete((int)e.Result);
                 return;
@@ -410,41 +410,41 @@ namespace CallMeManager {
             if (value < 100) {
                 switch (mRMC.getState()) {
                     case RemoteConnector.eConnectionStatus.eConnectionStatusOk:
-                        e.Result = (int)ERR_OK;
+                        e.Result = ERR_OK;
                         break;
 
                     case RemoteConnector.eConnectionStatus.eConnectionStatusErrorConnection:
-                        e.Result = (int)ERR_CONNECTION_FAILED;
+                        e.Result = ERR_CONNECTION_FAILED;
                         dispose();
                         break;
 
                     case RemoteConnector.eConnectionStatus.eConnectionStatusErrorTimeout:
-                        e.Result = (int)ERR_CONNECTION_TIMED_OUT;
+                        e.Result = ERR_CONNECTION_TIMED_OUT;
                         dispose();
                         break;
 
                     case RemoteConnector.eConnectionStatus.eConnectionStatusErrorUnavailable:
-                        e.Result = (int)ERR_CONNECTION_PROXY_NOT_AVAILABLE;
+                        e.Result = ERR_CONNECTION_PROXY_NOT_AVAILABLE;
                         dispose();
                         break;
 
                     case RemoteConnector.eConnectionStatus.eConnectionStatusErrorUnauthorized:
-                        e.Result = (int)ERR_CONNECTION_AUTH_ERROR_INSTALLER_PWD;
+                        e.Result = ERR_CONNECTION_AUTH_ERROR_INSTALLER_PWD;
                         dispose();
                         break;
 
                     case RemoteConnector.eConnectionStatus.eConnectionStatusErrorImportKeys:
-                        e.Result = (int)ERR_CONNECTION_AUTH_ERROR_ADMIN_PWD;
+                        e.Result = ERR_CONNECTION_AUTH_ERROR_ADMIN_PWD;
                         dispose();
                         break;
                 }
             } else {
-                e.Result = (int)ERR_CONNECTION_TIMED_OUT;
+                e.Result = ERR_CONNECTION_TIMED_OUT;
             }
 
             // Every non-OK result releases the connector and reports the code to listeners. It is
             // also returned to ManageResidents, which shows the matching message.
-            if ((int)e.Result != (int)ERR_OK) {
+            if ((int)e.Result != ERR_OK) {
                 WaitWindow.Instance.setProgress(100);
                 dispose();
                 OnResidentsEditingComplete((int)e.Result);
@@ -476,7 +476,7 @@ namespace CallMeManager {
             // A failed import maps to its own error code, separate from the connection-stage
             // authorization errors.
             if (!mRMC.importKeysAndConfig()) {
-                e.Result = (int)ERR_CONNECTION_AUTH_ERROR_IMPORT_KEYS_AND_CONF;
+                e.Result = ERR_CONNECTION_AUTH_ERROR_IMPORT_KEYS_AND_CONF;
                 WaitWindow.Instance.setProgress(100);
                 dispose();
                 OnResidentsEditingComplete((int)e.Result);
@@ -489,7 +489,7 @@ namespace CallMeManager {
             WaitWindow.Instance.setProgress(100);
             Thread.Sleep(2000);
 
-            e.Result = (int)ERR_OK;
+            e.Result = ERR_OK;
         }
 
         private void RemoteDistributionWorker(object sender, WaitWindowEventArgs e) {

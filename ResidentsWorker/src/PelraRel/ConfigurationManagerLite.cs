@@ -541,7 +541,7 @@ namespace PelraRel
                     int channnelNumber = 0;
                     try
                     {
-                        channnelNumber = int.Parse(nodes[i].Attributes["channel_number"].Value.ToString());
+                        channnelNumber = int.Parse(nodes[i].Attributes["channel_number"].Value);
                     }
                     catch
                     {
@@ -550,7 +550,7 @@ namespace PelraRel
                     string sVerified = "0";
                     if (channnelNumber != 0)
                     {
-                        string mac = nodes[i].Attributes["mac"].Value.ToString().ToUpper();
+                        string mac = nodes[i].Attributes["mac"].Value.ToUpper();
                         if (mac.Length > 0)
                         {
                             if (aliveDevices.Contains(mac))
@@ -568,7 +568,7 @@ namespace PelraRel
                     // missing.
                     if (nodes[i].Attributes["verified"] != null)
                     {
-                        if (nodes[i].Attributes["verified"].Value.ToString() != sVerified)
+                        if (nodes[i].Attributes["verified"].Value != sVerified)
                         {
                             nodes[i].Attributes["verified"].Value = sVerified;
                         }
@@ -623,7 +623,7 @@ namespace PelraRel
             // user.email.
             response = BelbedexCloudIpvDevice.addDevice2UC(sites2Import, createdDeviceXML, amISiteOwner(user.email)).GetAwaiter().GetResult();
 
-            string createdDeviceUid = ((XmlNode)createdDeviceXML).Attributes[XmlGlobals.ATTR_DEVICE_UID]?.Value;
+            string createdDeviceUid = createdDeviceXML.Attributes[XmlGlobals.ATTR_DEVICE_UID]?.Value;
             BelbedexCloudShare.getInstance().GetSiteID();
             if (!response.isSuccess())
             {
@@ -699,9 +699,9 @@ namespace PelraRel
                     Logger.log("2");
 
                     // Channels come from sites2Import, the copy taken before updateCMMData ran.
-                    var channels = ((XmlElement)sites2Import).SelectNodes("descendant::" + XmlGlobals.NODE_CHANNEL)
+                    var channels = sites2Import.SelectNodes("descendant::" + XmlGlobals.NODE_CHANNEL)
                         ?.Cast<XmlChannel>()
-                        .Select(channel => (JSONChannel)channel.toJSONElement())
+                        .Select(channel => channel.toJSONElement())
                         .ToList();
 
                     var validChannels = new List<JSONChannel>();
