@@ -707,17 +707,16 @@ namespace PelraRel
                     var validChannels = new List<JSONChannel>();
                     foreach (var ch in channels)
                     {
-                        // Keeps channels numbered zero or below, or exactly 32767. The same 32767
-                        // is passed to addNegativeAndAvatarTestChannelsToDevice below, so keep the
-                        // two in step.
-                        if (ch.channel_number <= 0 || ch.channel_number == 32767)
+                        // Keeps channels numbered zero or below, or exactly AVATAR_TEST_CHANNEL, the
+                        // number passed to addNegativeAndAvatarTestChannelsToDevice below.
+                        if (ch.channel_number <= 0 || ch.channel_number == BelbedexCloudIpvDevice.AVATAR_TEST_CHANNEL)
                         {
                             validChannels.Add(ch);
                         }
                     }
                     var chCon = new StringContent(createdDeviceXML.serializeToAddChannels(validChannels).ToString(), Encoding.UTF8, "application/json");
                     Logger.log(createdDeviceXML.serializeToAddChannels(validChannels).ToString());
-                    response = BelbedexCloudIpvDevice.addNegativeAndAvatarTestChannelsToDevice(sites2Import, createdDeviceXML, 32767).GetAwaiter().GetResult();
+                    response = BelbedexCloudIpvDevice.addNegativeAndAvatarTestChannelsToDevice(sites2Import, createdDeviceXML, BelbedexCloudIpvDevice.AVATAR_TEST_CHANNEL).GetAwaiter().GetResult();
                     if (!response.isSuccess())
                     {
                         Logger.log("addNegativeAndAvatarTestChannelsToDevice ERROR!");
