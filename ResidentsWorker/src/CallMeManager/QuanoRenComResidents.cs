@@ -53,7 +53,7 @@ namespace CallMeManager {
         private static string[] cloudPreProd = new string[] { "ucloud-preprod.vendor.example", "cloud-preprod.vendor-cn.example" };
         private static string[] cloudDev = new string[] { "ucloud-dev.vendor.example", "ucloud-dev.vendor-cn.example" };
         /// <summary>
-        /// The order of this array must match CLOUD_PROD, CLOUD_PEPROD and CLOUD_DEV, because
+        /// The order of this array must match CLOUD_PROD, CLOUD_PREPROD and CLOUD_DEV, because
         /// mCloudIndex is used directly as its index.
         /// </summary>
         private static string[][] allClouds = new string[][] { cloudProd, cloudPreProd, cloudDev };
@@ -67,11 +67,11 @@ namespace CallMeManager {
         private string mSCLVersion = "";
         private string mSystemID = "";
         private const string UPTK_PROXY = "ipercomremote.relay.example";
-        QuanoRenComConfiguratorManager mIPCCM;
+        QuanoRenComConfiguratorManager mConfiguratorManager;
         private bool mDistributionComplete;
 
         private const int CLOUD_PROD = 0;
-        private const int CLOUD_PEPROD = 1;
+        private const int CLOUD_PREPROD = 1;
         private const int CLOUD_DEV = 2;
         private int mCloudRegion = CLOUD_PROD;
         private int mCloudIndex = CLOUD_PROD;
@@ -98,7 +98,7 @@ namespace CallMeManager {
             // "release" selects production and "qac" pre-production. Any other value, null
             // included, falls through to the dev clouds. The result indexes allClouds, so it must
             // stay in step with the CLOUD_* constants.
-            mCloudIndex = environment == "release" ? CLOUD_PROD : (environment == "qac" ? CLOUD_PEPROD : CLOUD_DEV);
+            mCloudIndex = environment == "release" ? CLOUD_PROD : (environment == "qac" ? CLOUD_PREPROD : CLOUD_DEV);
             mCloudRegion = cloudRegion;
             mAdminPassword = adminPwd;
             mInstallerPassword = installerPwd;
@@ -286,9 +286,9 @@ namespace CallMeManager {
             string configuratorExecutablePath = Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configurator"), "Configurator.exe");
             string configurationSourceFilePath = mRMC.LocalConfigFile;
 
-            mIPCCM = new QuanoRenComConfiguratorManager(configuratorExecutablePath, configurationSourceFilePath, installerPwd);
-            mIPCCM.ConfiguratorEditingDone += this.IpcCM_ConfiguratorEditingDone;
-            if (!mIPCCM.LaunchConfigurator(env, region)) {
+            mConfiguratorManager = new QuanoRenComConfiguratorManager(configuratorExecutablePath, configurationSourceFilePath, installerPwd);
+            mConfiguratorManager.ConfiguratorEditingDone += this.ConfiguratorManager_ConfiguratorEditingDone;
+            if (!mConfiguratorManager.LaunchConfigurator(env, region)) {
                 MessageBox.Show(T.getText("STR_ERR_UNABLE_TO_DECODE_CONFIGURATION"), T.getText("STR_ERROR"),
                 MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Logger.log("Launching configurator failed!");
@@ -301,7 +301,7 @@ namespace CallMeManager {
             return rv;
         }
 
-        private void IpcCM_ConfiguratorEditingDone(object sender, bool success, string configFilePath, int returnValue) {
+        private void ConfiguratorManager_ConfiguratorEditingDone(object sender, bool success, string configFilePath, int returnValue) {
             // Negative values mean the configurator itself failed. ERR_NO_CHANGE skips
             // distribution and is passed on to listeners unchanged.
             if (returnValue >= 0) {
@@ -574,9 +574,9 @@ namespace CallMeManager {
         }
 
         private void dispose() {
-            if (mIPCCM != null) {
-                mIPCCM.dispose();
-                mIPCCM = null;
+            if (mConfiguratorManager != null) {
+                mConfiguratorManager.dispose();
+                mConfiguratorManager = null;
             }
 
             if (mRMC != null) {

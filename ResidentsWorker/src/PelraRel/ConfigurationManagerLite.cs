@@ -538,17 +538,17 @@ namespace PelraRel
                 XmlNodeList nodes = mCMMData.GetElementsByTagName("channel");
                 for (int i = 0; i < nodes.Count; i++)
                 {
-                    int channnelNumber = 0;
+                    int channelNumber = 0;
                     try
                     {
-                        channnelNumber = int.Parse(nodes[i].Attributes["channel_number"].Value);
+                        channelNumber = int.Parse(nodes[i].Attributes["channel_number"].Value);
                     }
                     catch
                     {
                     }
 
                     string sVerified = "0";
-                    if (channnelNumber != 0)
+                    if (channelNumber != 0)
                     {
                         string mac = nodes[i].Attributes["mac"].Value.ToUpper();
                         if (mac.Length > 0)

@@ -385,11 +385,11 @@ namespace ResidentsWorker.QuanoRenComRemote.UPTKTools
                         // exceptions in this branch are not caught here, and the table stays
                         // cleared.
                         mDevices.Clear();
-                        int dd = addOrUpdateDevices(doc.DocumentElement.GetElementsByTagName("Device"));
+                        int devicesRead = addOrUpdateDevices(doc.DocumentElement.GetElementsByTagName("Device"));
                         updateStats();
                         USharpShared.Logger.log(String.Format("Received message {0}, devices: {1}",
                             newmsg.command,
-                            dd));
+                            devicesRead));
                     }
                     // Registration for incremental notifications is sent only after a successful
                     // snapshot, and it is sent outside mLock.
@@ -408,11 +408,11 @@ namespace ResidentsWorker.QuanoRenComRemote.UPTKTools
                             doc.LoadXml(newmsg.sData);
                             // Nodes processed before a parse failure stay stored. The catch below
                             // only logs the payload.
-                            int newuntrackeddevsfromxml = addOrUpdateDevices(doc.DocumentElement.GetElementsByTagName("Device"));
+                            int devicesRead = addOrUpdateDevices(doc.DocumentElement.GetElementsByTagName("Device"));
                             updateStats();
                             USharpShared.Logger.log(String.Format("Received message {0}, devices: {1}",
                                 newmsg.command,
-                                newuntrackeddevsfromxml));
+                                devicesRead));
                         }
                         catch (Exception ex)
                         {
