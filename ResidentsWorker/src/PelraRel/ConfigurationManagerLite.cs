@@ -628,8 +628,7 @@ namespace PelraRel
             if (!response.isSuccess())
             {
                 Logger.log("addDevice2UC FAILED!!!! " + createdDeviceXML.Attributes.Count);
-                retVal = false;
-                return retVal;
+                return false;
             }
 
 
@@ -694,8 +693,6 @@ namespace PelraRel
             {
                 try
                 {
-                    var nnn = mCMMData.GetElementsByTagName("channel");
-
                     Logger.log("2");
 
                     // Channels come from sites2Import, the copy taken before updateCMMData ran.
