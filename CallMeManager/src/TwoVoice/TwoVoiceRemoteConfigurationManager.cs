@@ -191,7 +191,7 @@ namespace CallMeManager.TwoVoice
         private string BuildGetConfigDescriptorMessage(int messageId, bool needCompleteConfiguration)
         {
             var descriptorPayload = new ConfigMessage(
-                "get_config_req",
+                ConfigMessage.MESSAGE_TYPE_GET_CONFIG_REQ,
                 messageId,
                 new List<JObject> { new JObject { ["descriptor_only"] = !needCompleteConfiguration } },
                 null);
@@ -200,7 +200,7 @@ namespace CallMeManager.TwoVoice
         private string BuildSetConfigurationMessage(int messageId, ConfigWrapper cfgWrapper)
         {
             var setConfPayload = new ConfigMessage(
-                "set_config_req",
+                ConfigMessage.MESSAGE_TYPE_SET_CONFIG_REQ,
                 messageId,
                 new List<JObject> { JObject.FromObject(cfgWrapper.ToJson()) },
                 null);
@@ -209,7 +209,7 @@ namespace CallMeManager.TwoVoice
         private string BuildCloseSessionMessage(int messageId)
         {
             var closeSessionPayload = new ConfigMessage(
-                "close_session_req",
+                ConfigMessage.MESSAGE_TYPE_CLOSE_SESSION_REQ,
                 messageId,
                 null,
                 null);
@@ -221,7 +221,7 @@ namespace CallMeManager.TwoVoice
             var cs = await GetFirmwareVersion(device);
             // Firmware versions are looked up only when the device replied "ok"; otherwise an
             // empty list is returned with the device's status, so callers can tell why.
-            if (cs.Result == "ok")
+            if (cs.Result == ConfigStatus.RESULT_OK)
                 fups = await UASProxy.GetAvailableFUPsFor(FirmwareDescriptorList.FromJson(cs.Data), realm);
             return new FirmwareUpdateCheckResult(fups, cs);
         }
@@ -262,7 +262,7 @@ namespace CallMeManager.TwoVoice
         private string BuildGetFirmwareVersionMessage(int messageId)
         {
             var getFirmwareVersionPayload = new ConfigMessage(
-                "get_firmware_ver",
+                ConfigMessage.MESSAGE_TYPE_GET_FIRMWARE_VER_REQ,
                 messageId,
                 null,
                 null);
@@ -278,13 +278,13 @@ namespace CallMeManager.TwoVoice
                 // already timed out.
                 if (cfgMessage != null && _pendingRequests.TryGetValue(cfgMessage.MessageId, out var tcs))
                 {
-                    if (cfgMessage.MessageType == "get_config_res" ||
-                        cfgMessage.MessageType == "set_config_res" ||
+                    if (cfgMessage.MessageType == ConfigMessage.MESSAGE_TYPE_GET_CONFIG_RES ||
+                        cfgMessage.MessageType == ConfigMessage.MESSAGE_TYPE_SET_CONFIG_RES ||
                         cfgMessage.MessageType == ConfigMessage.MESSAGE_TYPE_CLOSE_SESSION_RES ||
-                        cfgMessage.MessageType == "get_firmware_ver_res" ||
-                        cfgMessage.MessageType == "start_firmware_upgrade_res" ||
-                        cfgMessage.MessageType == "firmware_upgrade_status_res" ||
-                        cfgMessage.MessageType == "firmware_upgrade_done_res")
+                        cfgMessage.MessageType == ConfigMessage.MESSAGE_TYPE_GET_FIRMWARE_VER_RES ||
+                        cfgMessage.MessageType == ConfigMessage.MESSAGE_TYPE_START_FIRMWARE_UPGRADE_RES ||
+                        cfgMessage.MessageType == ConfigMessage.MESSAGE_TYPE_QUERY_FIRMWARE_UPGRADE_RES ||
+                        cfgMessage.MessageType == ConfigMessage.MESSAGE_TYPE_FIRMWARE_UPGRADE_DONE_RES)
                     {
                         // A matching reply without a status object leaves the request pending
                         // until its timeout.
