@@ -341,9 +341,9 @@ namespace CallMeManager
             if (ofd.ShowDialog() == DialogResult.OK)
             {
                 string out_csv_file_path = ofd.FileName;
-                List<Dictionary<string, string>> tmp = makeCSV();
+                List<Dictionary<string, string>> csvRows = makeCSV();
                 // With no rows the chosen file is neither created nor changed.
-                if (tmp.Count > 0)
+                if (csvRows.Count > 0)
                 {
                     // File.OpenWrite keeps the old bytes of an existing file, so SetLength(0) is
                     // needed when overwriting; without it a shorter export would leave the tail of
@@ -366,7 +366,7 @@ namespace CallMeManager
                                 T.getText("STR_LICENSE_ASSIGNMENT_DATE") + ";" +
                                 T.getText("STR_LICENSE_EXPIRY_DATE") + ";" + 
                                 T.getText("STR_DAYS_TO_EXPIRATION"));
-                            foreach (Dictionary<string, string> dictionary in tmp)
+                            foreach (Dictionary<string, string> dictionary in csvRows)
                             {
                                 string row = csvField(dictionary["topology"]) + ";" +
                                     csvField(dictionary["name"]) + ";" +

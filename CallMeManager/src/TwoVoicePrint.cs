@@ -108,11 +108,11 @@ namespace CallMeManager
                 // rows shown. Without the filter, the caller's list itself is handed back.
                 if (showNonEmptyAptOnly)
                 {
-                    foreach (ChannelPrintInfo ch2 in ChannelsInfo)
+                    foreach (ChannelPrintInfo ch in ChannelsInfo)
                     {
-                        if (ch2.jChannel.channel_name == null)
+                        if (ch.jChannel.channel_name == null)
                             continue;
-                        this.selectedChannelsInfo.Add(ch2);
+                        this.selectedChannelsInfo.Add(ch);
                     }
                 }
                 else

@@ -51,8 +51,8 @@ namespace CallMeManager.TwoVoice
 
                 // With a length above 43, Substring throws ArgumentOutOfRangeException. With the
                 // default of 12, for example, an AppID "APP" gives "APP_" plus 12 characters.
-                string random12 = hashBase64.Substring(0, length);
-                return $"{mAppID}_{random12}";
+                string hashPart = hashBase64.Substring(0, length);
+                return $"{mAppID}_{hashPart}";
             }
         }
 

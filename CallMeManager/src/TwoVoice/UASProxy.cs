@@ -42,10 +42,10 @@ namespace CallMeManager.TwoVoice
                 foreach (var entry in groupedFirmwares)
                 {
                     // Every descriptor in a group has the same model, so the first one is enough.
-                    string _model = entry.Value.First().Model;
+                    string rawModel = entry.Value.First().Model;
                     // A slash would add a path segment to the URL, so it becomes a dash; the
                     // manifest is still matched by the raw model name.
-                    string model = _model.Replace("/", "-");
+                    string model = rawModel.Replace("/", "-");
                     // Region setting defaults to 0 when it is absent.
                     int region = SharedGlobal.SettingsManager.GetAppSetting<int>("cloudRegion", 0);
                     string server = SharedGlobal.SettingsManager.GetAppSetting<string>("firmwareManifestServer", "https://updates.example/FIRMWARE");
@@ -62,7 +62,7 @@ namespace CallMeManager.TwoVoice
                                 // Only the first item whose model matches exactly is used; later
                                 // duplicates are ignored.
                                 XElement item = xmlDoc.Descendants("item")
-                                                    .FirstOrDefault(e => (string)e.Element("model") == _model);
+                                                    .FirstOrDefault(e => (string)e.Element("model") == rawModel);
 
                                 if (item != null)
                                 {
@@ -88,7 +88,7 @@ namespace CallMeManager.TwoVoice
                                                     // below.
                                                     int newSize = int.Parse((string)release.Element("size") ?? "0");
                                                     string newChecksum = (string)release.Element("checksum") ?? "";
-                                                    availableFUPs.Add(new FUPDescriptor(_model, newFlavour, newHWRevision, newUrl, newSize, newChecksum, newVersion));
+                                                    availableFUPs.Add(new FUPDescriptor(rawModel, newFlavour, newHWRevision, newUrl, newSize, newChecksum, newVersion));
                                                 }
                                             }
                                         }

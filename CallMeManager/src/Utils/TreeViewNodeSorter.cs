@@ -23,7 +23,7 @@ namespace CallMeManager.Utils
             TreeNode firstNode = x as TreeNode;
             TreeNode laterNode = y as TreeNode;
             string firstString = firstNode.Text;
-            string st2 = laterNode.Text;
+            string laterString = laterNode.Text;
 
             XmlIpvElement xmlIpvElement1 = firstNode.Tag is XmlIpvElement ? (XmlIpvElement)firstNode.Tag : null;
             XmlIpvElement xmlIpvElement2 = laterNode.Tag is XmlIpvElement ? (XmlIpvElement)laterNode.Tag : null;
@@ -93,7 +93,7 @@ namespace CallMeManager.Utils
                 return jsonEndPoint1.channel_number - jsonEndPoint2.channel_number;
             }
             // Two non-channel XML entries also end here and are ranked by their displayed text.
-            return string.Compare(firstString, st2);
+            return string.Compare(firstString, laterString);
         }
     }
 }
