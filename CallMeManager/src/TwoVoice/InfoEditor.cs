@@ -43,7 +43,7 @@ namespace CallMeManager.TwoVoice
             // into its stored lines.
             eventsOn = false;
             // Lines needs at least eight entries.
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < InfoData.MAX_LINES; i++)
             {
                 string controlName = "tbInfo" + (i + 1).ToString();
                 // The Tag must be set before Text, because the change handler reads it as the line
