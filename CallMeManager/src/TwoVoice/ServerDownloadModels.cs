@@ -195,10 +195,9 @@ namespace CallMeManager.TwoVoice
         /// </summary>
         public override JObject ToJson()
         {
-            JArray firmwares = new JArray(Fups.Select(f => f.ToJson()));
             return new JObject
             {
-                ["fups"] = firmwares
+                ["fups"] = new JArray(Fups.Select(f => f.ToJson()))
             };
         }
     }

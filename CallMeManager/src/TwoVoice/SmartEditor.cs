@@ -143,12 +143,10 @@ namespace CallMeManager.TwoVoice
             // The list always holds the e-cards configuration first; in mixed mode the display
             // configuration is the second entry.
             var list = new List<string>();
-            string cfg = mDataExtactor.saveConfigurationString();
-            list.Add(cfg);
+            list.Add(mDataExtactor.saveConfigurationString());
             if (isMixed)
             {
-                var cfg2 = mDisplayExtactor.saveConfigurationString();
-                list.Add(cfg2);
+                list.Add(mDisplayExtactor.saveConfigurationString());
             }
             ConfigSaved?.Invoke(this, list);
 
