@@ -15,10 +15,10 @@ using USharpShared;
 using Xunit;
 
 /// <summary>
-/// The main window on 2Voice classic sites (issue 10): its handlers and workers called on a window opened against the
+/// The main window on 2Voice classic sites: its handlers and workers called on a window opened against the
 /// cloud stand-in, started in-process on data made here; every message box is answered and its text kept.
 /// </summary>
-public class Window10Tests : IDisposable
+public class MainWindowClassicSiteTests : IDisposable
 {
     readonly string dir = Path.Combine(Path.GetTempPath(), "cmm10-" + Guid.NewGuid().ToString("N"));
     readonly string oldCloud = SharedGlobal.SettingsManager.GetAppSetting("cloudAddress", "");
@@ -28,7 +28,7 @@ public class Window10Tests : IDisposable
     CloudServer server;
     FormBrowseIpv window;
 
-    public Window10Tests()
+    public MainWindowClassicSiteTests()
     {
         Directory.CreateDirectory(dir);
         Texts.LoadEnglish();

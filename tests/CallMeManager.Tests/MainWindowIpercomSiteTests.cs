@@ -21,11 +21,11 @@ using USharpShared.SharedUtils;
 using Xunit;
 
 /// <summary>
-/// Issue 12: the jobs of an Ipercom site through the main window's own handlers and workers, against
+/// The jobs of an Ipercom site through the main window's own handlers and workers, against
 /// the cloud stand-in started in-process (and, for the residents, ResidentsWorker.exe with the UPTK and
 /// configurator stand-ins); the message boxes the window shows are read and answered.
 /// </summary>
-public class Window12Tests : IDisposable
+public class MainWindowIpercomSiteTests : IDisposable
 {
     const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
     readonly string dir = Path.Combine(Path.GetTempPath(), "cmm12-" + Guid.NewGuid().ToString("N"));
@@ -36,7 +36,7 @@ public class Window12Tests : IDisposable
     readonly Queue<string> answers = new Queue<string>();
     string openFile;
 
-    public Window12Tests()
+    public MainWindowIpercomSiteTests()
     {
         Directory.CreateDirectory(dir);
         Texts.LoadEnglish();

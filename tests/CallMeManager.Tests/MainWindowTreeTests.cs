@@ -18,10 +18,10 @@ using USharpShared.SharedUtils;
 using Xunit;
 
 /// <summary>
-/// Issue 9: the main window opens a site of each kind from the cloud stand-in as a tree, shows the
+/// The main window opens a site of each kind from the cloud stand-in as a tree, shows the
 /// page of each node, reloads and filters it, refreshes by itself and gives up when the cloud goes.
 /// </summary>
-public class Window9Tests : IDisposable
+public class MainWindowTreeTests : IDisposable
 {
     const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
     readonly string dir = Path.Combine(Path.GetTempPath(), "cmm9-" + Guid.NewGuid().ToString("N"));
@@ -30,7 +30,7 @@ public class Window9Tests : IDisposable
     readonly string password = SharedGlobal.SettingsManager.GetEncryptedAppSetting("password");
     FormBrowseIpv window;
 
-    public Window9Tests()
+    public MainWindowTreeTests()
     {
         Directory.CreateDirectory(dir);
         Texts.LoadEnglish();

@@ -23,7 +23,7 @@ using Xunit;
 /// against the cloud stand-in: classic site 1001 (2V1083A001: Rossi, Bianchi, unnamed) and Ipercom site 1002 in
 /// cloud KXML (ROSSI, an avatar, and BIANCHI). Message boxes are answered; other dialogs go to the queued actions.
 /// </summary>
-public class Window13Tests : IDisposable
+public class MainWindowLicencesAndAccountTests : IDisposable
 {
     readonly string dir = Path.Combine(Path.GetTempPath(), "cmm13-" + Guid.NewGuid().ToString("N"));
     readonly string dataFile, oldCloud = SharedGlobal.SettingsManager.GetAppSetting("cloudAddress", "");
@@ -35,7 +35,7 @@ public class Window13Tests : IDisposable
     readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
     FormBrowseIpv window;
 
-    public Window13Tests()
+    public MainWindowLicencesAndAccountTests()
     {
         Directory.CreateDirectory(dir);
         Texts.LoadEnglish();

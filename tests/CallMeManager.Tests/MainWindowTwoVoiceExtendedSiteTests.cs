@@ -19,11 +19,11 @@ using USharpShared.SharedUtils;
 using Xunit;
 
 /// <summary>
-/// The jobs of a 2Voice extended site (issue 11) through the main window's handlers and workers, against the cloud
+/// The jobs of a 2Voice extended site through the main window's handlers and workers, against the cloud
 /// stand-in started in-process with a site kept as its KXML, mosquitto and the gateway stand-in; the dialogs the
 /// window opens are answered and the texts of its message boxes kept.
 /// </summary>
-public class Window11Tests : IDisposable
+public class MainWindowTwoVoiceExtendedSiteTests : IDisposable
 {
     readonly string id = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
     readonly string dir = Path.Combine(Path.GetTempPath(), "w11-" + Guid.NewGuid().ToString("N"));
@@ -40,7 +40,7 @@ public class Window11Tests : IDisposable
     string Silent => "2VS" + id;
     string Free => "2VF" + id;
 
-    public Window11Tests()
+    public MainWindowTwoVoiceExtendedSiteTests()
     {
         Directory.CreateDirectory(dir);
         Texts.LoadEnglish();
