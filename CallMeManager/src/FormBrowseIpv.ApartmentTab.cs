@@ -342,8 +342,8 @@ namespace CallMeManager
                     Tag = i
                 };
                 btnDelete.Click += new System.EventHandler(this.buttonDeleteUser_Click);
-                btnDelete.MouseEnter += new System.EventHandler(this.buttonDeleteUser1_MouseEnter);
-                btnDelete.MouseLeave += new System.EventHandler(this.buttonDeleteUser1_MouseLeave);
+                btnDelete.MouseEnter += new System.EventHandler(this.buttonDeleteUser_MouseEnter);
+                btnDelete.MouseLeave += new System.EventHandler(this.buttonDeleteUser_MouseLeave);
 
                 // The name line appears only when a surname is present. The email is always shown.
                 if (user.surname != string.Empty)

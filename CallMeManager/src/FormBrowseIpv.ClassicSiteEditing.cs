@@ -36,7 +36,7 @@ namespace CallMeManager
 
 
         // ********************** AdminetTreeView *************************************
-        private void styledButton12_Click(object sender, EventArgs e)
+        private void deleteButton_Click(object sender, EventArgs e)
         {
             // SelectedNode must be non-null here; the button is expected to act only on a selected
             // site or stair node.

@@ -136,7 +136,7 @@ namespace CallMeManager
             this.tabIpvSite_buttonUpdate = new BelbedexCustomControlsLib.StyledButton1();
             this.tabIpvSite_importButton = new BelbedexCustomControlsLib.StyledButton1();
             this.debugTool = new System.Windows.Forms.PictureBox();
-            this.panel6 = new System.Windows.Forms.Panel();
+            this.panelSiteTransfer = new System.Windows.Forms.Panel();
             this.labelSiteTransferStatus = new System.Windows.Forms.Label();
             this.tabIpvSite_transferButton = new BelbedexCustomControlsLib.StyledButton1();
             this.tabIpvSite_cancelSiteTransfer = new BelbedexCustomControlsLib.StyledButton1();
@@ -218,7 +218,7 @@ namespace CallMeManager
             this.tableLayoutPanel2.SuspendLayout();
             this.tabIpvSite_Buttons.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.debugTool)).BeginInit();
-            this.panel6.SuspendLayout();
+            this.panelSiteTransfer.SuspendLayout();
             this.tabIpvSite_groupBoxInstallerAuthorization.SuspendLayout();
             this.tabPageIpvStair.SuspendLayout();
             this.tableLayoutPanel6.SuspendLayout();
@@ -1256,7 +1256,7 @@ namespace CallMeManager
             this.tabPageIpvSite.Controls.Add(this.tabIpvSite_buttonUpdate);
             this.tabPageIpvSite.Controls.Add(this.tabIpvSite_importButton);
             this.tabPageIpvSite.Controls.Add(this.debugTool);
-            this.tabPageIpvSite.Controls.Add(this.panel6);
+            this.tabPageIpvSite.Controls.Add(this.panelSiteTransfer);
             this.tabPageIpvSite.Name = "tabPageIpvSite";
             this.tabPageIpvSite.Padding = new System.Windows.Forms.Padding(3);
             this.tabPageIpvSite.Size = new System.Drawing.Size(700, 678);
@@ -1405,18 +1405,18 @@ namespace CallMeManager
             this.debugTool.Visible = false;
             this.debugTool.Click += new System.EventHandler(this.debugTool_Click);
             // 
-            // panel6
+            // panelSiteTransfer
             // 
             // Not docked: tabPageIpvSite_Resize sizes it by hand.
-            this.panel6.Controls.Add(this.labelSiteTransferStatus);
-            this.panel6.Controls.Add(this.tabIpvSite_transferButton);
-            this.panel6.Controls.Add(this.tabIpvSite_cancelSiteTransfer);
-            this.panel6.Controls.Add(this.tabIpvSite_groupBoxInstallerAuthorization);
-            this.panel6.Location = new System.Drawing.Point(6, 272);
-            this.panel6.Name = "panel6";
-            this.panel6.Size = new System.Drawing.Size(688, 336);
-            this.panel6.TabIndex = 5;
-            this.panel6.Resize += new System.EventHandler(this.panel6_Resize);
+            this.panelSiteTransfer.Controls.Add(this.labelSiteTransferStatus);
+            this.panelSiteTransfer.Controls.Add(this.tabIpvSite_transferButton);
+            this.panelSiteTransfer.Controls.Add(this.tabIpvSite_cancelSiteTransfer);
+            this.panelSiteTransfer.Controls.Add(this.tabIpvSite_groupBoxInstallerAuthorization);
+            this.panelSiteTransfer.Location = new System.Drawing.Point(6, 272);
+            this.panelSiteTransfer.Name = "panel6";
+            this.panelSiteTransfer.Size = new System.Drawing.Size(688, 336);
+            this.panelSiteTransfer.TabIndex = 5;
+            this.panelSiteTransfer.Resize += new System.EventHandler(this.panelSiteTransfer_Resize);
             // 
             // labelSiteTransferStatus
             // 
@@ -1941,7 +1941,7 @@ namespace CallMeManager
             this.tableLayoutPanel2.PerformLayout();
             this.tabIpvSite_Buttons.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.debugTool)).EndInit();
-            this.panel6.ResumeLayout(false);
+            this.panelSiteTransfer.ResumeLayout(false);
             this.tabIpvSite_groupBoxInstallerAuthorization.ResumeLayout(false);
             this.tabIpvSite_groupBoxInstallerAuthorization.PerformLayout();
             this.tabPageIpvStair.ResumeLayout(false);

@@ -314,12 +314,12 @@ namespace CallMeManager
             diagInfo.addSite((JSONSite)((XmlIpvElement)xmlSite).toJSONElement(), 0);
         }
 
-        private void panel6_Resize(object sender, EventArgs e)
+        private void panelSiteTransfer_Resize(object sender, EventArgs e)
         {
             // The group box fills the panel down to a 10 px margin, and the buttons sit 10 px
             // above its bottom. For example, panel height 300 and group top 120 give a height of
             // 170; a 30 px button then sits at y = 130.
-            this.tabIpvSite_groupBoxInstallerAuthorization.Height = this.panel6.Height - this.tabIpvSite_groupBoxInstallerAuthorization.Top - 10;
+            this.tabIpvSite_groupBoxInstallerAuthorization.Height = this.panelSiteTransfer.Height - this.tabIpvSite_groupBoxInstallerAuthorization.Top - 10;
             this.buttonEnableInstallerAccess.Location = new System.Drawing.Point(9, (tabIpvSite_groupBoxInstallerAuthorization.Height - this.buttonEnableInstallerAccess.Height - 10));
             this.buttonDisableInstallerAccess.Location = new System.Drawing.Point(9, (tabIpvSite_groupBoxInstallerAuthorization.Height - this.buttonEnableInstallerAccess.Height - 10));
             this.buttonCancelReplaceInstaller.Location = new System.Drawing.Point(this.buttonCancelReplaceInstaller.Location.X, (tabIpvSite_groupBoxInstallerAuthorization.Height - this.buttonEnableInstallerAccess.Height - 10));
@@ -330,12 +330,12 @@ namespace CallMeManager
 
         private void tabPageIpvSite_Resize(object sender, EventArgs e)
         {
-            // Resize can fire before panel6 exists.
-            if (this.panel6 != null)
+            // Resize can fire before panelSiteTransfer exists.
+            if (this.panelSiteTransfer != null)
             {
-                this.panel6.Width = tabPageIpvSite.Width;
+                this.panelSiteTransfer.Width = tabPageIpvSite.Width;
                 // Leaves 70 px of the tab page below the panel.
-                this.panel6.Height = tabPageIpvSite.Height - panel6.Top - 70;
+                this.panelSiteTransfer.Height = tabPageIpvSite.Height - panelSiteTransfer.Top - 70;
             }
         }
 

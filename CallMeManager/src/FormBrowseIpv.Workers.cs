@@ -106,13 +106,13 @@ namespace CallMeManager
             
         }
 
-        private void buttonDeleteUser1_MouseEnter(object sender, EventArgs e)
+        private void buttonDeleteUser_MouseEnter(object sender, EventArgs e)
         {
             Button button = (sender as Button);
             button.BackgroundImage = Properties.Resources.del_on;
         }
 
-        private void buttonDeleteUser1_MouseLeave(object sender, EventArgs e)
+        private void buttonDeleteUser_MouseLeave(object sender, EventArgs e)
         {
             Button button = (sender as Button);
             button.BackgroundImage = Properties.Resources.del;

@@ -413,7 +413,7 @@ namespace CallMeManager
 			// Nodes tagged with a JSON element are handled by a different delete handler.
 			if (treeViewSites.SelectedNode.Tag is JSONElement)
 			{
-				styledButton12_Click(sender, e);
+				deleteButton_Click(sender, e);
 				return;
 			}
 

@@ -204,7 +204,7 @@ namespace CallMeManager
         private bool showingWarning = false;
         private StyledButton1 btnWrapperUserProfile;
         private StyledButton1 btnConvertSiteTo2VExtended;
-        private System.Windows.Forms.Panel panel6;
+        private System.Windows.Forms.Panel panelSiteTransfer;
         private System.Windows.Forms.Label labelSiteTransferStatus;
         private StyledButton1 tabIpvSite_cancelSiteTransfer;
 
