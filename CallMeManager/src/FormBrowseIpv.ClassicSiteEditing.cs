@@ -492,7 +492,7 @@ namespace CallMeManager
                 xmlSite = ((XmlChannel)treeViewSites.SelectedNode.Tag).getParentSite();
                 newChannel = selectedChannel;
                 device = (JSONDevice)((XmlIpvElement)((XmlChannel)treeViewSites.SelectedNode.Tag).getXmlDevice()).toJSONElement();
-                site = (JSONSite)((XmlIpvElement)xmlSite).toJSONElement();
+                site = (JSONSite)xmlSite.toJSONElement();
             }
 
 

@@ -329,12 +329,12 @@ namespace CallMeManager
                     {
                         if (channel.channel_name != "")
                         {
-                            printableApartments.Add(new ChannelPrintInfo(channel, device, (int)channel.channel_number));
+                            printableApartments.Add(new ChannelPrintInfo(channel, device, channel.channel_number));
                         }
                     }
                     else
                     {
-                        printableApartments.Add(new ChannelPrintInfo(channel, device, (int)channel.channel_number));
+                        printableApartments.Add(new ChannelPrintInfo(channel, device, channel.channel_number));
                     }
                 }
 

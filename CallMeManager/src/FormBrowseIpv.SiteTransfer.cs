@@ -57,7 +57,7 @@ namespace CallMeManager
                         this.tabIpvSite_transferButton.Visible = true;
                         this.tabIpvSite_cancelSiteTransfer.Visible = false;
 
-                        string quanoRenComUID = ((XmlElement)nodeSite).GetAttribute(XmlGlobals.ATTR_IPERCOM_UID);
+                        string quanoRenComUID = nodeSite.GetAttribute(XmlGlobals.ATTR_IPERCOM_UID);
                         string siteName = BelbedexCloudShare.getInstance().GetSiteName();
                         this.tabIpvSite_textBoxSiteName.Text = siteName;
 
@@ -230,15 +230,15 @@ namespace CallMeManager
                 object[] objs = new object[1];
                 // Requires the selected node to be a site; any other Tag throws on this cast.
                 XmlSite xmlSite = (XmlSite)this.treeViewSites.SelectedNode.Tag;
-                objs[0] = ((XmlElement)xmlSite).GetAttribute(XmlGlobals.ATTR_IPERCOM_UID);
+                objs[0] = xmlSite.GetAttribute(XmlGlobals.ATTR_IPERCOM_UID);
                 List<string> installerBlobNames = null;
                 if (xmlSite.System == XmlGlobals.VALUE_IPERCOM)
                 {
-                    if (((XmlElement)xmlSite).HasAttribute(XmlGlobals.ATTR_IPERCOM_FAMILY))
+                    if (xmlSite.HasAttribute(XmlGlobals.ATTR_IPERCOM_FAMILY))
                     {
                         // Version.Parse needs at least major.minor and throws on a malformed
                         // family value.
-                        Version siteFamilyVersion = Version.Parse(((XmlElement)xmlSite).GetAttribute(XmlGlobals.ATTR_IPERCOM_FAMILY));
+                        Version siteFamilyVersion = Version.Parse(xmlSite.GetAttribute(XmlGlobals.ATTR_IPERCOM_FAMILY));
                         Version V3_6_0 = Version.Parse("3.6.0");
                         // Compares as versions, not strings, so "3.10.0" counts as newer than
                         // "3.6.0". Older quanoRenCom families skip the fetch and pass null to the
@@ -304,7 +304,7 @@ namespace CallMeManager
             args[0] = (XmlSite)this.treeViewSites.SelectedNode.Tag;
             string diagnostictInfoFilename = (string)WaitWindow.Show(debugPreloadWorker, "Please wait...", true, args);
             DiagnosticInfo diagInfo = DiagnosticInfo.GetInstance();
-            diagInfo.ShowDebugForm(((XmlElement)(XmlSite)this.treeViewSites.SelectedNode.Tag).GetAttribute(XmlGlobals.ATTR_SITE_ID));
+            diagInfo.ShowDebugForm(((XmlSite)this.treeViewSites.SelectedNode.Tag).GetAttribute(XmlGlobals.ATTR_SITE_ID));
         }
 
         private void debugPreloadWorker(object sender, WaitWindowEventArgs e)
@@ -354,14 +354,14 @@ namespace CallMeManager
                 // int.Parse throws if the system id attribute is missing or not numeric.
                 var parameters = new ResidentsWorkerParams
                 {
-                    SystemId = int.Parse(((XmlElement)xmlSite).GetAttribute(XmlGlobals.ATTR_SYSTEM_ID)),
-                    AdminPwd = ((XmlElement)xmlSite).GetAttribute(XmlGlobals.ATTR_ADMIN_PASSWORD),
-                    InstallerPwd = ((XmlElement)xmlSite).GetAttribute(XmlGlobals.ATTR_INSTALLER_PASSWORD),
-                    Family = ((XmlElement)xmlSite).GetAttribute(XmlGlobals.ATTR_IPERCOM_FAMILY),
-                    IpercomUID = ((XmlElement)xmlSite).GetAttribute(XmlGlobals.ATTR_IPERCOM_UID),
+                    SystemId = int.Parse(xmlSite.GetAttribute(XmlGlobals.ATTR_SYSTEM_ID)),
+                    AdminPwd = xmlSite.GetAttribute(XmlGlobals.ATTR_ADMIN_PASSWORD),
+                    InstallerPwd = xmlSite.GetAttribute(XmlGlobals.ATTR_INSTALLER_PASSWORD),
+                    Family = xmlSite.GetAttribute(XmlGlobals.ATTR_IPERCOM_FAMILY),
+                    IpercomUID = xmlSite.GetAttribute(XmlGlobals.ATTR_IPERCOM_UID),
                     Language = SharedGlobal.getApplicationLanguage().cultureInfo.ToString(),
-                    UPTKVersion = ((XmlElement)xmlSite).GetAttribute(XmlGlobals.ATTR_UPTK_VERSION),
-                    SCLVersion = ((XmlElement)xmlSite).GetAttribute(XmlGlobals.ATTR_SCL_VERSION),
+                    UPTKVersion = xmlSite.GetAttribute(XmlGlobals.ATTR_UPTK_VERSION),
+                    SCLVersion = xmlSite.GetAttribute(XmlGlobals.ATTR_SCL_VERSION),
                     Username = FormLogin.LastUsedUserName,
                     Password = FormLogin.LastUsedPassword,
                     Environment = runLevel,
@@ -456,19 +456,19 @@ namespace CallMeManager
             {
                 if (xmlSite.System == XmlGlobals.VALUE_IPERCOM)
                 {
-                    isEnabled = ((XmlElement)xmlSite).HasAttribute(XmlGlobals.ATTR_SYSTEM_ID) &&
-                                ((XmlElement)xmlSite).HasAttribute(XmlGlobals.ATTR_ADMIN_PASSWORD) &&
-                                ((XmlElement)xmlSite).HasAttribute(XmlGlobals.ATTR_INSTALLER_PASSWORD) &&
-                                ((XmlElement)xmlSite).HasAttribute(XmlGlobals.ATTR_IPERCOM_UID) &&
-                                ((XmlElement)xmlSite).HasAttribute(XmlGlobals.ATTR_UPTK_VERSION) &&
-                                ((XmlElement)xmlSite).HasAttribute(XmlGlobals.ATTR_SCL_VERSION);
+                    isEnabled = xmlSite.HasAttribute(XmlGlobals.ATTR_SYSTEM_ID) &&
+                                xmlSite.HasAttribute(XmlGlobals.ATTR_ADMIN_PASSWORD) &&
+                                xmlSite.HasAttribute(XmlGlobals.ATTR_INSTALLER_PASSWORD) &&
+                                xmlSite.HasAttribute(XmlGlobals.ATTR_IPERCOM_UID) &&
+                                xmlSite.HasAttribute(XmlGlobals.ATTR_UPTK_VERSION) &&
+                                xmlSite.HasAttribute(XmlGlobals.ATTR_SCL_VERSION);
                 }
                 else if (xmlSite.System == XmlGlobals.VALUE_2VOICE)
                 {
-                    List<XmlDevice> childDevices = ((XmlNode)xmlSite).SelectNodes("child::" + XmlGlobals.NODE_DEVICE).Cast<XmlDevice>().ToList();
+                    List<XmlDevice> childDevices = xmlSite.SelectNodes("child::" + XmlGlobals.NODE_DEVICE).Cast<XmlDevice>().ToList();
                     if (childDevices.Count > 0)
                     {
-                        isEnabled = ((XmlElement)childDevices.First()).GetAttribute(XmlGlobals.ATTR_DEVICE_MODEL).ToString() == "1168/15";
+                        isEnabled = childDevices.First().GetAttribute(XmlGlobals.ATTR_DEVICE_MODEL).ToString() == "1168/15";
                     }
                 }
 
@@ -478,12 +478,12 @@ namespace CallMeManager
                 var xmlStair = this.treeViewSites.SelectedNode.Tag as XmlStair;
                 if (xmlStair != null)
                 {
-                    var parentSite = ((XmlNode)xmlStair).ParentNode as XmlSite;
+                    var parentSite = xmlStair.ParentNode as XmlSite;
                     if (parentSite != null && parentSite.System == XmlGlobals.VALUE_2VOICE)
                     {
-                        isEnabled = ((XmlNode)xmlStair).SelectNodes("descendant-or-self::" + XmlGlobals.NODE_DEVICE)
+                        isEnabled = xmlStair.SelectNodes("descendant-or-self::" + XmlGlobals.NODE_DEVICE)
                             .Cast<XmlDevice>()
-                            .ToList().Any(d => ((XmlElement)d).GetAttribute(XmlGlobals.ATTR_DEVICE_MODEL)?.ToString() == "1168/15");
+                            .ToList().Any(d => d.GetAttribute(XmlGlobals.ATTR_DEVICE_MODEL)?.ToString() == "1168/15");
                     }
                 }
             }

@@ -747,12 +747,12 @@ namespace CallMeManager
 
                     if (element.isA(XmlGlobals.NODE_SITE))
                     {
-                        showIpvSiteTab((XmlIpvElement)element);
+                        showIpvSiteTab(element);
                     }
 
                     if (element.isA(XmlGlobals.NODE_BLOCK))
                     {
-                        showIpvBlockTab((XmlIpvElement)element);
+                        showIpvBlockTab(element);
                     }
 
                     if (element.isA(XmlGlobals.NODE_STAIR))
@@ -762,12 +762,12 @@ namespace CallMeManager
 
                     if (element.isA(XmlGlobals.NODE_FLOOR))
                     {
-                        showIpvFloorTab((XmlIpvElement)element);
+                        showIpvFloorTab(element);
                     }
 
                     if (element.isA(XmlGlobals.NODE_APT))
                     {
-                        showIpvAptTab((XmlIpvElement)element);
+                        showIpvAptTab(element);
                     }
 
                     if (element.isA(XmlGlobals.NODE_CHANNEL))
@@ -789,7 +789,7 @@ namespace CallMeManager
 
                     if (element.isA(XmlGlobals.NODE_APT))
                     {
-                        showIpvAptTab((XmlIpvElement)element);
+                        showIpvAptTab(element);
                     }
 
                     if (element.isA(XmlGlobals.NODE_CHANNEL))

@@ -161,19 +161,19 @@ namespace CallMeManager
                 {
                     currentParentNode = new TreeNode(xmlNode.ElementName);
                     currentParentNode.Tag = xmlNode;
-                    String strDevType = ((System.Xml.XmlNode)xmlNode).Attributes[XmlGlobals.ATTR_CHAN_TYPE].Value;
+                    String strDevType = xmlNode.Attributes[XmlGlobals.ATTR_CHAN_TYPE].Value;
                     XmlGlobals.EDeviceType devType = XmlGlobals.EDeviceType.eUnknown;
                     
                     bool isVitAvatar = false;
-                    if((((System.Xml.XmlNode)xmlNode).Attributes.GetNamedItem(XmlGlobals.ATTR_CHAN_IS_AVATAR) != null) &&
-                        (((System.Xml.XmlNode)xmlNode).Attributes[XmlGlobals.ATTR_CHAN_IS_AVATAR].Value == "1"))
+                    if((xmlNode.Attributes.GetNamedItem(XmlGlobals.ATTR_CHAN_IS_AVATAR) != null) &&
+                        (xmlNode.Attributes[XmlGlobals.ATTR_CHAN_IS_AVATAR].Value == "1"))
                     {
                         isVitAvatar = true;
                     }
 
                     // The parent element decides the icon set: channels directly under an
                     // apartment use the terminal icons, all others use the device-type icons.
-                    if(((FendaTia.XMLElements.XmlIpvElement)((System.Xml.XmlNode)xmlNode).ParentNode).isA(XmlGlobals.NODE_APT))
+                    if(((FendaTia.XMLElements.XmlIpvElement)xmlNode.ParentNode).isA(XmlGlobals.NODE_APT))
                     {
                         // term devices connected to an apartment
                         if (xmlNode.isRemoved())
@@ -219,7 +219,7 @@ namespace CallMeManager
                         // default case and shows the same icons as a JAC terminal.
                         if (0 < strDevType.Length)
                         {
-                            devType = (XmlGlobals.EDeviceType)Int32.Parse(((System.Xml.XmlNode)xmlNode).Attributes[XmlGlobals.ATTR_CHAN_TYPE].Value);
+                            devType = (XmlGlobals.EDeviceType)Int32.Parse(xmlNode.Attributes[XmlGlobals.ATTR_CHAN_TYPE].Value);
                         }
                         // The avatar flag takes precedence over the device type, so an avatar
                         // channel always shows 22/23 whatever its type.
@@ -366,7 +366,7 @@ namespace CallMeManager
 
             // List devices ordered by topology
             // We need to assign first 1st level devices then the 2nd level ones
-            List<XmlDevice> orderedDevices = ((System.Xml.XmlNode)newSite).SelectNodes(("descendant-or-self::" + XmlGlobals.NODE_DEVICE)).Cast<XmlDevice>().ToList();
+            List<XmlDevice> orderedDevices = newSite.SelectNodes(("descendant-or-self::" + XmlGlobals.NODE_DEVICE)).Cast<XmlDevice>().ToList();
             // Devices are ordered by the length of their topology string, shortest first, so "1"
             // is handled before "1.2". List.Sort is not stable, so devices with equal-length
             // topologies may come out in any order.
@@ -479,7 +479,7 @@ namespace CallMeManager
                 }
 
                 // Add TERM devs (on F3 stats and conf can be retrieved)
-                if (((System.Xml.XmlNode)device).ParentNode.Name.Equals(XmlGlobals.NODE_STAIR, StringComparison.OrdinalIgnoreCase))
+                if (device.ParentNode.Name.Equals(XmlGlobals.NODE_STAIR, StringComparison.OrdinalIgnoreCase))
                 {
                     // Network devices skip all per-device queries and the channel rebuild.
                     if (!addNetworkDevice)
@@ -499,8 +499,8 @@ namespace CallMeManager
                             {
                                 this.BeginInvoke(new MethodInvoker(() =>
                                 {
-                                    string[] msgArgs = { (((System.Xml.XmlNode)device).Attributes["device_uid"].Value), (((XmlElement)device).Attributes["name"].Value), (((XmlElement)device).Attributes["device_model"].Value), ((XmlElement)newSite).GetAttribute(XmlGlobals.ATTR_NAME) };
-                                    FFMessageBox.Show(this, T.getText("STR_DEVICE_NO_LONGER_ASSIGNED", msgArgs), ((XmlElement)newSite).GetAttribute(XmlGlobals.ATTR_NAME), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                                    string[] msgArgs = { (device.Attributes["device_uid"].Value), (device.Attributes["name"].Value), (device.Attributes["device_model"].Value), newSite.GetAttribute(XmlGlobals.ATTR_NAME) };
+                                    FFMessageBox.Show(this, T.getText("STR_DEVICE_NO_LONGER_ASSIGNED", msgArgs), newSite.GetAttribute(XmlGlobals.ATTR_NAME), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                 }));
                             }
                         }
@@ -511,7 +511,7 @@ namespace CallMeManager
                                 this.BeginInvoke(new MethodInvoker(() =>
                                 {
                                     string[] args = { device.Attributes["device_uid"].Value, device.Attributes["name"].Value, device.Attributes["device_model"].Value };
-                                    FFMessageBox.Show(this, T.getText("STR_DEVICE_UNKNOWN", args), ((XmlElement)newSite).GetAttribute(XmlGlobals.ATTR_NAME), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                                    FFMessageBox.Show(this, T.getText("STR_DEVICE_UNKNOWN", args), newSite.GetAttribute(XmlGlobals.ATTR_NAME), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                 }));
                             }
                         }
@@ -521,8 +521,8 @@ namespace CallMeManager
                             {
                                 this.BeginInvoke(new MethodInvoker(() =>
                                 {
-                                    string[] msgArgs = { ((System.Xml.XmlNode)device).Attributes["device_uid"].Value, ((System.Xml.XmlNode)device).Attributes["name"].Value, ((System.Xml.XmlNode)device).Attributes["device_model"].Value };
-                                    FFMessageBox.Show(this, T.getText("STR_DEVICE_NOT_CONFIGURED2", msgArgs), ((XmlElement)newSite).GetAttribute(XmlGlobals.ATTR_NAME), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                                    string[] msgArgs = { device.Attributes["device_uid"].Value, device.Attributes["name"].Value, device.Attributes["device_model"].Value };
+                                    FFMessageBox.Show(this, T.getText("STR_DEVICE_NOT_CONFIGURED2", msgArgs), newSite.GetAttribute(XmlGlobals.ATTR_NAME), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                 }));
                             }
                         }
@@ -535,13 +535,13 @@ namespace CallMeManager
                             {
                                 // Each channel reported by the device becomes a new channel
                                 // element in the same document.
-                                XmlChannel avatarChan = (XmlChannel)XmlIpvElement.createNew((XmlIpvDocument)((System.Xml.XmlNode)device).OwnerDocument, XmlGlobals.NODE_CHANNEL);
+                                XmlChannel avatarChan = (XmlChannel)XmlIpvElement.createNew((XmlIpvDocument)device.OwnerDocument, XmlGlobals.NODE_CHANNEL);
                                 avatarChan.fromJSONElement(channel);
 
                                 // The apartment is matched by its address attribute equal to the
                                 // channel number, searched from the device's parent downward. If
                                 // no apartment matches, the channel is dropped.
-                                XmlIpvElement avatarApt = (XmlIpvElement)((System.Xml.XmlNode)device).ParentNode.SelectSingleNode("descendant-or-self::" + XmlGlobals.NODE_APT + "[@address='" + avatarChan.GetAttribute(XmlGlobals.ATTR_CHAN_NUMBER) + "']");
+                                XmlIpvElement avatarApt = (XmlIpvElement)device.ParentNode.SelectSingleNode("descendant-or-self::" + XmlGlobals.NODE_APT + "[@address='" + avatarChan.GetAttribute(XmlGlobals.ATTR_CHAN_NUMBER) + "']");
                                 if (avatarApt != null)
                                 {
                                     // When overwriting, the local apartment name wins. The cloud
@@ -559,7 +559,7 @@ namespace CallMeManager
                                     }
                                     // The channel is attached only to apartments that hold no
                                     // device element of their own.
-                                    if (((System.Xml.XmlNode)avatarApt).SelectSingleNode(XmlGlobals.NODE_DEVICE) == null)
+                                    if (avatarApt.SelectSingleNode(XmlGlobals.NODE_DEVICE) == null)
                                     {
                                         avatarApt.AppendChild(avatarChan);
                                     }
@@ -568,15 +568,15 @@ namespace CallMeManager
                         }
 
                         // This is necessary to update the added devices
-                        ((XmlIpvElement)device).fromJSONElement(jDevice);
-                        ((XmlIpvElement)newSite).fromJSONElement(jSite);
+                        device.fromJSONElement(jDevice);
+                        newSite.fromJSONElement(jSite);
                     }
                 }
-                else if (((System.Xml.XmlNode)device).ParentNode.Name.Equals(XmlGlobals.NODE_APT, StringComparison.OrdinalIgnoreCase))
+                else if (device.ParentNode.Name.Equals(XmlGlobals.NODE_APT, StringComparison.OrdinalIgnoreCase))
                 {
                     // Only apartment devices whose address is "0" are processed. Apartment devices
                     // with any other address are left untouched.
-                    if (((XmlElement)device).GetAttribute(XmlGlobals.ATTR_ADDRESS).Equals("0"))
+                    if (device.GetAttribute(XmlGlobals.ATTR_ADDRESS).Equals("0"))
                     {
                         response = BelbedexCloudDevice.GetDeviceInfo(jDevice).GetAwaiter().GetResult();
                         // Unlike the stairwell branch, info and data are fetched even for network
@@ -595,8 +595,8 @@ namespace CallMeManager
                                 {
                                     this.BeginInvoke(new MethodInvoker(() =>
                                     {
-                                        string[] msgArgs = { (((System.Xml.XmlNode)device).Attributes["device_uid"].Value), (((XmlElement)device).Attributes["name"].Value), (((XmlElement)device).Attributes["device_model"].Value), ((XmlElement)newSite).GetAttribute(XmlGlobals.ATTR_NAME) };
-                                        FFMessageBox.Show(this, T.getText("STR_DEVICE_NO_LONGER_ASSIGNED", msgArgs), ((XmlElement)newSite).GetAttribute(XmlGlobals.ATTR_NAME), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                                        string[] msgArgs = { (device.Attributes["device_uid"].Value), (device.Attributes["name"].Value), (device.Attributes["device_model"].Value), newSite.GetAttribute(XmlGlobals.ATTR_NAME) };
+                                        FFMessageBox.Show(this, T.getText("STR_DEVICE_NO_LONGER_ASSIGNED", msgArgs), newSite.GetAttribute(XmlGlobals.ATTR_NAME), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                     }));
                                 }
                             }
@@ -608,7 +608,7 @@ namespace CallMeManager
                                     {
                                         string[] args = { device.Attributes["device_uid"].Value, device.Attributes["name"].Value, device.Attributes["device_model"].Value };
 
-                                        FFMessageBox.Show(this, T.getText("STR_DEVICE_UNKNOWN", args), ((XmlElement)newSite).GetAttribute(XmlGlobals.ATTR_NAME), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                                        FFMessageBox.Show(this, T.getText("STR_DEVICE_UNKNOWN", args), newSite.GetAttribute(XmlGlobals.ATTR_NAME), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                     }));
                                 }
                             }
@@ -618,49 +618,49 @@ namespace CallMeManager
                                 {
                                     this.BeginInvoke(new MethodInvoker(() =>
                                     {
-                                        string[] msgArgs = { ((System.Xml.XmlNode)device).Attributes["device_uid"].Value, ((System.Xml.XmlNode)device).Attributes["name"].Value, ((System.Xml.XmlNode)device).Attributes["device_model"].Value };
+                                        string[] msgArgs = { device.Attributes["device_uid"].Value, device.Attributes["name"].Value, device.Attributes["device_model"].Value };
 
-                                        FFMessageBox.Show(this, T.getText("STR_DEVICE_NOT_CONFIGURED", msgArgs), ((XmlElement)newSite).GetAttribute(XmlGlobals.ATTR_NAME), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                                        FFMessageBox.Show(this, T.getText("STR_DEVICE_NOT_CONFIGURED", msgArgs), newSite.GetAttribute(XmlGlobals.ATTR_NAME), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                     }));
                                 }
-                                ((XmlIpvElement)device).fromJSONElement(jDevice);
-                                ((XmlIpvElement)newSite).fromJSONElement(jSite);
+                                device.fromJSONElement(jDevice);
+                                newSite.fromJSONElement(jSite);
                             }
                             else
                             {
                                 foreach (JSONChannel channel in jDevice.channels)
                                 {
-                                    XmlChannel pairedChan = (XmlChannel)XmlIpvElement.createNew((XmlIpvDocument)((System.Xml.XmlNode)device).OwnerDocument, XmlGlobals.NODE_CHANNEL);
+                                    XmlChannel pairedChan = (XmlChannel)XmlIpvElement.createNew((XmlIpvDocument)device.OwnerDocument, XmlGlobals.NODE_CHANNEL);
                                     pairedChan.fromJSONElement(channel);
 
-                                    XmlIpvElement newApt = (XmlIpvElement)((System.Xml.XmlNode)device).ParentNode;
+                                    XmlIpvElement newApt = (XmlIpvElement)device.ParentNode;
                                     // Negative channel numbers are ignored.
                                     if (newApt != null && 0 <= channel.channel_number)
                                     {
                                         // Only the first existing channel of the apartment is
                                         // replaced. Any further channels stay.
-                                        System.Xml.XmlNode oldChannel = ((System.Xml.XmlNode)newApt).SelectSingleNode(("descendant::" + XmlGlobals.NODE_CHANNEL));
+                                        System.Xml.XmlNode oldChannel = newApt.SelectSingleNode(("descendant::" + XmlGlobals.NODE_CHANNEL));
 
                                         // Restore apartment name
-                                        string newName = ((XmlElement)pairedChan).GetAttribute(XmlGlobals.ATTR_NAME);
+                                        string newName = pairedChan.GetAttribute(XmlGlobals.ATTR_NAME);
                                         // An existing apartment name takes precedence over the
                                         // name reported by the cloud.
-                                        if (0 < ((XmlElement)newApt).GetAttribute(XmlGlobals.ATTR_NAME).Length)
+                                        if (0 < newApt.GetAttribute(XmlGlobals.ATTR_NAME).Length)
                                         {
-                                            newName = ((XmlElement)newApt).GetAttribute(XmlGlobals.ATTR_NAME);
-                                            ((XmlElement)pairedChan).SetAttribute(XmlGlobals.ATTR_CHAN_NAME, newName);
-                                            ((XmlElement)pairedChan).SetAttribute(XmlGlobals.ATTR_NAME, newName);
+                                            newName = newApt.GetAttribute(XmlGlobals.ATTR_NAME);
+                                            pairedChan.SetAttribute(XmlGlobals.ATTR_CHAN_NAME, newName);
+                                            pairedChan.SetAttribute(XmlGlobals.ATTR_NAME, newName);
                                         }
                                         else
                                         {
                                             // With no name, one is built from the apartment code.
                                             // For example, code 12 gives "Apt-12".
-                                            newName = "Apt-" + ((XmlElement)newApt).GetAttribute(XmlGlobals.ATTR_CODE);
-                                            ((XmlElement)pairedChan).SetAttribute(XmlGlobals.ATTR_CHAN_NAME, newName);
-                                            ((XmlElement)pairedChan).SetAttribute(XmlGlobals.ATTR_NAME, newName);
+                                            newName = "Apt-" + newApt.GetAttribute(XmlGlobals.ATTR_CODE);
+                                            pairedChan.SetAttribute(XmlGlobals.ATTR_CHAN_NAME, newName);
+                                            pairedChan.SetAttribute(XmlGlobals.ATTR_NAME, newName);
 
                                             // This is necessary so "SetChannelInfo" request isn't rejected
-                                            ((XmlElement)newApt).SetAttribute(XmlGlobals.ATTR_NAME, newName);
+                                            newApt.SetAttribute(XmlGlobals.ATTR_NAME, newName);
                                         }
                                         // Update database
                                         BelbedexCloudChannel.SetChannelInfo((JSONChannel)pairedChan.toJSONElement()).GetAwaiter().GetResult();
@@ -669,18 +669,18 @@ namespace CallMeManager
                                         // element instead of piling up copies on repeated imports.
                                         if (oldChannel != null)
                                         {
-                                            ((System.Xml.XmlNode)newApt).ReplaceChild(pairedChan, oldChannel);
+                                            newApt.ReplaceChild(pairedChan, oldChannel);
                                         }
                                         else
                                         {
-                                            ((System.Xml.XmlNode)newApt).AppendChild(pairedChan);
+                                            newApt.AppendChild(pairedChan);
                                         }
                                     }
                                 }
 
                                 // This is necessary to update the added devices
-                                ((XmlIpvElement)device).fromJSONElement(jDevice);
-                                ((XmlIpvElement)newSite).fromJSONElement(jSite);
+                                device.fromJSONElement(jDevice);
+                                newSite.fromJSONElement(jSite);
                             }
                         }
                     }

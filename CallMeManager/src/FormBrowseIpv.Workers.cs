@@ -89,7 +89,7 @@ namespace CallMeManager
 			if (mIsAddingNewNode) {
 				JSONStair jStair = (JSONStair) treeViewSites.SelectedNode.Tag;
 				tabPageDevice.Text = jStair.name + " | " + tabDevice_textBoxDeviceName.Text;
-				((Control)textBoxPath).Text = treeViewSites.SelectedNode.FullPath.Replace("\\", " > ") + " | " + tabDevice_textBoxDeviceName.Text;
+				textBoxPath.Text = treeViewSites.SelectedNode.FullPath.Replace("\\", " > ") + " | " + tabDevice_textBoxDeviceName.Text;
 		}
 		}
 
@@ -97,7 +97,7 @@ namespace CallMeManager
 		{
             if (mIsAddingNewNode) {
 				tabPageStair.Text = tabStair_textBoxName.Text;
-				((Control)textBoxPath).Text = treeViewSites.SelectedNode.FullPath.Replace("\\", " > ") + " > " + tabStair_textBoxName.Text;
+				textBoxPath.Text = treeViewSites.SelectedNode.FullPath.Replace("\\", " > ") + " > " + tabStair_textBoxName.Text;
             }
 		}
 
@@ -220,8 +220,7 @@ namespace CallMeManager
         {
 			List<object> argls = (List<object>)e.Arguments;
 			JSONAdministrator jA = (JSONAdministrator)argls[0];
-            JSONServerResponse response = BelbedexCloudAuth.UpdateUserProfile(jA).GetAwaiter().GetResult();
-			e.Result = response;
+            e.Result = BelbedexCloudAuth.UpdateUserProfile(jA).GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -272,8 +271,7 @@ namespace CallMeManager
 			List<object> argls = (List<object>)e.Arguments;
 			JSONSite jSite = (JSONSite)argls[0];
 
-            JSONServerResponse response = BelbedexCloudApis.AddSite(jSite).GetAwaiter().GetResult();
-            e.Result = response;
+            e.Result = BelbedexCloudApis.AddSite(jSite).GetAwaiter().GetResult();
         }
 
         private void DeleteSiteWorker(object sender, WaitWindowEventArgs e)
@@ -292,8 +290,7 @@ namespace CallMeManager
                     BelbedexCloudBlob.deleteBlobAsync(blobKey).GetAwaiter().GetResult();
                 }
             }
-            JSONServerResponse response = BelbedexCloudApis.DeleteSite(delSite).GetAwaiter().GetResult();
-            e.Result = response;
+            e.Result = BelbedexCloudApis.DeleteSite(delSite).GetAwaiter().GetResult();
         }
 
         private void UpdateSiteWorker(object sender, WaitWindowEventArgs e)
@@ -301,8 +298,7 @@ namespace CallMeManager
 			List<object> argls = (List<object>)e.Arguments;
 			JSONSite jSite = (JSONSite)argls[0];
 
-            JSONServerResponse response = BelbedexCloudApis.ModiFySite(jSite).GetAwaiter().GetResult();
-            e.Result = response;
+            e.Result = BelbedexCloudApis.ModiFySite(jSite).GetAwaiter().GetResult();
         }
 
 		private void SetDeviceInfoWorker(object sender, WaitWindowEventArgs e)
@@ -310,8 +306,7 @@ namespace CallMeManager
 			List<object> argls = (List<object>)e.Arguments;
 			JSONDevice jDevice = (JSONDevice)argls[0];
 
-			JSONServerResponse response = BelbedexCloudDevice.SetDeviceInfo(jDevice).GetAwaiter().GetResult();
-            e.Result = response;
+			e.Result = BelbedexCloudDevice.SetDeviceInfo(jDevice).GetAwaiter().GetResult();
 		}
 
 
@@ -321,8 +316,7 @@ namespace CallMeManager
 			JSONDevice jDevice = (JSONDevice)argls[0];
             JSONDevice.EDeviceStatus deviceNewStatus = jDevice.getStatus();
 
-            JSONServerResponse response = BelbedexCloudDevice.setDeviceStatus(jDevice, deviceNewStatus).GetAwaiter().GetResult();
-            e.Result = response;
+            e.Result = BelbedexCloudDevice.setDeviceStatus(jDevice, deviceNewStatus).GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -520,8 +514,7 @@ namespace CallMeManager
             JSONSite jSite = (JSONSite)argls[0];
 
 			string siteStairsJson = JsonConvert.SerializeObject(jSite.stairs);
-			HttpStatusCode statusCode = BelbedexCloudBlob.sendBlobAsync(BelbedexCloudBlob.getBlobKeyFor(jSite), siteStairsJson).GetAwaiter().GetResult();
-			e.Result = statusCode;
+			e.Result = BelbedexCloudBlob.sendBlobAsync(BelbedexCloudBlob.getBlobKeyFor(jSite), siteStairsJson).GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -553,12 +546,11 @@ namespace CallMeManager
             // If set, all letters go into a single PDF instead of one letter per apartment. This
             // is a user setting and defaults to false.
             bool printAllLettersInASingleFile = SharedGlobal.SettingsManager.GetAppSetting<bool>("printAllLettersInASingleFile", false);
-            bool res = pDFMaster.createPDFLetters(templatePathFile, fromGoogleUrl, fromAppleUrl, apartmentname,
-                                              (string)customAddress, callSigns,
-                                              tokens, (string)masterPassword,
+            e.Result = pDFMaster.createPDFLetters(templatePathFile, fromGoogleUrl, fromAppleUrl, apartmentname,
+                                              customAddress, callSigns,
+                                              tokens, masterPassword,
                                               printAllLettersInASingleFile, 
                                               (WaitWindowGUI) sender, T.getText("STR_PRINT_GENERATING_LETTERS"));
-            e.Result = res;
         }
         #endregion
 

@@ -45,9 +45,9 @@ namespace CallMeManager
 
             if (jsonSite != null)
             {
-                ((XmlElement)importedSite).SetAttribute(XmlGlobals.ATTR_DESCRIPTION, jsonSite.description);
+                importedSite.SetAttribute(XmlGlobals.ATTR_DESCRIPTION, jsonSite.description);
             }
-            (mMasterDocument.DocumentElement as XmlElement).AppendChild(importedSite);
+            mMasterDocument.DocumentElement.AppendChild(importedSite);
 
             // This loops over every site in the master document, not only the imported one, so
             // every site's devices are refetched on each import.
@@ -69,7 +69,7 @@ namespace CallMeManager
 
                 // This blocks the calling thread on the async call. GetAwaiter().GetResult()
                 // rethrows the original exception instead of wrapping it in an AggregateException.
-                List<JSONDevice> jsonDevices = BelbedexCloudDevice.GetSiteDevices(((XmlIpvElement)xmlSite).toJSONElement() as JSONSite).GetAwaiter().GetResult();
+                List<JSONDevice> jsonDevices = BelbedexCloudDevice.GetSiteDevices(xmlSite.toJSONElement() as JSONSite).GetAwaiter().GetResult();
 
                 // A null result and an empty list are treated differently: only an empty list
                 // offers deletion. The return inside the ForEach lambda only moves on to the next
@@ -81,7 +81,7 @@ namespace CallMeManager
                     // names and deletes the site that was checked.
                     BeginInvoke((MethodInvoker)(() =>
                     {
-                        var abortMessage = T.getText(@"STR_SITE_DEVICE_DOES_NOT_EXIST_DELETE_SITE", new string[] { ((XmlElement)xmlSite).GetAttribute(XmlGlobals.ATTR_NAME) });
+                        var abortMessage = T.getText(@"STR_SITE_DEVICE_DOES_NOT_EXIST_DELETE_SITE", new string[] { xmlSite.GetAttribute(XmlGlobals.ATTR_NAME) });
                         if (DialogResult.Yes == FFMessageBox.Show(this, abortMessage, T.getText(@"STR_ERROR"), MessageBoxButtons.YesNo, MessageBoxIcon.Question))
                         {
                             response = WaitWindow.Show(DeleteIpvSiteWorker, T.getText("STR_CONNECTING"), true, xmlSite) as JSONServerResponse;
@@ -274,7 +274,7 @@ namespace CallMeManager
                 deleteButton.Visible = deleteButton.Enabled = SharedGlobal.SettingsManager.GetAppSetting<bool>("debugEnabled", false);
                 // Printing is offered only for sites that are not of the 2VOICE system and have
                 // channels. A removed site never offers printing.
-                printButton.Visible = printButton.Enabled = !(node as XmlElement).GetAttribute("system").Equals("2VOICE") && node.hasChannels();
+                printButton.Visible = printButton.Enabled = !node.GetAttribute("system").Equals("2VOICE") && node.hasChannels();
                 if (node.isRemoved())
                 {
                     printButton.Visible = printButton.Enabled = false;
@@ -624,7 +624,7 @@ namespace CallMeManager
                 // is converted into a new XmlSite created in the master document.
                 if (selNode.Tag is JSONElement)
                 {
-                    ((XmlIpvElement)currentSite).fromJSONElement((JSONSite)selNode.Tag);
+                    currentSite.fromJSONElement((JSONSite)selNode.Tag);
                 }
                 else
                 {
@@ -667,7 +667,7 @@ namespace CallMeManager
                         foundSite.disableKXMLSync();
                         if (foundSite != null)
                         {
-                            var foundSiteSystem = (foundSite as XmlElement).GetAttribute(XmlGlobals.ATTR_SYSTEM).Equals("2VOICE");
+                            var foundSiteSystem = foundSite.GetAttribute(XmlGlobals.ATTR_SYSTEM).Equals("2VOICE");
 
                             // Import is not possible between Ipercom and Two-Voice
                             if (BelbedexSystem == BelbedexSystemType.IPERCOM && foundSiteSystem)
@@ -684,7 +684,7 @@ namespace CallMeManager
                             }
 
                             // A current site without a UID accepts any file as a new site.
-                            if (string.IsNullOrEmpty(((XmlElement)currentSite).GetAttribute(XmlGlobals.ATTR_IPERCOM_UID)))
+                            if (string.IsNullOrEmpty(currentSite.GetAttribute(XmlGlobals.ATTR_IPERCOM_UID)))
                             {
                                 // proceed with import
                                 addSite = true;
@@ -693,10 +693,10 @@ namespace CallMeManager
                             {
                                 // With a UID, the file's UID must match exactly. Then the user
                                 // confirms a replace; any other answer cancels the import.
-                                if (((XmlElement)currentSite).GetAttribute(XmlGlobals.ATTR_IPERCOM_UID)
-                                    .Equals((foundSite as XmlElement).GetAttribute(XmlGlobals.ATTR_IPERCOM_UID)))
+                                if (currentSite.GetAttribute(XmlGlobals.ATTR_IPERCOM_UID)
+                                    .Equals(foundSite.GetAttribute(XmlGlobals.ATTR_IPERCOM_UID)))
                                 {
-                                    switch (FFMessageBox.Show(this, T.getText("STR_SITE_EXISTS_REPLACE", new string[] { ((XmlIpvElement)currentSite).ElementName }), T.getText("STR_IMPORT"), MessageBoxButtons.YesNo, MessageBoxIcon.Question))
+                                    switch (FFMessageBox.Show(this, T.getText("STR_SITE_EXISTS_REPLACE", new string[] { currentSite.ElementName }), T.getText("STR_IMPORT"), MessageBoxButtons.YesNo, MessageBoxIcon.Question))
                                     {
                                         case DialogResult.Yes:
                                             addSite = false;
@@ -716,9 +716,9 @@ namespace CallMeManager
 
                             // compose new site element
                             var siteNode = mMasterDocument.ImportNode(foundSite as XmlIpvElement, true);
-                            (siteNode as XmlElement).SetAttribute(XmlGlobals.ATTR_NAME, (currentSite as XmlElement).GetAttribute(XmlGlobals.ATTR_NAME));
-                            (siteNode as XmlElement).SetAttribute(XmlGlobals.ATTR_DESCRIPTION, (currentSite as XmlElement).GetAttribute(XmlGlobals.ATTR_DESCRIPTION));
-                            (siteNode as XmlElement).SetAttribute(XmlGlobals.ATTR_SITE_ID, (currentSite as XmlElement).GetAttribute(XmlGlobals.ATTR_SITE_ID));
+                            siteNode.SetAttribute(XmlGlobals.ATTR_NAME, currentSite.GetAttribute(XmlGlobals.ATTR_NAME));
+                            siteNode.SetAttribute(XmlGlobals.ATTR_DESCRIPTION, currentSite.GetAttribute(XmlGlobals.ATTR_DESCRIPTION));
+                            siteNode.SetAttribute(XmlGlobals.ATTR_SITE_ID, currentSite.GetAttribute(XmlGlobals.ATTR_SITE_ID));
 
                             if (addSite)
                             {

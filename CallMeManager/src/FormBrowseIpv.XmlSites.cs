@@ -418,7 +418,7 @@ namespace CallMeManager
 			}
 
 			XmlSite site = (XmlSite)treeViewSites.SelectedNode.Tag;
-			string m = T.getText("STR_DELETE_ARE_YOU_SURE", new string[] { ((System.Xml.XmlElement)site).GetAttribute(XmlGlobals.ATTR_NAME) });
+			string m = T.getText("STR_DELETE_ARE_YOU_SURE", new string[] { site.GetAttribute(XmlGlobals.ATTR_NAME) });
 
 			if (DialogResult.Yes == FFMessageBox.Show(this, m, headerText, MessageBoxButtons.YesNo, MessageBoxIcon.Question))
 			{
