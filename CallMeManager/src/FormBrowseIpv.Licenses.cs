@@ -236,7 +236,7 @@ namespace CallMeManager {
         }
 
 
-        private void btnLicenses_Click(Object sender, EventArgs Ev) {
+        private void btnLicenses_Click(Object sender, EventArgs e) {
             bool operationRefused = false, assign = true, changeToActivation = false;
             TreeNode currentNode = treeViewSites.SelectedNode;
             List<JSONChannel> monoChannelsToAssign = null, apartmentWithExpiringLicense = null, apartmentsWithAssignedLicenses = null;
@@ -479,7 +479,7 @@ namespace CallMeManager {
                                         showTabForSelectedNode();
                                     } else {
                                         // The original devices were moved into the imported site
-                                        // at step 357. On failure they go back to the selected
+                                        // above. On failure they go back to the selected
                                         // site, which would otherwise be left without them.
                                         if (!deleteDevicesAndChannels) {
                                             newAssignedNodeImported.SelectNodes("descendant::" + XmlGlobals.NODE_DEVICE)

@@ -229,7 +229,7 @@ namespace CallMeManager
 								else
 								{
 									node.ImageIndex = 5;
-									node.SelectedImageIndex = WM_SETREDRAW;
+									node.SelectedImageIndex = 11;
 								}
 
 								lastApt++;
