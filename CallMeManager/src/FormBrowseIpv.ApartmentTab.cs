@@ -201,25 +201,25 @@ namespace CallMeManager
             // Hide the panel and remove the previous table and warning before building new ones.
             // Dispose releases their window handles, because the grid is rebuilt on every tab
             // show.
-            this.panel4.Visible = false;
-            foreach (Control ctrl in this.panel4.Controls.Find("tableLayoutPanelUsers", true))
+            this.panelApartment.Visible = false;
+            foreach (Control ctrl in this.panelApartment.Controls.Find("tableLayoutPanelUsers", true))
             {
-                this.panel4.Controls.Remove(ctrl);
+                this.panelApartment.Controls.Remove(ctrl);
                 ctrl.Dispose();
             }
 
-            foreach (Control ctrl in this.panel4.Controls.Find("labelWarning", true))
+            foreach (Control ctrl in this.panelApartment.Controls.Find("labelWarning", true))
             {
-                this.panel4.Controls.Remove(ctrl);
+                this.panelApartment.Controls.Remove(ctrl);
                 ctrl.Dispose();
             }
 
             // Redraw stays off until ResumeUpdate turns it back on, so rows do not flicker while
             // they are added one by one.
-            BeginControlUpdate(this.panel4);
+            BeginControlUpdate(this.panelApartment);
             // For example, a panel 700 wide and 600 high gives a table size of 680 by 350.
-            int cellWidth = this.panel4.Width - 20;
-            int panelHeight = this.panel4.Height - 250;
+            int cellWidth = this.panelApartment.Width - 20;
+            int panelHeight = this.panelApartment.Height - 250;
 
             this.tableLayoutPanelUsers = new TableLayoutPanel
             {
@@ -364,7 +364,7 @@ namespace CallMeManager
                 this.tableLayoutPanelUsers.RowStyles.Add(new RowStyle(SizeType.Absolute, 64));
             }
             this.tableLayoutPanelUsers.Visible = users.Count > 0;
-            this.panel4.Controls.Add(this.tableLayoutPanelUsers);
+            this.panelApartment.Controls.Add(this.tableLayoutPanelUsers);
 
             // Both branches give 10, so the warning appears only when exactly 10 users are listed.
             int maxUsers = 10;
@@ -386,7 +386,7 @@ namespace CallMeManager
                     Text = T.getText("STR_WARNING_MAX_SHARING_COUNT_REACHED"),
                     TextAlign = ContentAlignment.MiddleLeft
                 };
-                this.panel4.Controls.Add(labelWarning);
+                this.panelApartment.Controls.Add(labelWarning);
             }
             int param = users.Count;
             // The delay and redraw re-enable run off the UI thread. BeginInvoke then marshals the
@@ -400,10 +400,10 @@ namespace CallMeManager
                 System.Threading.Thread.Sleep(50 * users);
             this.BeginInvoke(new MethodInvoker(() =>
             {
-                EndControlUpdate(this.panel4);
-                this.panel4.Visible = true;
-                this.panel4.Invalidate();
-                this.panel4.Update();
+                EndControlUpdate(this.panelApartment);
+                this.panelApartment.Visible = true;
+                this.panelApartment.Invalidate();
+                this.panelApartment.Update();
             }));
         }
 

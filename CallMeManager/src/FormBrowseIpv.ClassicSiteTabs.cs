@@ -582,14 +582,14 @@ namespace CallMeManager
             // detail column takes 100%. Otherwise the split is 40/60.
             if (mIsAddingNewNode || mIsEditingDevice)
             {
-                tableLayoutPanel1.ColumnStyles[0].Width = 0;
-                tableLayoutPanel1.ColumnStyles[1].Width = 100;
+                tableLayoutPanelMain.ColumnStyles[0].Width = 0;
+                tableLayoutPanelMain.ColumnStyles[1].Width = 100;
                 reloadButton.Enabled = false;
             }
             else
             {
-                tableLayoutPanel1.ColumnStyles[0].Width = 40;
-                tableLayoutPanel1.ColumnStyles[1].Width = 60;
+                tableLayoutPanelMain.ColumnStyles[0].Width = 40;
+                tableLayoutPanelMain.ColumnStyles[1].Width = 60;
                 reloadButton.Enabled = true;
             }
             // The tree stays enabled when only editing a device. Only adding disables and hides

@@ -19,7 +19,7 @@ namespace CallMeManager
             this.components = new System.ComponentModel.Container();
             this.imageListTreeView = new System.Windows.Forms.ImageList(this.components);
             this.imageListListBoxDevices = new System.Windows.Forms.ImageList(this.components);
-            this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
+            this.tableLayoutPanelMain = new System.Windows.Forms.TableLayoutPanel();
             this.panel1 = new System.Windows.Forms.Panel();
             this.treeViewSites = new System.Windows.Forms.TreeView();
             this.checkBoxApartmentsWithUsers = new System.Windows.Forms.CheckBox();
@@ -114,7 +114,7 @@ namespace CallMeManager
             this.tabPageApt_cancelButton = new BelbedexCustomControlsLib.StyledButton1();
             this.tabPageApt_updateButton = new BelbedexCustomControlsLib.StyledButton1();
             this.buttonAddMasterUser = new BelbedexCustomControlsLib.StyledButton1();
-            this.panel4 = new System.Windows.Forms.Panel();
+            this.panelApartment = new System.Windows.Forms.Panel();
             this.tableLayoutPanelUsers = new System.Windows.Forms.TableLayoutPanel();
             this.tabApartment_UsersHeadingA = new System.Windows.Forms.Label();
             this.tabApartment_UsersHeadingB = new System.Windows.Forms.Label();
@@ -170,14 +170,14 @@ namespace CallMeManager
             this.tableLayoutPanel11 = new System.Windows.Forms.TableLayoutPanel();
             this.tabPageFloor_labelName = new System.Windows.Forms.Label();
             this.tabPageFloor_textBoxName = new System.Windows.Forms.TextBox();
-            this.label3 = new System.Windows.Forms.Label();
-            this.textBox3 = new System.Windows.Forms.TextBox();
+            this.tabPageFloor_labelDescr = new System.Windows.Forms.Label();
+            this.tabPageFloor_textBoxDescr = new System.Windows.Forms.TextBox();
             this.tabPageIpvApt = new System.Windows.Forms.TabPage();
             this.tableLayoutPanel12 = new System.Windows.Forms.TableLayoutPanel();
             this.tabPageApartment_labelName = new System.Windows.Forms.Label();
             this.tabPageApartment_textBoxName = new System.Windows.Forms.TextBox();
-            this.label2 = new System.Windows.Forms.Label();
-            this.textBox2 = new System.Windows.Forms.TextBox();
+            this.tabPageApartment_labelDescr = new System.Windows.Forms.Label();
+            this.tabPageApartment_textBoxDescr = new System.Windows.Forms.TextBox();
             this.tabPageIpvLicenses = new System.Windows.Forms.TabPage();
             this.panel5 = new System.Windows.Forms.Panel();
             this.tableLayoutPanel17 = new System.Windows.Forms.TableLayoutPanel();
@@ -188,7 +188,7 @@ namespace CallMeManager
             this.btnValidateCode = new BelbedexCustomControlsLib.StyledButton1();
             this.btnUnlock = new BelbedexCustomControlsLib.StyledButton1();
             this.dgvLicenses = new System.Windows.Forms.DataGridView();
-            this.tableLayoutPanel1.SuspendLayout();
+            this.tableLayoutPanelMain.SuspendLayout();
             this.panel1.SuspendLayout();
             this.tableLayoutPanel_treeView.SuspendLayout();
             this.panel2.SuspendLayout();
@@ -213,7 +213,7 @@ namespace CallMeManager
             this.tabPageApt.SuspendLayout();
             this.tableLayoutPanel4.SuspendLayout();
             this.tabPagetApt_Buttons.SuspendLayout();
-            this.panel4.SuspendLayout();
+            this.panelApartment.SuspendLayout();
             this.tabPageIpvSite.SuspendLayout();
             this.tableLayoutPanel2.SuspendLayout();
             this.tabIpvSite_Buttons.SuspendLayout();
@@ -251,20 +251,20 @@ namespace CallMeManager
             this.imageListListBoxDevices.ColorDepth = System.Windows.Forms.ColorDepth.Depth32Bit;
             this.imageListListBoxDevices.ImageSize = new System.Drawing.Size(32, 32);
             // 
-            // tableLayoutPanel1
+            // tableLayoutPanelMain
             // 
-            this.tableLayoutPanel1.ColumnCount = 2;
-            this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 40F));
-            this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 60F));
-            this.tableLayoutPanel1.Controls.Add(this.panel1, 0, 0);
-            this.tableLayoutPanel1.Controls.Add(this.panel2, 1, 0);
-            this.tableLayoutPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.tableLayoutPanel1.Location = new System.Drawing.Point(0, 0);
-            this.tableLayoutPanel1.Name = "tableLayoutPanel1";
-            this.tableLayoutPanel1.RowCount = 1;
-            this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
-            this.tableLayoutPanel1.Size = new System.Drawing.Size(1200, 760);
-            this.tableLayoutPanel1.TabIndex = 0;
+            this.tableLayoutPanelMain.ColumnCount = 2;
+            this.tableLayoutPanelMain.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 40F));
+            this.tableLayoutPanelMain.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 60F));
+            this.tableLayoutPanelMain.Controls.Add(this.panel1, 0, 0);
+            this.tableLayoutPanelMain.Controls.Add(this.panel2, 1, 0);
+            this.tableLayoutPanelMain.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tableLayoutPanelMain.Location = new System.Drawing.Point(0, 0);
+            this.tableLayoutPanelMain.Name = "tableLayoutPanel1";
+            this.tableLayoutPanelMain.RowCount = 1;
+            this.tableLayoutPanelMain.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tableLayoutPanelMain.Size = new System.Drawing.Size(1200, 760);
+            this.tableLayoutPanelMain.TabIndex = 0;
             // 
             // panel1
             // 
@@ -1026,10 +1026,10 @@ namespace CallMeManager
             // 
             // tabPageApt
             // 
-            // panel4 fills the page behind the apartment fields (232 high): setupUsersGrid puts the
+            // panelApartment fills the page behind the apartment fields (232 high): setupUsersGrid puts the
             // users table inside it below them (at 232) at run time.
             this.tabPageApt.Controls.Add(this.tableLayoutPanel4);
-            this.tabPageApt.Controls.Add(this.panel4);
+            this.tabPageApt.Controls.Add(this.panelApartment);
             this.tabPageApt.Name = "tabPageApt";
             this.tabPageApt.Padding = new System.Windows.Forms.Padding(3);
             this.tabPageApt.Size = new System.Drawing.Size(700, 678);
@@ -1199,21 +1199,21 @@ namespace CallMeManager
             this.buttonAddMasterUser.Visible = false;
             this.buttonAddMasterUser.Click += new System.EventHandler(this.buttonAddMasterUser_Click);
             // 
-            // panel4
+            // panelApartment
             // 
-            this.panel4.AutoScroll = true;
-            this.panel4.Controls.Add(this.tableLayoutPanelUsers);
-            this.panel4.Controls.Add(this.tabApartment_UsersHeadingA);
-            this.panel4.Controls.Add(this.tabApartment_UsersHeadingB);
-            this.panel4.Controls.Add(this.tabApartment_UsersHeadingC);
-            this.panel4.Controls.Add(this.tabApartment_UsersHeadingD);
-            this.panel4.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.panel4.Name = "panel4";
-            this.panel4.TabIndex = 1;
+            this.panelApartment.AutoScroll = true;
+            this.panelApartment.Controls.Add(this.tableLayoutPanelUsers);
+            this.panelApartment.Controls.Add(this.tabApartment_UsersHeadingA);
+            this.panelApartment.Controls.Add(this.tabApartment_UsersHeadingB);
+            this.panelApartment.Controls.Add(this.tabApartment_UsersHeadingC);
+            this.panelApartment.Controls.Add(this.tabApartment_UsersHeadingD);
+            this.panelApartment.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.panelApartment.Name = "panel4";
+            this.panelApartment.TabIndex = 1;
             // 
             // tableLayoutPanelUsers
             // 
-            // Placeholder: setupUsersGrid finds it by name in panel4 and puts a new table in its place.
+            // Placeholder: setupUsersGrid finds it by name in panelApartment and puts a new table in its place.
             this.tableLayoutPanelUsers.ColumnCount = 4;
             this.tableLayoutPanelUsers.Dock = System.Windows.Forms.DockStyle.Fill;
             this.tableLayoutPanelUsers.Name = "tableLayoutPanelUsers";
@@ -1701,8 +1701,8 @@ namespace CallMeManager
             this.tableLayoutPanel11.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 65F));
             this.tableLayoutPanel11.Controls.Add(this.tabPageFloor_labelName, 0, 0);
             this.tableLayoutPanel11.Controls.Add(this.tabPageFloor_textBoxName, 1, 0);
-            this.tableLayoutPanel11.Controls.Add(this.label3, 0, 1);
-            this.tableLayoutPanel11.Controls.Add(this.textBox3, 1, 1);
+            this.tableLayoutPanel11.Controls.Add(this.tabPageFloor_labelDescr, 0, 1);
+            this.tableLayoutPanel11.Controls.Add(this.tabPageFloor_textBoxDescr, 1, 1);
             this.tableLayoutPanel11.Location = new System.Drawing.Point(6, 6);
             this.tableLayoutPanel11.Name = "tableLayoutPanel11";
             this.tableLayoutPanel11.RowCount = 2;
@@ -1725,20 +1725,20 @@ namespace CallMeManager
             this.tabPageFloor_textBoxName.ReadOnly = true;
             this.tabPageFloor_textBoxName.TabIndex = 1;
             // 
-            // label3
+            // tabPageFloor_labelDescr
             // 
-            this.label3.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.label3.AutoSize = true;
-            this.label3.Name = "label3";
-            this.label3.TabIndex = 2;
-            this.label3.Text = "Description:";
+            this.tabPageFloor_labelDescr.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.tabPageFloor_labelDescr.AutoSize = true;
+            this.tabPageFloor_labelDescr.Name = "label3";
+            this.tabPageFloor_labelDescr.TabIndex = 2;
+            this.tabPageFloor_labelDescr.Text = "Description:";
             // 
-            // textBox3
+            // tabPageFloor_textBoxDescr
             // 
-            this.textBox3.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
-            this.textBox3.Name = "textBox3";
-            this.textBox3.ReadOnly = true;
-            this.textBox3.TabIndex = 3;
+            this.tabPageFloor_textBoxDescr.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+            this.tabPageFloor_textBoxDescr.Name = "textBox3";
+            this.tabPageFloor_textBoxDescr.ReadOnly = true;
+            this.tabPageFloor_textBoxDescr.TabIndex = 3;
             // 
             // tabPageIpvApt
             // 
@@ -1758,8 +1758,8 @@ namespace CallMeManager
             this.tableLayoutPanel12.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 65F));
             this.tableLayoutPanel12.Controls.Add(this.tabPageApartment_labelName, 0, 0);
             this.tableLayoutPanel12.Controls.Add(this.tabPageApartment_textBoxName, 1, 0);
-            this.tableLayoutPanel12.Controls.Add(this.label2, 0, 1);
-            this.tableLayoutPanel12.Controls.Add(this.textBox2, 1, 1);
+            this.tableLayoutPanel12.Controls.Add(this.tabPageApartment_labelDescr, 0, 1);
+            this.tableLayoutPanel12.Controls.Add(this.tabPageApartment_textBoxDescr, 1, 1);
             this.tableLayoutPanel12.Location = new System.Drawing.Point(6, 6);
             this.tableLayoutPanel12.Name = "tableLayoutPanel12";
             this.tableLayoutPanel12.RowCount = 2;
@@ -1782,20 +1782,20 @@ namespace CallMeManager
             this.tabPageApartment_textBoxName.ReadOnly = true;
             this.tabPageApartment_textBoxName.TabIndex = 1;
             // 
-            // label2
+            // tabPageApartment_labelDescr
             // 
-            this.label2.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.label2.AutoSize = true;
-            this.label2.Name = "label2";
-            this.label2.TabIndex = 2;
-            this.label2.Text = "Description:";
+            this.tabPageApartment_labelDescr.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.tabPageApartment_labelDescr.AutoSize = true;
+            this.tabPageApartment_labelDescr.Name = "label2";
+            this.tabPageApartment_labelDescr.TabIndex = 2;
+            this.tabPageApartment_labelDescr.Text = "Description:";
             // 
-            // textBox2
+            // tabPageApartment_textBoxDescr
             // 
-            this.textBox2.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
-            this.textBox2.Name = "textBox2";
-            this.textBox2.ReadOnly = true;
-            this.textBox2.TabIndex = 3;
+            this.tabPageApartment_textBoxDescr.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+            this.tabPageApartment_textBoxDescr.Name = "textBox2";
+            this.tabPageApartment_textBoxDescr.ReadOnly = true;
+            this.tabPageApartment_textBoxDescr.TabIndex = 3;
             // 
             // tabPageIpvLicenses
             // 
@@ -1891,7 +1891,7 @@ namespace CallMeManager
             // FormBrowseIpv
             // 
             this.ClientSize = new System.Drawing.Size(1200, 760);
-            this.Controls.Add(this.tableLayoutPanel1);
+            this.Controls.Add(this.tableLayoutPanelMain);
             this.Font = new System.Drawing.Font("Dosis", 11F);
             this.MinimumSize = new System.Drawing.Size(900, 600);
             this.Name = "FormBrowseIpv";
@@ -1900,7 +1900,7 @@ namespace CallMeManager
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormBrowse_FormClosing);
             this.Load += new System.EventHandler(this.FormBrowse_Load);
             this.Shown += new System.EventHandler(this.FormBrowse_Shown);
-            this.tableLayoutPanel1.ResumeLayout(false);
+            this.tableLayoutPanelMain.ResumeLayout(false);
             this.panel1.ResumeLayout(false);
             this.tableLayoutPanel_treeView.ResumeLayout(false);
             this.panel2.ResumeLayout(false);
@@ -1934,8 +1934,8 @@ namespace CallMeManager
             this.tableLayoutPanel4.ResumeLayout(false);
             this.tableLayoutPanel4.PerformLayout();
             this.tabPagetApt_Buttons.ResumeLayout(false);
-            this.panel4.ResumeLayout(false);
-            this.panel4.PerformLayout();
+            this.panelApartment.ResumeLayout(false);
+            this.panelApartment.PerformLayout();
             this.tabPageIpvSite.ResumeLayout(false);
             this.tableLayoutPanel2.ResumeLayout(false);
             this.tableLayoutPanel2.PerformLayout();

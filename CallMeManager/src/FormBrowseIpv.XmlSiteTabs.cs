@@ -564,7 +564,7 @@ namespace CallMeManager
         private void showIpvFloorTab(XmlIpvElement node)
         {
             tabPageFloor_textBoxName.Text = node.ElementName;
-            textBox3.Text = node.GetAttribute(XmlGlobals.ATTR_DESCRIPTION);
+            tabPageFloor_textBoxDescr.Text = node.GetAttribute(XmlGlobals.ATTR_DESCRIPTION);
             showIpvNodeTab(tabPageFloor, node);
         }
 
@@ -575,7 +575,7 @@ namespace CallMeManager
         private void showIpvAptTab(XmlIpvElement node)
         {
             tabPageApartment_textBoxName.Text = node.ElementName;
-            textBox2.Text = node.GetAttribute(XmlGlobals.ATTR_DESCRIPTION);
+            tabPageApartment_textBoxDescr.Text = node.GetAttribute(XmlGlobals.ATTR_DESCRIPTION);
             showIpvNodeTab(tabPageIpvApt, node);
         }
 

@@ -53,7 +53,7 @@ namespace CallMeManager
         const string KEF_SEED = "<KXML_CIPHER_SEED>";
         private System.ComponentModel.IContainer components;
         private StyledTextBox1 textBoxPath;
-        private TableLayoutPanel tableLayoutPanel1;
+        private TableLayoutPanel tableLayoutPanelMain;
         private Panel panel1;
         private Panel panel2;
         private TreeView treeViewSites;
@@ -101,7 +101,7 @@ namespace CallMeManager
         private ComboBox tabDevice_comboBoxDeviceStatus;
         private Label tabPageDevice_labelStatus;
         private TabPage tabPageApt;
-        private Panel panel4;
+        private Panel panelApartment;
         private TableLayoutPanel tableLayoutPanel4;
         private Label tabPageApt_labelDescr;
         private Label tabPageApt_labelNumber;
@@ -127,14 +127,14 @@ namespace CallMeManager
         private TableLayoutPanel tableLayoutPanel11;
         private Label tabPageFloor_labelName;
         private TextBox tabPageFloor_textBoxName;
-        private Label label3;
-        private TextBox textBox3;
+        private Label tabPageFloor_labelDescr;
+        private TextBox tabPageFloor_textBoxDescr;
         private TabPage tabPageIpvApt;
         private TableLayoutPanel tableLayoutPanel12;
         private Label tabPageApartment_labelName;
         private TextBox tabPageApartment_textBoxName;
-        private Label label2;
-        private TextBox textBox2;
+        private Label tabPageApartment_labelDescr;
+        private TextBox tabPageApartment_textBoxDescr;
         private TableLayoutPanel tabIpvSite_Buttons;
         private StyledButton1 tabIpvSite_saveButton;
         private StyledButton1 tabIpvSite_cancelButton;
