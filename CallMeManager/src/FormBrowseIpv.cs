@@ -430,9 +430,9 @@ namespace CallMeManager
             // names are looked up by site id and topology key.
             CMMCustomDataManager.getInstance().AddCustomization(site.site_id, customizationsXML);
 
-            // The channel numbered 0x7fff (32767) is dropped before names are restored and
+            // The avatar test channel (AVATAR_TEST_CHANNEL) is dropped before names are restored and
             // channels are uploaded, so that it is neither renamed nor registered again.
-            var vphone = (XmlIpvElement)xmlSite.SelectSingleNode("descendant-or-self::" + XmlGlobals.NODE_CHANNEL + string.Format("[@channel_number='{0}']", (UInt16)0x7fff));
+            var vphone = (XmlIpvElement)xmlSite.SelectSingleNode("descendant-or-self::" + XmlGlobals.NODE_CHANNEL + string.Format("[@channel_number='{0}']", BelbedexCloudIpvDevice.AVATAR_TEST_CHANNEL));
             if (vphone != null)
             {
                 vphone.ParentNode.RemoveChild(vphone);
