@@ -1,6 +1,6 @@
 // Stands in for the vendor's configurator (Configurator/Configurator.exe, unpacked from the configurator
 // component) that QuanoRenComConfiguratorManager starts on the imported configuration.
-// Contract (the real one is open, gaps/F section 7):
+// Contract (the real one is not known here):
 //   Configurator.exe <configFile> [installerPassword] [env] [region]
 //   <configFile> is the configuration as the UPTK stand-in imports it: XML, root <configuration>, one
 //   <site> holding a <channel channel_number name mac/> per resident at any depth (block, stair, floor,
